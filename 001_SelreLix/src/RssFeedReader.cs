@@ -73,10 +73,6 @@ namespace SelreLix
     /// </summary>
     public delegate void FolderAddEventHandler(object sender, FolderEventArgs eventArgs, FolderInfo.FolderType ftype);
 
-    public delegate void UpdateConnectionTestResultsDelegate(string newMessage, bool isErrorMsg);
-
-    public delegate void ConnectionTestingCompleteDelegate(bool passed);
-
     #endregion
 
     /// <summary>
