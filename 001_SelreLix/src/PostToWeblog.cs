@@ -19,7 +19,7 @@ namespace SelreLix
         /// calls Dispose itself after the editing dialog closes.
         /// </summary>
         private PostManager postManager;
-        private PostItem thePost = null;
+        private Outlook.PostItem thePost = null;
         private static ArrayList pendingList = new ArrayList();
         private IBlogExtension plugIn;
         private Connect _connect;

@@ -1,0 +1,55 @@
+// Stands in for Outlook.exe's start: it creates the Application, loads the add-in assembly named
+// on the command line, creates its SelreLix.Connect and connects it (OnConnection,
+// OnStartupComplete), shows one Explorer window, and on close calls OnBeginShutdown and
+// OnDisconnection and writes the stores.
+using System;
+using System.Reflection;
+using Extensibility;
+using Microsoft.Office.Core;
+using WinForms = System.Windows.Forms;
+
+namespace Microsoft.Office.Interop.Outlook.Host
+{
+	static class Program
+	{
+		[STAThread]
+		static int Main(string[] args)
+		{
+			WinForms.Application.EnableVisualStyles();
+			Application app = new Application();
+			Explorer explorer = Application.AllExplorers.Open(app.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox));
+			ExplorerForm form = new ExplorerForm(explorer);
+			IDTExtensibility2 addIn = null;
+			Array custom = new object[0];
+			if (args.Length > 0)
+			{
+				Type t = Assembly.LoadFrom(args[0]).GetType("SelreLix.Connect");
+				if (t == null)
+					Console.Error.WriteLine("{0} has no class SelreLix.Connect; no add-in loaded.", args[0]);
+				else
+					try
+					{
+						addIn = (IDTExtensibility2)Activator.CreateInstance(t);
+						addIn.OnConnection(app, ext_ConnectMode.ext_cm_Startup, new COMAddIn { ProgId = t.FullName }, ref custom);
+						addIn.OnStartupComplete(ref custom);
+					}
+					catch (Exception e)
+					{
+						// As Outlook does, an add-in that fails to start is left out.
+						Console.Error.WriteLine("The add-in failed to start: " + e);
+						addIn = null;
+					}
+			}
+			Application.RaiseStartup();
+			WinForms.Application.Run(form);
+			Application.RaiseQuit();
+			if (addIn != null)
+			{
+				addIn.OnBeginShutdown(ref custom);
+				addIn.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+			}
+			NameSpace.Current.SaveAll();
+			return 0;
+		}
+	}
+}
