@@ -9,6 +9,8 @@ using SelreLix.UtilNNTP;
 using Elnovik.Mime;
 using Elnovik.Mime.Mail;
 using GarbeBex.Syndication;
+using DateTime = System.DateTime;
+using Message = Elnovik.Mime.Mail.Message;
 
 namespace SelreLix
 {
