@@ -47,3 +47,4 @@ using System.Runtime.InteropServices;
 #else
 [assembly: BuildInfo(3, 0, 5)]
 #endif
+[assembly: AssemblyVersion(BuildInfo.VersionString)]

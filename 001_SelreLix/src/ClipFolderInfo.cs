@@ -164,7 +164,7 @@ namespace SelreLix
 									finally
 									{
 										if(oldPost!=null)
-											Marshal.ReleaseComObject(oldPost);
+											NGUtils.ReleaseComObject(oldPost);
 									}
 								}
 
@@ -190,9 +190,9 @@ namespace SelreLix
 						}
 					}
 
-					if (userProperties != null) { Marshal.ReleaseComObject(userProperties); }
-					if (userProperty != null) { Marshal.ReleaseComObject(userProperty); }
-					if (subItem != null) { Marshal.ReleaseComObject(subItem); }
+					if (userProperties != null) { NGUtils.ReleaseComObject(userProperties); }
+					if (userProperty != null) { NGUtils.ReleaseComObject(userProperty); }
+					if (subItem != null) { NGUtils.ReleaseComObject(subItem); }
 
 					// call GC.Collect to nuke the reference manually
 					GC.Collect();
@@ -209,7 +209,7 @@ namespace SelreLix
 						subItem = (PostItem) duplicatesToBeDeleted[0];
 						duplicatesToBeDeleted.RemoveAt(0);
 						subItem.Delete();
-						if (subItem != null) { Marshal.ReleaseComObject(subItem); }
+						if (subItem != null) { NGUtils.ReleaseComObject(subItem); }
 					}
 					catch (System.Exception e)
 					{
@@ -229,7 +229,7 @@ namespace SelreLix
 			{
 				if (outlookItems != null)
 				{
-					Marshal.ReleaseComObject(outlookItems);
+					NGUtils.ReleaseComObject(outlookItems);
 				}
 			}
 		}

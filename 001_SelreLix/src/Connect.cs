@@ -175,14 +175,14 @@ namespace SelreLix {
 
 			// Checks only when more than 24 hours have passed, auto-check is enabled, and the
 			// installation type is not "NGES". Between checks the 20-minute ticks do nothing.
-			if ((timeSinceLastAutoCheck.TotalHours > 24) && ConfigInfo.AutoCheckForUpdates && !ConfigInfo.InstallationType.Equals("NGES")) {
+			if ((timeSinceLastAutoCheck.TotalHours > 24) && ConfigInfo.AutoCheckForUpdates && ConfigInfo.InstallationType != InstallType.NGES) {
 				string updateVersion = "";
 				string updateMessage = "";
 
 				if (WebServiceManager.CheckForUpdates(out updateVersion, out updateMessage) == true) {
 					GlobalizedObject localizer = new GlobalizedObject();
 					// The description is formatted with the new version.
-					connectObj.NGAlerts.CreateNewAlert(NGAlertType.Software, NGAlertIcon.Information, localizer._S("UpdatesAvailableDescription", updateVersion),localizer._S("UpdatesAvailableMessage"),
+					connectObj.NGAlerts.CreateNewAlert(NGAlertType.UpdateAvailable, NGAlertIcon.infoIcon, localizer._S("UpdatesAvailableDescription", updateVersion),localizer._S("UpdatesAvailableMessage"),
 						DateTime.Now, updateMessage, null, null, null, false);
 					
 					Connect.SyncForm.ShowAlertsIcon(true);

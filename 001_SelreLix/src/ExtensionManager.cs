@@ -142,7 +142,7 @@ namespace SelreLix
 
                     // Each configured extension is created once as a test. Only those that return
                     // a non-null instance are kept.
-                    INGExtension extTest = extInfo.CreateInstance();
+                    IGarbeBexExtension extTest = extInfo.CreateInstance();
 
                     if (extTest != null)
                     {

@@ -186,11 +186,11 @@ namespace SelreLix
 
 			if (ChildFolders != null)
 			{
-				Marshal.ReleaseComObject(ChildFolders);
+				NGUtils.ReleaseComObject(ChildFolders);
 			}
 			if (items_ != null)
 			{
-				Marshal.ReleaseComObject(items_);
+				NGUtils.ReleaseComObject(items_);
 			}
 			folderMonitor.ReleaseComFolder(mapiFolder_);
 			ChildFolders = null;
@@ -530,7 +530,7 @@ namespace SelreLix
 				NameSpace ns = app.GetNamespace("MAPI");
 				// Only the Application reference is released; the NameSpace taken from it is still
 				// used below.
-				Marshal.ReleaseComObject(app);
+				NGUtils.ReleaseComObject(app);
 					
 				string ssid =  (fType == FolderType.NewsFolder) ?
 					ConfigInfo.NewsFolderStoreID :

@@ -1,4 +1,3 @@
-using SelreLix.strings;
 using System;
 using System.Collections.Specialized;
 using System.Collections;

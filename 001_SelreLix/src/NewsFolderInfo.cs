@@ -96,9 +96,9 @@ namespace SelreLix
 						else
 							debugging = true;
 
-						Marshal.ReleaseComObject(tmp);
+						NGUtils.ReleaseComObject(tmp);
 					}
-					Marshal.ReleaseComObject(selection);
+					NGUtils.ReleaseComObject(selection);
 					selection = null;
 				}
 
@@ -119,12 +119,12 @@ namespace SelreLix
 
 				if (exp != null)
 				{
-					Marshal.ReleaseComObject(exp);
+					NGUtils.ReleaseComObject(exp);
 				}
 
 				if (app != null)
 				{
-					Marshal.ReleaseComObject(app);
+					NGUtils.ReleaseComObject(app);
 				}
 			}
 			catch(System.Exception ex)

@@ -340,7 +340,7 @@ namespace SelreLix
                     Connect.SyncForm.SyncItemStates(syncedStates);
                 }
 
-                if (retrieveMode == RetrieveMode.Default)
+                if (retrieveMode == RetrieveMode.All)
                 {
                     sites = news.GetCompleteSubscriptionList();
                 }

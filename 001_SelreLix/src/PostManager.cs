@@ -174,7 +174,7 @@ namespace SelreLix
             }
             finally
             {
-                Marshal.ReleaseComObject(ns);
+                NGUtils.ReleaseComObject(ns);
                 ns = null;
             }
             
@@ -192,7 +192,7 @@ namespace SelreLix
             }
             finally
             {
-                Marshal.ReleaseComObject(outlookNamespace);
+                NGUtils.ReleaseComObject(outlookNamespace);
             }            
         }
         /// <summary>
@@ -231,7 +231,7 @@ namespace SelreLix
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(outlookNamespace);
+                    NGUtils.ReleaseComObject(outlookNamespace);
                     outlookNamespace = null;
                 }
 
@@ -262,7 +262,7 @@ namespace SelreLix
                                 //do nothing - this is our proper path
                                 break;
                             default:
-                                Marshal.ReleaseComObject(temp_folder);
+                                NGUtils.ReleaseComObject(temp_folder);
                                 MsgBox(MessageBoxIcon.Warning, "MailOrPost");
                                 return;
                         }
@@ -328,7 +328,7 @@ namespace SelreLix
             {
                 Microsoft.Office.Interop.Outlook.NameSpace session = Application.Session;
                 newsFolder = session.GetFolderFromID(ConfigInfo.NewsFolderEntryID, ConfigInfo.NewsFolderStoreID);
-                Marshal.ReleaseComObject(session);
+                NGUtils.ReleaseComObject(session);
                 valid = true;
             }
             catch
@@ -352,7 +352,7 @@ namespace SelreLix
 
                 Microsoft.Office.Interop.Outlook.NameSpace session = Application.Session;
                 newsFolder = session.GetFolderFromID(ConfigInfo.NewsFolderEntryID, ConfigInfo.NewsFolderStoreID);
-                Marshal.ReleaseComObject(session);
+                NGUtils.ReleaseComObject(session);
             }
             catch(System.Exception ex)
             {
@@ -371,7 +371,7 @@ namespace SelreLix
                 Microsoft.Office.Interop.Outlook.NameSpace session = Application.Session;
                 clipFolder = session.GetFolderFromID(ConfigInfo.ClippingsFolderEntryID,
                     ConfigInfo.ClippingsFolderStoreID);
-                Marshal.ReleaseComObject(session);
+                NGUtils.ReleaseComObject(session);
                 return true;
             }
             catch
@@ -448,7 +448,7 @@ namespace SelreLix
                 if (sentFolder == null)
                     sentFolder = subfolders.Add("Posted Items", Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderInbox);
 
-                Marshal.ReleaseComObject(subfolders);
+                NGUtils.ReleaseComObject(subfolders);
                 subfolders = null;
             }
 
@@ -538,7 +538,7 @@ namespace SelreLix
             finally
             {
                 if(outlookNamespace != null)
-                    Marshal.ReleaseComObject(outlookNamespace);
+                    NGUtils.ReleaseComObject(outlookNamespace);
             }
         }
 
@@ -745,7 +745,7 @@ namespace SelreLix
                         }
 
                         NGUtils.ReleaseComObject(userProps);
-                        Marshal.ReleaseComObject(userProps);
+                        NGUtils.ReleaseComObject(userProps);
                         userProps = null;
 
                         post.Categories = postItem.Categories;
@@ -769,7 +769,7 @@ namespace SelreLix
                                         // attachment is logged and the others are still tried.
                                         Attachment istatt = attachments.Add(pia.Filename, 1, 1, pia.DisplayName);
                                         post.Save();
-                                        Marshal.ReleaseComObject(istatt);
+                                        NGUtils.ReleaseComObject(istatt);
                                     }
                                     catch (System.Exception ex)
                                     {
@@ -780,7 +780,7 @@ namespace SelreLix
                                         }
                                     }
                                 }
-                                Marshal.ReleaseComObject(attachments);
+                                NGUtils.ReleaseComObject(attachments);
                             }
                         }
 
@@ -834,7 +834,7 @@ namespace SelreLix
                         // changes are stored. EntryID is read after the save.
                         post.Save();
                         postItem.EntryID = post.EntryID;
-                        Marshal.ReleaseComObject(post);
+                        NGUtils.ReleaseComObject(post);
                         post = null;
                         // Forces the runtime wrappers released above to be finalized now, once per
                         // post, so Outlook is not left holding a growing number of open items
@@ -921,7 +921,7 @@ namespace SelreLix
 
                 if (ns != null)
 			    {
-                    Marshal.ReleaseComObject(ns);
+                    NGUtils.ReleaseComObject(ns);
                     ns = null;
 			    }
 
@@ -931,7 +931,7 @@ namespace SelreLix
                     //folder, it's managed by views - we can't release local copies
                     if (currentFolder != newsFolder && currentFolder != clipFolder)
                     {
-                        Marshal.ReleaseComObject(currentFolder);
+                        NGUtils.ReleaseComObject(currentFolder);
                         currentFolder = null;
                     }
                 }
@@ -1022,14 +1022,14 @@ namespace SelreLix
 
 
                 destPost = (PostItem)post.Copy();
-                Marshal.ReleaseComObject(post);
+                NGUtils.ReleaseComObject(post);
 
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
 
                 destPost.Save();
                 string destPostEID = destPost.EntryID;
-                Marshal.ReleaseComObject(post);
+                NGUtils.ReleaseComObject(post);
 
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
@@ -1046,13 +1046,13 @@ namespace SelreLix
             finally
             {
                 if (ns != null)
-                    Marshal.ReleaseComObject(ns);
+                    NGUtils.ReleaseComObject(ns);
                 if (post != null)
-                    Marshal.ReleaseComObject(post);
+                    NGUtils.ReleaseComObject(post);
                 if (destFolder != null)
                     folderMonitor.ReleaseComFolder(destFolder);
                 if (destPost != null)
-                    Marshal.ReleaseComObject(destPost);
+                    NGUtils.ReleaseComObject(destPost);
             }
 
         }
@@ -1065,7 +1065,7 @@ namespace SelreLix
         {
             UserProperty prop = props.Add(propName, propType, true, 1);
             prop.Value = propValue;
-            Marshal.ReleaseComObject(prop);
+            NGUtils.ReleaseComObject(prop);
             prop = null;
         }
 
@@ -1137,7 +1137,7 @@ namespace SelreLix
                             }
 
                             item.Save();
-                            Marshal.ReleaseComObject(item);
+                            NGUtils.ReleaseComObject(item);
                             item = null;
                             GC.Collect();
                             GC.WaitForPendingFinalizers();
@@ -1146,7 +1146,7 @@ namespace SelreLix
                         {
                             //set the deleted state
                             DeletePost(ConfigInfo.NewsFolderStoreID, item.EntryID);
-                            Marshal.ReleaseComObject(item);
+                            NGUtils.ReleaseComObject(item);
                         }
                     }
                     else
@@ -1162,7 +1162,7 @@ namespace SelreLix
 
             folderMonitor.skipFolderEvents = false;
 
-            Marshal.ReleaseComObject(outlookNamespace);
+            NGUtils.ReleaseComObject(outlookNamespace);
             outlookNamespace = null;
         }
 
@@ -1172,7 +1172,7 @@ namespace SelreLix
 
             MarkPostRead(outlookNamespace, storeId, entryId, read);
 
-            Marshal.ReleaseComObject(outlookNamespace);
+            NGUtils.ReleaseComObject(outlookNamespace);
             outlookNamespace = null;
         }
 
@@ -1205,10 +1205,10 @@ namespace SelreLix
                     if (!currentFolder.EntryID.Equals(folderMonitor.delItemsFolder.EntryID))
                         post.Delete();
 
-                    Marshal.ReleaseComObject(post);
+                    NGUtils.ReleaseComObject(post);
                     post = null;
 
-                    Marshal.ReleaseComObject(outlookNamespace);
+                    NGUtils.ReleaseComObject(outlookNamespace);
                     outlookNamespace = null;
                 }
                 catch (System.Exception e)
@@ -1227,7 +1227,7 @@ namespace SelreLix
                     Microsoft.Office.Interop.Outlook.PostItem post = (PostItem)ns.GetItemFromID(entryId, storeId);
                     post.UnRead = !read;
                     post.Save();
-                    Marshal.ReleaseComObject(post);
+                    NGUtils.ReleaseComObject(post);
                     post = null;
                     GC.Collect();
                     GC.WaitForPendingFinalizers();
@@ -1307,9 +1307,9 @@ namespace SelreLix
                     finally
                     {
                         if (app != null)
-                            Marshal.ReleaseComObject(app);
+                            NGUtils.ReleaseComObject(app);
                         if (session != null)
-                            Marshal.ReleaseComObject(session);
+                            NGUtils.ReleaseComObject(session);
                     }
                 }
             }
@@ -1352,7 +1352,7 @@ namespace SelreLix
                     {
                         MAPIFolder deletedFolder = session.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems);
                         wasteBasketEID = deletedFolder.EntryID;
-                        Marshal.ReleaseComObject(deletedFolder);
+                        NGUtils.ReleaseComObject(deletedFolder);
                     }
                 }
                 catch (System.Exception e)
@@ -1366,9 +1366,9 @@ namespace SelreLix
             finally
             {
                 if (folder != null)
-                    Marshal.ReleaseComObject(folder);
+                    NGUtils.ReleaseComObject(folder);
                 if (session != null)
-                    Marshal.ReleaseComObject(session);
+                    NGUtils.ReleaseComObject(session);
             }    
         }
 
@@ -1415,18 +1415,18 @@ namespace SelreLix
 
                     // currentFolder is replaced by the iterator, so the reference passed in is
                     // released here.
-                    Marshal.ReleaseComObject(currentFolder);
+                    NGUtils.ReleaseComObject(currentFolder);
                     currentFolder = subFolders.GetFirst();
 
                     while (currentFolder != null)
                     {
                         WalkOutlookFolder(currentFolder, parentEID, subNames, newsFolderEID, delItemsEID);
-                        Marshal.ReleaseComObject(currentFolder);
+                        NGUtils.ReleaseComObject(currentFolder);
                         currentFolder = subFolders.GetNext();
                     }
 
                     if (subFolders != null)
-                        Marshal.ReleaseComObject(subFolders);
+                        NGUtils.ReleaseComObject(subFolders);
                 }
             }
             catch (System.Exception e)
@@ -1690,14 +1690,14 @@ namespace SelreLix
                         if( folderInfo.FolderType == 2 ||
                             folderInfo.FolderType == 0 )
                         {
-                            ngAlerts.CreateNewAlert(NGAlertType.FOLDERS, NGAlertIcon.IMPORTANT,
+                            ngAlerts.CreateNewAlert(NGAlertType.OnlineFolderRemoved, NGAlertIcon.warnIcon,
                                 this._S("OnlineFolderDeletedDescription", folderInfo.FolderName),
                                 this._S("OnlineFolderDeletedDescription", folderInfo.FolderName),
                                 DateTime.Now, folderInfo.FolderName, folderInfo.FolderEID, "0", "", false);
                         }
                         else if (folderInfo.FolderType == 5 )
                         {
-                            ngAlerts.CreateNewAlert(NGAlertType.FOLDERS, NGAlertIcon.IMPORTANT,
+                            ngAlerts.CreateNewAlert(NGAlertType.OnlineFolderRemoved, NGAlertIcon.warnIcon,
                                 this._S("ClipFolderDeletedDescription", folderInfo.FolderName),
                                 this._S("ClipFolderDeletedDescription", folderInfo.FolderName),
                                 DateTime.Now, folderInfo.FolderName, folderInfo.FolderEID, "1", "", false);
@@ -2051,7 +2051,7 @@ namespace SelreLix
 
                 if (subFolders != null)
                 {
-                    Marshal.ReleaseComObject(subFolders);
+                    NGUtils.ReleaseComObject(subFolders);
                     subFolders = null;
                 }
             }
@@ -2059,12 +2059,12 @@ namespace SelreLix
             if (parent != null && parent != newsFolder && parent != clipFolder)
             {
                 Logger.Debug("CLEARING FOLDER - {0}", parent.Name);
-                Marshal.ReleaseComObject(parent);
+                NGUtils.ReleaseComObject(parent);
             }
 
             if (child != null && child != newsFolder && child != clipFolder)
             {
-                Marshal.ReleaseComObject(child);
+                NGUtils.ReleaseComObject(child);
             }
 
             parent = null;
@@ -2197,7 +2197,7 @@ namespace SelreLix
 
             if (newParent != null && newParent != newsFolder && newParent != clipFolder)
             {
-                Marshal.ReleaseComObject(newParent);
+                NGUtils.ReleaseComObject(newParent);
             }
 
             newParent = null;
@@ -2379,7 +2379,7 @@ namespace SelreLix
                             }
                         }
 
-                        Marshal.ReleaseComObject(folder);
+                        NGUtils.ReleaseComObject(folder);
                         folder = subFolders.GetNext();
                     }
 
@@ -2464,9 +2464,9 @@ namespace SelreLix
                 finally
                 {
                     if (view != null)
-                        Marshal.ReleaseComObject(view);
+                        NGUtils.ReleaseComObject(view);
                     if (views != null)
-                        Marshal.ReleaseComObject(views);
+                        NGUtils.ReleaseComObject(views);
                 }
             }
         }
@@ -2623,8 +2623,8 @@ namespace SelreLix
 
                 folderMonitor.UpdateFolderItems(ConfigInfo.NewsFolderEntryID, -1, -1);
 
-                Marshal.ReleaseComObject(app);
-                Marshal.ReleaseComObject(currentFolder);
+                NGUtils.ReleaseComObject(app);
+                NGUtils.ReleaseComObject(currentFolder);
             }
         }
 
@@ -2634,7 +2634,7 @@ namespace SelreLix
 
             if (folder != null)
             {
-                Marshal.ReleaseComObject(folder);
+                NGUtils.ReleaseComObject(folder);
                 folder = null;
                 return true;
             }
@@ -2655,7 +2655,7 @@ namespace SelreLix
                 try
                 {
                     folderToDelete.Delete();
-                    Marshal.ReleaseComObject(folderToDelete);
+                    NGUtils.ReleaseComObject(folderToDelete);
                     folderToDelete = null;
                 }
                 catch (System.Exception e)
@@ -2671,7 +2671,7 @@ namespace SelreLix
             if (folder != null)
             {
                 folder.Delete();
-                Marshal.ReleaseComObject(folder);
+                NGUtils.ReleaseComObject(folder);
                 folder = null;
             }
         }
@@ -2717,9 +2717,9 @@ namespace SelreLix
                     clipSyncData.UpdatePost(postID, post.EntryID, folderID, toFolder.EntryID, DateTime.Now, state);
 
                     folderMonitor.ReleaseComFolder(toFolder);
-                    Marshal.ReleaseComObject(post);
+                    NGUtils.ReleaseComObject(post);
                     post = null;
-                    Marshal.ReleaseComObject(ns);
+                    NGUtils.ReleaseComObject(ns);
                     ns = null;
                 }
             }
@@ -2967,7 +2967,7 @@ namespace SelreLix
 
         public void CreateDinoSubRemovedAlert(string subName, string subFolderEID, string subXmlUrl, string daysPast)
         {
-            ngAlerts.CreateNewAlert(NGAlertType.SUBSCRIPTIONS, NGAlertIcon.IMPORTANT,
+            ngAlerts.CreateNewAlert(NGAlertType.DinoFeedRemoved, NGAlertIcon.warnIcon,
                 this._S("DinoSubRemovedDescriptions", subName, daysPast),
                 this._S("DinoSubRemovedMessage", subName, daysPast),
                 DateTime.Now, subXmlUrl, subFolderEID, subName, "", false);
@@ -2975,7 +2975,7 @@ namespace SelreLix
 
         public void CreateSubRedirectAlert(string subName, string oldUrl, string newUrl)
         {
-            ngAlerts.CreateNewAlert(NGAlertType.PROPERTIES, NGAlertIcon.INFORMATION,
+            ngAlerts.CreateNewAlert(NGAlertType.FeedRedirect, NGAlertIcon.infoIcon,
                 this._S("SubRedirectDescription", subName, oldUrl, newUrl),
                 this._S("SubRedirectMessage", subName),
                 DateTime.Now, subName, oldUrl, newUrl, "", false);
@@ -2984,7 +2984,7 @@ namespace SelreLix
 
         public void CreateSubRetrievalFailedAlert(string subName, string reason)
         {
-            ngAlerts.CreateNewAlert(NGAlertType.ERRORS, NGAlertIcon.ATTENTION,
+            ngAlerts.CreateNewAlert(NGAlertType.SyncFailed, NGAlertIcon.errorIcon,
                 this._S("SubRetrievalFailedDescription", subName, reason),
                 this._S("SubRetrievalFailedMessage", subName),
                 DateTime.Now, subName, "", "", "", false);
@@ -3010,7 +3010,7 @@ namespace SelreLix
 
                 if (remaining.Days > 1 && s.TestDriveWarnings == 0)
                 {
-                    ngAlerts.CreateNewAlert(NGAlertType.TESTDRIVE, NGAlertIcon.INFORMATION,
+                    ngAlerts.CreateNewAlert(NGAlertType.TestDriveWarning, NGAlertIcon.infoIcon,
                         this._S("TestDriveWarnDescriptionMulti", s.title, remaining.Days),
                         this._S("TestDriveWarnDescriptionMulti", s.title, remaining.Days),
                         DateTime.Now, subscribeUrl, s.LocalFolderEID, s.title, "", false);
@@ -3019,7 +3019,7 @@ namespace SelreLix
                 }
                 else if (remaining.Days == 1 && s.TestDriveWarnings <= 1)
                 {
-                    ngAlerts.CreateNewAlert(NGAlertType.TESTDRIVE, NGAlertIcon.INFORMATION,
+                    ngAlerts.CreateNewAlert(NGAlertType.TestDriveWarning, NGAlertIcon.infoIcon,
                         this._S("TestDriveWarnDescriptionSingle", s.title, remaining.Days),
                         this._S("TestDriveWarnDescriptionSingle", s.title, remaining.Days),
                         DateTime.Now, subscribeUrl, s.LocalFolderEID, s.title, "", false);
@@ -3028,7 +3028,7 @@ namespace SelreLix
                 }
                 else if (remaining.Days == 0 && s.TestDriveWarnings <= 2)
                 {
-                    ngAlerts.CreateNewAlert(NGAlertType.TESTDRIVE, NGAlertIcon.INFORMATION,
+                    ngAlerts.CreateNewAlert(NGAlertType.TestDriveWarning, NGAlertIcon.infoIcon,
                         this._S("TestDriveWarnDescriptionZero", s.title, remaining.Days),
                         this._S("TestDriveWarnDescriptionZero", s.title, remaining.Days),
                         DateTime.Now, subscribeUrl, s.LocalFolderEID, s.title, "", false);
@@ -3041,7 +3041,7 @@ namespace SelreLix
         public void CreateSubTestDriveRemovedAlert(string subName, string xmlUrl,
             string userName, string password, string domain, DateTime removalDate, string folderEID)
         {
-            ngAlerts.CreateNewAlert(NGAlertType.HELP, NGAlertIcon.IMPORTANT,
+            ngAlerts.CreateNewAlert(NGAlertType.TestDriveRemoved, NGAlertIcon.warnIcon,
                 this._S("TestDriveSubRemovedDescription", subName),
                 this._S("TestDriveSubRemovedMessage", subName),
                 DateTime.Now, xmlUrl, folderEID, subName, "", false);

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using MapiHelp;
-using LORLEVEL_Interop9;
 using Syndication.Extensibility;
 using Outlook = Microsoft.Office.Interop.Outlook;
 

@@ -1289,7 +1289,7 @@ namespace SelreLix.Aggregator
 		public ICredentials GetCredentials() 
 		{
             if ((IsSynchronized && !ConfigInfo.SyncServiceUnavailable)
-                || ConfigInfo.InstallationType.Equals("NGES"))
+                || ConfigInfo.InstallationType == InstallType.NGES)
 			{
 				return NetworkCredentialUtil.GetNetworkCredentials( SyncUrl, 
 					ConfigInfo.UseLoginCredentials, ConfigInfo.NGOSUsername, 

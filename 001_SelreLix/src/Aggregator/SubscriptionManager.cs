@@ -7,7 +7,6 @@ using System.Text;
 using System.Web;
 using System.Windows.Forms;
 using System.Xml;
-using GarbeBex.OpmlExtension;
 using SelreLix.Util;
 using GarbeBex.Syndication;
 using Microsoft.Win32;
@@ -15,7 +14,7 @@ using Microsoft.Win32;
 namespace SelreLix.Aggregator
 {
 	/// <summary>Manages a subscription list and determines when to update subscriptions.</summary>
-	public class SubscriptionManager : SelreLix.Util.GlobalizedObject
+	public class SubscriptionManager : SelreLix.GlobalizedObject
 	{
 		#region VARIABLES
 		private AggregatorConfig config_;
@@ -950,7 +949,7 @@ namespace SelreLix.Aggregator
 
 			// In a RetrieveAll run, one synchronized subscription that did not reach Succeeded
 			// turns the whole run into a failure.
-			if (status && retrieveMode == RetrieveMode.RetrieveAll)
+			if (status && retrieveMode == RetrieveMode.All)
 			{
 				lock(siteList_)
 				{
@@ -1165,7 +1164,7 @@ namespace SelreLix.Aggregator
 				{
 					// AlreadyEncoded feeds cannot be shared through the service, and NGOS feeds
 					// always are. Any other feed is judged from its URL alone.
-					if (s.SubscriptionCredentialMode == Subscription.CredentialMode.AlreadyEncoded)
+					if (s.SubscriptionCredentialMode == Subscription.CredentialMode.Custom)
 					{
 						// We can't sync this subscription via the web service because
 						// it is using an encoded URL.  Mark it as private
@@ -2145,15 +2144,15 @@ namespace SelreLix.Aggregator
 				{
 					// This return leaves the whole merge, not just this subscription. Later local
 					// subscriptions and the MoveOnline steps below are skipped.
-					if(ConfigInfo.InstallationType.Equals("NGES") && sub.title.IndexOf("Smart Feed : ") > -1)
+					if(ConfigInfo.InstallationType == InstallType.NGES && sub.title.IndexOf("Smart Feed : ") > -1)
 						return;
 
 					String localFeedFolderEID = sub.AutoFolderName ? sub.LocalFolderEID : "";
 
 					syncData.postSyncData.RemovePostByXmlUrl(sub.url);
 
-					connect.NGAlerts.CreateNewAlert(SelreLix.Alerts.NGAlertType.ServerSyncError, 
-													SelreLix.Alerts.NGAlertIcon.Info,
+					connect.NGAlerts.CreateNewAlert(SelreLix.Alerts.NGAlertType.OnlineFeedRemoved, 
+													SelreLix.Alerts.NGAlertIcon.infoIcon,
 													_S("SubscriptionRemovedDescription", sub.title),
 													_S("SubscriptionRemovedMessage", sub.title),
 													System.DateTime.Now, 
@@ -2279,7 +2278,7 @@ namespace SelreLix.Aggregator
 
 		public void MarkEntryIDDeleted(string entryId, bool deleted, FolderInfo.FolderType ftype)
 		{
-			if (ftype == FolderInfo.FolderType.InboxFolder)
+			if (ftype == FolderInfo.FolderType.NewsFolder)
 			{
 				syncData.postSyncData.MarkEntryIDDeleted(entryId, deleted);
 			}
@@ -2312,7 +2311,7 @@ namespace SelreLix.Aggregator
 		public string[] GetItemsInFolder(String entryId, FolderInfo.FolderType ftype)
 		{
             string[] rt = null;
-			if (ftype == FolderInfo.FolderType.InboxFolder)
+			if (ftype == FolderInfo.FolderType.NewsFolder)
 			{
 				rt = syncData.postSyncData.GetItemsInFolder(entryId);
 			}
@@ -2340,7 +2339,7 @@ namespace SelreLix.Aggregator
 			int ftype = syncData.folderSyncData.GetFolderTypeFromEid(entryId); // probably a cleaner way to to this
 
 			// The folder's type decides which store, posts or clips, the items come from.
-			FolderInfo.FolderType fTypeEnum = (ftype == EFolderType.ClippedFolderType) ? FolderInfo.FolderType.ClipFolder : FolderInfo.FolderType.InboxFolder;
+			FolderInfo.FolderType fTypeEnum = (ftype == EFolderType.ClippedFolderType) ? FolderInfo.FolderType.ClipFolder : FolderInfo.FolderType.NewsFolder;
 
 			string[] rt = GetItemsInFolder(entryId, fTypeEnum);
 
@@ -2598,7 +2597,7 @@ namespace SelreLix.Aggregator
 				if (newPassedID != -1)
 				{
 					// The local record is added only when the service returned an ID.
-					int folderType = (ftype == FolderInfo.FolderType.InboxFolder) ? EFolderType.NewsFolderType : EFolderType.ClippedFolderType;
+					int folderType = (ftype == FolderInfo.FolderType.NewsFolder) ? EFolderType.NewsFolderType : EFolderType.ClippedFolderType;
 					syncData.folderSyncData.AddNewFolder(newPassedID.ToString(), args.FolderName, args.FolderEID, folderType, folderIDParent.ToString(), "", false);
 				}
 			}

@@ -336,7 +336,7 @@ namespace SelreLix.Alerts
 				// The label comes from the icon, not from AlertType, so an alert's label follows
 				// the icon it was given.
 				if (Icon == NGAlertIcon.errorIcon) return _S("Error");
-				else if (Icon == NGAlertIcon.warningIcon) return _S("Warning");
+				else if (Icon == NGAlertIcon.warnIcon) return _S("Warning");
 				else if (Icon == NGAlertIcon.infoIcon) return _S("Information");	
 				
 				return "";

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
 using Outlook = Microsoft.Office.Interop.Outlook;
-using MSHTML;
 using SelreLix.Util;
 using SelreLix.Dialogs;
 

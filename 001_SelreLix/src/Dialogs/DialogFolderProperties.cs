@@ -479,7 +479,7 @@ namespace SelreLix.Dialogs
                         // wrapper can no longer be used. The folder is then fetched again by that
                         // ID and stored back in the tree node, so the code below and the caller
                         // work on the new object.
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(folder);
+                        NGUtils.ReleaseComObject(folder);
                         GC.Collect();
                         GC.WaitForPendingFinalizers();
 

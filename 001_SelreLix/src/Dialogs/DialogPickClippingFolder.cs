@@ -229,7 +229,7 @@ namespace SelreLix.Dialogs
                 Microsoft.Office.Interop.Outlook.MAPIFolder oMAPIFolder = (Microsoft.Office.Interop.Outlook.MAPIFolder)node.Tag;
                 if (oMAPIFolder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oMAPIFolder);
+                    NGUtils.ReleaseComObject(oMAPIFolder);
                 } 
             }
         }
@@ -288,7 +288,7 @@ namespace SelreLix.Dialogs
                 {
                     // Only the Folders collection wrapper is released here. Each subfolder stays
                     // alive through its node's Tag until ReleaseFolders runs on close.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(subFolders);
+                    NGUtils.ReleaseComObject(subFolders);
                 } 
             }
         }

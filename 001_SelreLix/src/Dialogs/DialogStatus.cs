@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using SelreLix.Classes;
 
 namespace SelreLix.Dialogs
 {

@@ -941,7 +941,7 @@ namespace SelreLix.Dialogs
 						{
 							rbUseNGLogin.Checked = true;
 						}
-						else if (first.SubscriptionCredentialMode == Subscription.CredentialMode.DefaultCreds)
+						else if (first.SubscriptionCredentialMode == Subscription.CredentialMode.Default)
 						{
 							rbDefaultCreds.Checked = true;
 						}
@@ -1144,7 +1144,7 @@ namespace SelreLix.Dialogs
 					{
 						rbUseNGLogin.Checked = true;
 					}
-					else if (first.SubscriptionCredentialMode == Subscription.CredentialMode.DefaultCreds)
+					else if (first.SubscriptionCredentialMode == Subscription.CredentialMode.Default)
 					{
 						rbDefaultCreds.Checked = true;
 					}
@@ -1341,7 +1341,7 @@ namespace SelreLix.Dialogs
 					}
 					else if (rbUseNGLogin.Checked || rbDefaultCreds.Checked)
 					{
-						sub.SubscriptionCredentialMode = (rbDefaultCreds.Checked) ? Subscription.CredentialMode.DefaultCreds : Subscription.CredentialMode.NGOS;
+						sub.SubscriptionCredentialMode = (rbDefaultCreds.Checked) ? Subscription.CredentialMode.Default : Subscription.CredentialMode.NGOS;
 						sub.UserName = "";
 						sub.Password = "";
 						sub.Domain = "";

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using MapiHelp;
-using LORLEVEL_Interop9;
 
 namespace SelreLix.Dialogs
 {

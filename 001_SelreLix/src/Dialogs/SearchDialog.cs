@@ -3,15 +3,10 @@ using System.Windows.Forms;
 using System.Web.Services.Protocols;
 using System.Net.Sockets;
 
-using SelreLix.SocialNetworking;
 
 using SelreLix.FeedWebService;
-using Indicium.Dialogs;
-using SelreLix.Subscribe;
 
 using SelreLix.FindFeedsService;
-using SelreLix.Configuration;
-using SelreLix.Enclosures;
 using System.Xml.XPath;
 
 #pragma warning disable 1591

@@ -126,7 +126,7 @@ namespace SelreLix.OutlookWrappers
 					
 					FolderInfo fi = m_nginbox.folderMonitor.FindFolderInfo(f.StoreID, f.EntryID);
 					// Visit counts are kept only for folders of type GARBEBEX_INBOX.
-					if (fi != null && FolderType.GARBEBEX_INBOX == fi.Foldertype)
+					if (fi != null && FolderInfo.FolderType.NewsFolder == fi.Foldertype)
 					{
 					    m_nginbox.InboxSubs.UpdateNumVisitsByEid(fi.EntryId);
 					}
@@ -141,7 +141,7 @@ namespace SelreLix.OutlookWrappers
 					// Clearing the id stops the next switch from recording stale counts.
 					m_sCurrentFolderEID = null;
 				}
-				Marshal.ReleaseComObject(f);
+				NGUtils.ReleaseComObject(f);
 				f = null;
 			}
 			catch (System.Exception ex) 

@@ -1,13 +1,8 @@
 using System;
 
-using MFCMapi;
 using Microsoft.Office.Interop.Outlook;
 using SelreLix.Aggregator;
-using SelreLix.Aggregator.Misc;
-using SelreLix.Aggregator.ManagedOutlook;
-using SelreLix.Interop.WordEditor;
 using SelreLix.Util;
-using SelreLix.View;
 
 // Symbols for the Outlook developer object model. 
 namespace SelreLix.OutlookWrappers

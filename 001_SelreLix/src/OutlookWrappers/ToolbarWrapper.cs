@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Reflection;
 using System.IO;
 using Office = Microsoft.Office.Core;
-using GarbeBex.SelreLix;
 using SelreLix.Util;
 
 namespace SelreLix.OutlookWrappers

@@ -168,7 +168,7 @@ namespace SelreLix.WizardAddSubscriptions
                 // NGES installations use a path-style address, for example base +
                 // "ngws/svc/Feed.aspx/" + 42. Other installations pass the id as a query value,
                 // for example "KeywordRSS.aspx?fid=42".
-                if (ConfigInfo.InstallationType.Equals("NGES"))
+                if (ConfigInfo.InstallationType == InstallType.NGES)
                 {
                     feedUrl = string.Concat(feedUrl, "ngws/svc/Feed.aspx/", feedId);
                 }
@@ -199,7 +199,7 @@ namespace SelreLix.WizardAddSubscriptions
                 string feedUrl = ConfigInfo.NGOSBaseURL;
                 // Same address rules as the keyword feed, except that non-NGES installations use
                 // RelatedRSS.aspx.
-                if (ConfigInfo.InstallationType.Equals("NGES"))
+                if (ConfigInfo.InstallationType == InstallType.NGES)
                 {
                     feedUrl = string.Concat(feedUrl, "ngws/svc/Feed.aspx/", feedId);
                 }

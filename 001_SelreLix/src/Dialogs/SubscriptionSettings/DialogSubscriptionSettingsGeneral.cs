@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using SelreLix.Classes;
-using SelreLix.Subscriptions;
 
 namespace SelreLix.Dialogs.SubscriptionSettings {
 	public partial class DialogSubscriptionSettingsGeneral : GlobalizedForm {
