@@ -22,6 +22,8 @@ namespace SelreLix.ClientProductInfoService {
         
         private bool useDefaultCredentialsSetExplicitly;
         
+        public global::SelreLix.ClientInfoHeader ClientInfoHeaderValue = new global::SelreLix.ClientInfoHeader();
+        
         /// <remarks/>
         public ClientProductInfo() {
             this.Url = global::SelreLix.Properties.Settings.Default.SelreLix_ClientProductInfoService_ClientProductInfo;
@@ -68,6 +70,7 @@ namespace SelreLix.ClientProductInfoService {
         public event GetUserForLicenseKeyCompletedEventHandler GetUserForLicenseKeyCompleted;
         
         /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("ClientInfoHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://services.garbebex.example/ngws/ClientProductInfo.asmx/TestSoapHeaders", RequestNamespace="http://services.garbebex.example/ngws/ClientProductInfo.asmx", ResponseNamespace="http://services.garbebex.example/ngws/ClientProductInfo.asmx", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public string TestSoapHeaders() {
             object[] results = this.Invoke("TestSoapHeaders", new object[0]);
@@ -95,6 +98,7 @@ namespace SelreLix.ClientProductInfoService {
         }
         
         /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("ClientInfoHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://services.garbebex.example/ngws/ClientProductInfo.asmx/CheckForUpdates", RequestNamespace="http://services.garbebex.example/ngws/ClientProductInfo.asmx", ResponseNamespace="http://services.garbebex.example/ngws/ClientProductInfo.asmx", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public string CheckForUpdates(string productName, string versionName, string includeBetaReleases) {
             object[] results = this.Invoke("CheckForUpdates", new object[] {

@@ -125,6 +125,7 @@ namespace SelreLix.KeywordService {
         }
         
         /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("ClientInfoHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://services.garbebex.com/ngws/AddFeed", RequestNamespace="http://services.garbebex.com/ngws/", ResponseNamespace="http://services.garbebex.com/ngws/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public int AddFeed(string keyword) {
             object[] results = this.Invoke("AddFeed", new object[] {

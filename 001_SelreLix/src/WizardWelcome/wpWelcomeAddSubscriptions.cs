@@ -6,7 +6,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Net;
 
-using SelreLix.Calendar;
 using SelreLix.Dialogs;
 using SelreLix.Providers;
 using SelreLix.UtilMergeSubscriptions;
@@ -273,7 +272,7 @@ namespace SelreLix.WizardWelcome
 				{
 					if (WelcomeOptions.CreateAccount)
 					{
-						UserAccount newAccount = SelreLix.Calendar.WebServiceManager.CreateUserAccount(null, null, WelcomeOptions.Username, WelcomeOptions.Password, WelcomeOptions.EmailAddress, WelcomeOptions.SendEmailUpdates);
+						UserAccount newAccount = WebServiceManager.CreateUserAccount(null, null, WelcomeOptions.Username, WelcomeOptions.Password, WelcomeOptions.EmailAddress, WelcomeOptions.SendEmailUpdates);
 						WelcomeOptions.UserId = newAccount.UserID;
 						WelcomeOptions.EmailAddress = newAccount.UserEmailAddress;
 						WelcomeOptions.SendEmailUpdates = newAccount.AllowEmailNews;
