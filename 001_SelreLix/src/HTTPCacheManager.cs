@@ -179,7 +179,7 @@ namespace SelreLix
                             rs = new ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream(memStream);
                             s = MemStreamFromStream(rs);
                         }
-                        catch (ICSharpCode.SharpZipLib.ZipException)
+                        catch (ICSharpCode.SharpZipLib.SharpZipBaseException)
                         {
                             if (s != null)
                             {

@@ -5,13 +5,9 @@ using System.Xml.Serialization;
 using System.ComponentModel.Design;
 
 using SelreLix.Dialogs;
-using SelreLix.Enclosures;
 using SelreLix.Aggregator;
-using SelreLix.Configuration;
 
 using GarbeBex;
-using GarbeBex.Configuration.GarbeBexOptions;
-using GarbeBex.Sharing;
 
 #pragma warning disable 1591
 

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using Rallatro.MidLayer;
-using Rallatro.NNWAggregatorAccess.Outlook;
 
 
 namespace SelreLix.Aggregator

@@ -7,10 +7,8 @@ using System.Collections.Specialized;
 using System.Xml;
 using System.Globalization;
 
-using Pop3Lib;
 using SelreLix;
 using SelreLix.Util;
-using SelreLix.HelperClasses;
 
 namespace SelreLix.Aggregator
 {

@@ -7,7 +7,6 @@ using System.Text;
 using System.Web;
 using System.Windows.Forms;
 using System.Xml;
-using GarbeBex.OpmlExtension;
 using SelreLix.Util;
 using GarbeBex.Syndication;
 using Microsoft.Win32;
