@@ -90,9 +90,9 @@ namespace SelreLix.UtilOpml
 				if (outlineType=="" || outlineType.ToLower() == "rss") 
 				{ 
 					// Get feed data
-					string feedDescription = SelreLix.UtilXml.UtilXmlNode.GetAttributeValue(xnOutline,"@description").Trim();
-					string feedHtmlUrl = SelreLix.UtilXml.UtilXmlNode.GetAttributeValue(xnOutline,"@htmlurl|@htmlUrl").Trim();
-					string subscriberCount = SelreLix.UtilXml.UtilXmlNode.GetAttributeValue(xnOutline,"@SubscriberCount").Trim();
+					string feedDescription = SelreLix.UtilXml.UtilXmlNode.GetAttributeValueByXPath(xnOutline,"@description", null).Trim();
+					string feedHtmlUrl = SelreLix.UtilXml.UtilXmlNode.GetAttributeValueByXPath(xnOutline,"@htmlurl|@htmlUrl", null).Trim();
+					string subscriberCount = SelreLix.UtilXml.UtilXmlNode.GetAttributeValueByXPath(xnOutline,"@SubscriberCount", null).Trim();
 					string ngUsername = SelreLix.UtilXml.UtilXmlNode.GetAttributeValue(xnOutline,"username", ConfigInfo.NG_OPML_URL).Trim();
 					string ngPassword = SelreLix.UtilXml.UtilXmlNode.GetAttributeValue(xnOutline,"passwordenc", ConfigInfo.NG_OPML_URL).Trim();
 					// Only a non-empty value is decrypted, so an empty password stays empty.

@@ -87,5 +87,43 @@ namespace SelreLix.WizardAddSubscriptions
 
 			return true;
 		}
+
+		/// <summary>
+		/// Stores the keyword and fills the results with the feeds the search service finds. When
+		/// the search fails the results page still opens, where a search feed can be made.
+		/// </summary>
+		protected internal override string OnWizardNext()
+		{
+			WizardFormAddSubscriptions form = (WizardFormAddSubscriptions)Wizard;
+			if (txtKeyword.Text.Trim().Length == 0)
+			{
+				MsgBox("EnterKeyword", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				return null;
+			}
+			form.SearchTerm = txtKeyword.Text.Trim();
+			form.FeedInfos.Clear();
+
+			Cursor.Current = Cursors.WaitCursor;
+			try
+			{
+				SelreLix.FindFeedsService.FindFeeds findFeeds = new SelreLix.FindFeedsService.FindFeeds();
+				System.Uri uri = new System.Uri(findFeeds.Url);
+				findFeeds.Url = ConfigInfo.NGOSBaseURL.Substring(0, ConfigInfo.NGOSBaseURL.Length - 1) + uri.PathAndQuery;
+				SelreLix.FindFeedsService.FeedInfo[] found = findFeeds.SearchForFeeds(form.SearchTerm);
+				if (found != null)
+					form.FeedInfos.AddRange(found);
+			}
+			catch (System.Exception ex)
+			{
+				SelreLix.Util.Logger.Error("wpAddSubscriptionSearchForFeeds.OnWizardNext: ", ex);
+				MsgBox("SearchFailed", MessageBoxButtons.OK, MessageBoxIcon.Warning, form.SearchTerm);
+			}
+			finally
+			{
+				Cursor.Current = Cursors.Default;
+			}
+
+			return "wpAddSubscriptionSearchResults";
+		}
     }
 }
