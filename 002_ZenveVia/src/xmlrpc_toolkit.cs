@@ -17,7 +17,7 @@ namespace ZenveVia
 		{
 		}
 
-		public static readonly string ISO8601Format = "YYYYMMDDThh:mm:ss";
+		public static readonly string ISO8601Format = "yyyyMMdd'T'HH:mm:ss";
 
 		//creates a <param> XML element and inner <value> element with the XmlRpc value type.  Builds the param value based on the param string
 		public static XmlNode CreateParam(XmlRpcParam xmlRpcParam,XmlDocument doc)
