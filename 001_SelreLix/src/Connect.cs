@@ -1,5 +1,12 @@
 using System;
 using System.Threading;
+using System.Collections;
+using System.IO;
+using System.Text;
+using System.Runtime.InteropServices;
+using Outlook = Microsoft.Office.Interop.Outlook;
+using SelreLix.OutlookWrappers;
+using SelreLix.Util;
 using Microsoft.Office.Interop.Outlook;
 using SelreLix.Alerts;
 using ThreadTimer = System.Threading.Timer;
@@ -190,5 +197,363 @@ namespace SelreLix {
 			}
 		}
 
+	}
+}
+
+namespace SelreLix
+{
+	/// <summary>
+	/// The add-in class the host creates: wires the stores, folders, retrieval and toolbars at start and
+	/// saves them at shut-down; also the scripting interface of the news pages.
+	/// </summary>
+	[ComVisible(true)]
+	[Guid("5C1E6B0A-3E3B-4C1C-9D3E-2B7A9F0C4D11")]
+	[ProgId("SelreLix.Connect")]
+	[ClassInterface(ClassInterfaceType.None)]
+	public class Connect : Extensibility.IDTExtensibility2, IGarbeBex
+	{
+		internal static Dialogs.SearchDialog SyncForm;
+		public FolderMonitor folderMonitor;
+		public PostManager postManager;
+
+		private Outlook.Application application;
+		private NGAlerts ngAlerts;
+		private MapiHelp.Class1 mapiHelp;
+		private Aggregator.SubscriptionManager inboxSubs;
+		private Aggregator.SyncData syncData;
+		private NewsProcessor newsProcessor;
+		private GUIScheduler scheduler;
+		private System.Windows.Forms.Timer retrieveTimer;
+		private int minutesSinceRetrieve;
+		private ArrayList explorers = new ArrayList();
+		private ArrayList inspectors = new ArrayList();
+		private Outlook.Explorers olExplorers;
+		private Outlook.Inspectors olInspectors;
+
+		public NGAlerts NGAlerts
+		{
+			get { return ngAlerts; }
+		}
+
+		internal static int NGAlertsCount
+		{
+			get { return current == null ? 0 : current.ngAlerts.NumberOfUnreadAlerts; }
+		}
+		private static Connect current;
+
+		public Aggregator.SubscriptionManager InboxSubs
+		{
+			get { return inboxSubs; }
+		}
+
+		public MapiHelp.Class1 GetMapiHelp()
+		{
+			return mapiHelp;
+		}
+
+		#region IDTExtensibility2
+		public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref Array custom)
+		{
+			this.application = (Outlook.Application)application;
+			current = this;
+		}
+
+		public void OnStartupComplete(ref Array custom)
+		{
+			try
+			{
+				Startup();
+			}
+			catch (System.Exception ex)
+			{
+				Logger.Error("Connect.OnStartupComplete", ex);
+			}
+		}
+
+		private void Startup()
+		{
+			SilentInstallOptions silentOptions = null;
+			if (NGClientConfigReader.ConfigFileExists && NGClientConfigReader.ConfigIsNewer)
+				silentOptions = NGClientConfigReader.ReadConfigFile();
+
+			ngAlerts = new NGAlerts();
+			ngAlerts.LoadAlerts();
+			mapiHelp = new MapiHelp.Class1();
+			postManager = new PostManager(application, this);
+
+			inboxSubs = Aggregator.SubscriptionManager.CreateFromInitFile();
+			inboxSubs.SetConnect(this);
+			syncData = new Aggregator.SyncData(inboxSubs);
+			inboxSubs.SetSyncData(syncData);
+
+			folderMonitor = new FolderMonitor(application, inboxSubs, syncData);
+			folderMonitor.FolderMoved += new FolderEventHandler(inboxSubs.OnFolderMoved);
+			folderMonitor.FolderCreated += new FolderAddEventHandler(inboxSubs.OnFolderCreated);
+			folderMonitor.FolderDeleted += new FolderEventHandler(inboxSubs.OnFolderDeleted);
+			folderMonitor.FolderRenamed += new FolderEventHandler(inboxSubs.OnFolderRenamed);
+			folderMonitor.FolderInfoChanged += new FolderInfoChangedEventHandler(inboxSubs.OnFolderInfoChanged);
+
+			if (!postManager.Init(folderMonitor, syncData, inboxSubs))
+			{
+				if (ConfigInfo.ShowWelcomeWizard)
+				{
+					using (WizardWelcome.WizardFormWelcome welcome = new WizardWelcome.WizardFormWelcome(inboxSubs))
+						welcome.ShowDialog();
+				}
+				CreateStore(silentOptions);
+				postManager.Init(folderMonitor, syncData, inboxSubs);
+			}
+
+			newsProcessor = new NewsProcessor(postManager, inboxSubs);
+
+			SyncForm = new Dialogs.SearchDialog();
+			SyncForm.InitGUIElements(this);
+
+			olExplorers = application.Explorers;
+			olExplorers.NewExplorer += new Outlook.ExplorersEvents_NewExplorerEventHandler(OnNewExplorer);
+			olInspectors = application.Inspectors;
+			olInspectors.NewInspector += new Outlook.InspectorsEvents_NewInspectorEventHandler(OnNewInspector);
+			Outlook.Explorer active = application.ActiveExplorer();
+			if (active != null)
+				OnNewExplorer(active);
+
+			scheduler = new GUIScheduler(this);
+			scheduler.Init();
+
+			retrieveTimer = new System.Windows.Forms.Timer();
+			retrieveTimer.Tick += new EventHandler(OnRetrieveTimer);
+			if (ConfigInfo.RetrieveAtStartup)
+			{
+				retrieveTimer.Interval = Math.Max(1, ConfigInfo.RetrieveStartupWait * 60000);
+				minutesSinceRetrieve = -1;
+			}
+			else
+				retrieveTimer.Interval = 60000;
+			retrieveTimer.Start();
+		}
+
+		/// <summary>
+		/// First run: the .pst store with the news and clippings folders (names from the admin file when it has them).
+		/// </summary>
+		private void CreateStore(SilentInstallOptions options)
+		{
+			string pst = ConfigInfo.DEFAULT_PST_LOCATION;
+			string newsName = ConfigInfo.DEFAULT_NEWSFOLDERNAME, clipName = ConfigInfo.DEFAULT_CLIPFOLDERNAME;
+			if (options != null)
+			{
+				if (!String.IsNullOrEmpty(options.PstPath)) pst = Path.Combine(options.PstPath, options.PstName);
+				if (!String.IsNullOrEmpty(options.BaseNewsFolderName)) newsName = options.BaseNewsFolderName;
+				if (!String.IsNullOrEmpty(options.BaseClipFolderName)) clipName = options.BaseClipFolderName;
+			}
+			Outlook.NameSpace ns = application.GetNamespace("MAPI");
+			ns.AddStore(pst);
+			Outlook.MAPIFolder root = ns.Folders[ns.Folders.Count];
+			postManager.NewsFolder = FindOrAddFolder(root, newsName);
+			postManager.ClipFolder = FindOrAddFolder(root, clipName);
+			ConfigInfo.ShowWelcomeWizard = false;
+		}
+
+		private static Outlook.MAPIFolder FindOrAddFolder(Outlook.MAPIFolder parent, string name)
+		{
+			foreach (Outlook.MAPIFolder f in parent.Folders)
+				if (f.Name == name)
+					return f;
+			return parent.Folders.Add(name, Outlook.OlDefaultFolders.olFolderInbox);
+		}
+
+		private void OnRetrieveTimer(object sender, EventArgs e)
+		{
+			retrieveTimer.Interval = 60000;
+			minutesSinceRetrieve++;
+			if (!ConfigInfo.RetrieveWhenOffline && !postManager.IsOnline())
+				return;
+			if (minutesSinceRetrieve == 0)
+				newsProcessor.StartRetrieve(RetrieveMode.All);
+			else if (ConfigInfo.Interval > 0 && minutesSinceRetrieve >= ConfigInfo.Interval)
+			{
+				minutesSinceRetrieve = 0;
+				newsProcessor.StartRetrieve(RetrieveMode.Global);
+			}
+			else
+				newsProcessor.StartRetrieve(RetrieveMode.Interval);
+		}
+
+		private void OnNewExplorer(Outlook.Explorer explorer)
+		{
+			ExplorerWrapper wrapper = new ExplorerWrapper(this, explorer);
+			wrapper.Closed += new EventHandler(OnExplorerClosed);
+			explorers.Add(wrapper);
+		}
+
+		private void OnExplorerClosed(object sender, EventArgs e)
+		{
+			explorers.Remove(sender);
+		}
+
+		private void OnNewInspector(Outlook.Inspector inspector)
+		{
+			InspectorWrapper wrapper = new InspectorWrapper(this, inspector);
+			wrapper.Closed += new EventHandler(OnInspectorClosed);
+			inspectors.Add(wrapper);
+		}
+
+		private void OnInspectorClosed(object sender, EventArgs e)
+		{
+			inspectors.Remove(sender);
+			((InspectorWrapper)sender).Dispose();
+		}
+
+		/// <summary>
+		/// Passes a change of the sync state on to every toolbar.
+		/// </summary>
+		internal void OnSyncChanged()
+		{
+			foreach (ExplorerWrapper wrapper in explorers)
+				wrapper.OnSyncChanged();
+		}
+
+		public void OnBeginShutdown(ref Array custom)
+		{
+			NewsProcessor.CancelRetrieveForShutdown();
+			if (retrieveTimer != null)
+				retrieveTimer.Stop();
+		}
+
+		public void OnDisconnection(Extensibility.ext_DisconnectMode removeMode, ref Array custom)
+		{
+			try
+			{
+				if (inboxSubs == null)
+					return;
+				if (ConfigInfo.UpdateNOGSOnShutdown && ConfigInfo.NGOSSyncSubscriptions)
+				{
+					try { inboxSubs.ReadSynchronize(); }
+					catch (System.Exception ex) { Logger.Error("Connect: sync on close", ex); }
+				}
+				ngAlerts.SaveAlerts();
+				inboxSubs.SaveSubscriptions();
+				syncData.Save();
+				if (scheduler != null)
+					scheduler.Dispose();
+				foreach (ExplorerWrapper wrapper in explorers)
+					wrapper.Dispose();
+				explorers.Clear();
+				foreach (InspectorWrapper wrapper in inspectors)
+					wrapper.Dispose();
+				inspectors.Clear();
+				folderMonitor.Release();
+				postManager.Dispose();
+				if (SyncForm != null)
+					SyncForm.Dispose();
+			}
+			catch (System.Exception ex)
+			{
+				Logger.Error("Connect.OnDisconnection", ex);
+			}
+		}
+
+		public void OnAddInsUpdate(ref Array custom)
+		{
+		}
+		#endregion
+
+		#region Commands
+		public void UpdateAllFeeds()
+		{
+			newsProcessor.StartRetrieve(RetrieveMode.All);
+		}
+
+		public void ShowAddSubscriptions(params FindFeedsService.FeedInfo[] feeds)
+		{
+			using (WizardAddSubscriptions.WizardFormAddSubscriptions wizard = new WizardAddSubscriptions.WizardFormAddSubscriptions(folderMonitor, inboxSubs, feeds))
+				if (wizard.ShowDialog() == System.Windows.Forms.DialogResult.OK && wizard.StartDownload)
+					newsProcessor.StartSpecificRetrieve((Aggregator.Subscription[])wizard.NewSubscriptions.ToArray(typeof(Aggregator.Subscription)));
+		}
+
+		public void Synchronize()
+		{
+			newsProcessor.StartRetrieve(RetrieveMode.Global);
+		}
+		#endregion
+
+		#region IGarbeBex
+		public string AddSubscription(string url)
+		{
+			ShowAddSubscriptions(RssUtils.GetFeedInfo(url));
+			return url;
+		}
+
+		public string AddSubscription2(string feedUrl, bool defaultCredentials, bool NGOSCredentials,
+			string user, string password, string domain, ref int statusCode)
+		{
+			FindFeedsService.FeedInfo info = RssUtils.GetFeedInfo(feedUrl);
+			ShowAddSubscriptions(info);
+			return feedUrl;
+		}
+
+		public string RenderSummary(string entryId, string storeId, ref string summary, ref string stylesheetName)
+		{
+			return RenderSummaryForFolder(entryId, storeId, "");
+		}
+
+		public string RenderSummaryForFolder(string entryId, string storeId, string prefix)
+		{
+			ArrayList folders = new ArrayList();
+			folders.Add(entryId);
+			StringBuilder sb = new StringBuilder(prefix);
+			foreach (Aggregator.PostSyncRecord row in inboxSubs.GetUnreadForRender(DateTime.MinValue, folders))
+				sb.Append(row.ToString());
+			return sb.ToString();
+		}
+
+		public void ShowOptions()
+		{
+			using (Dialogs.Options.DialogUpdateFeedsOptions options = new Dialogs.Options.DialogUpdateFeedsOptions())
+				options.ShowDialog();
+		}
+
+		public void PostEntryToWeblog(string entryId, string storeId)
+		{
+			using (PostToWeblog post = new PostToWeblog(postManager, this))
+				if (post.Init())
+					post.PostThisItem(application.GetNamespace("MAPI").GetItemFromID(entryId, storeId));
+		}
+
+		public string RenderRelatedLinks(string entryId, string storeId)
+		{
+			return "";
+		}
+
+		public void ShowFeedWizard()
+		{
+			ShowAddSubscriptions();
+		}
+
+		public void MarkPostRead(string storeId, string entryId)
+		{
+			postManager.MarkPostRead(storeId, entryId, true);
+		}
+
+		public void DeletePost(string storeId, string entryId)
+		{
+			postManager.DeletePost(storeId, entryId);
+		}
+
+		public void SyncReadStates()
+		{
+			inboxSubs.ReadSynchronize();
+		}
+
+		public void GetNews()
+		{
+			UpdateAllFeeds();
+		}
+
+		public void ClipPost(string entryId, string storeId)
+		{
+			using (Dialogs.DialogPickClippingFolder dialog = new Dialogs.DialogPickClippingFolder(postManager.ClipFolder))
+				dialog.ShowDialog();
+		}
+		#endregion
 	}
 }

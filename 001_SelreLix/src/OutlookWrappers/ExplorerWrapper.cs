@@ -19,6 +19,18 @@ namespace SelreLix.OutlookWrappers
 		private string m_sCurrentFolderEID;
 		private int m_iItemCount;
 
+		public ExplorerWrapper(Connect nginbox, Explorer olExplorer)
+		{
+			m_nginbox = nginbox;
+			m_olExplorer = olExplorer;
+			m_twToolBar = new ToolbarWrapper(nginbox, olExplorer);
+			ExplorerEvents_10_Event events = (ExplorerEvents_10_Event)olExplorer;
+			events.Close += new ExplorerEvents_10_CloseEventHandler(OnClose);
+			events.Activate += new ExplorerEvents_10_ActivateEventHandler(OnActivate);
+			events.FolderSwitch += new ExplorerEvents_10_FolderSwitchEventHandler(OnFolderSwitch);
+			OnFolderSwitch();
+		}
+
 		public void Dispose()
 		{
 			if( m_twToolBar!=null )
@@ -125,8 +137,8 @@ namespace SelreLix.OutlookWrappers
 					m_iItemCount = f.Items.Count;
 					
 					FolderInfo fi = m_nginbox.folderMonitor.FindFolderInfo(f.StoreID, f.EntryID);
-					// Visit counts are kept only for folders of type GARBEBEX_INBOX.
-					if (fi != null && FolderType.GARBEBEX_INBOX == fi.Foldertype)
+					// Visit counts are kept only for news folders.
+					if (fi != null && FolderInfo.FolderType.NewsFolder == fi.Foldertype)
 					{
 					    m_nginbox.InboxSubs.UpdateNumVisitsByEid(fi.EntryId);
 					}
@@ -141,7 +153,7 @@ namespace SelreLix.OutlookWrappers
 					// Clearing the id stops the next switch from recording stale counts.
 					m_sCurrentFolderEID = null;
 				}
-				Marshal.ReleaseComObject(f);
+				NGUtils.ReleaseComObject(f);
 				f = null;
 			}
 			catch (System.Exception ex) 

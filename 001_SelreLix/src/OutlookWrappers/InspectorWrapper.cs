@@ -1,19 +1,34 @@
 using System;
 
-using MFCMapi;
 using Microsoft.Office.Interop.Outlook;
 using SelreLix.Aggregator;
-using SelreLix.Aggregator.Misc;
-using SelreLix.Aggregator.ManagedOutlook;
-using SelreLix.Interop.WordEditor;
 using SelreLix.Util;
-using SelreLix.View;
 
 // Symbols for the Outlook developer object model. 
 namespace SelreLix.OutlookWrappers
 {
 	class InspectorWrapper : System.IDisposable
 	{
+		/// <summary>
+		/// A compose window opened on a post (forward or reply) is tracked under the post's id,
+		/// taken from the explorer's selection it was opened from.
+		/// </summary>
+		public InspectorWrapper(Connect nginbox, Inspector olInspector)
+		{
+			m_nginbox = nginbox;
+			m_olInspector = olInspector;
+			((InspectorEvents_10_Event)olInspector).Close += new InspectorEvents_10_CloseEventHandler(OnClose);
+			m_mailItem = olInspector.CurrentItem as MailItem;
+			Explorer explorer = olInspector.Application.ActiveExplorer();
+			if (m_mailItem == null || explorer == null || explorer.Selection.Count == 0)
+				return;
+			PostItem post = explorer.Selection[1] as PostItem;
+			if (post != null)
+				ngPostId = m_nginbox.postManager.SyncData.postSyncData.GetPostId(post.EntryID);
+			if (!string.IsNullOrEmpty(ngPostId))
+				((ItemEvents_10_Event)m_mailItem).Write += new ItemEvents_10_WriteEventHandler(mi_Write);
+		}
+
 		/// <summary>
 		/// Records the recipient count of the compose window as an EMAILED action for this post.
 		/// </summary>

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Reflection;
 using System.IO;
 using Office = Microsoft.Office.Core;
-using GarbeBex.SelreLix;
 using SelreLix.Util;
 
 namespace SelreLix.OutlookWrappers
@@ -196,6 +195,179 @@ namespace SelreLix.OutlookWrappers
 				miProvideFeedback = null;
 			}
 		}
+
+		/// <summary>
+		/// Adds the toolbar with its search box and the main menu to the explorer; runs on every
+		/// activation and folder switch, and builds them only once.
+		/// </summary>
+		public void InitializeToolbar()
+		{
+			if (m_cbInboxToolbar != null)
+				return;
+			Office.CommandBars bars = m_olExplorer.CommandBars;
+			m_cbInboxToolbar = bars.Add(_S("ToolbarName"), Office.MsoBarPosition.msoBarTop, false, true);
+
+			m_cbpInboxPopupMenu = (Office.CommandBarPopup)AddControl(Office.MsoControlType.msoControlPopup);
+			m_cbpInboxPopupMenu.Caption = _S("ToolbarName");
+			miUpdateAllFeeds = AddMenuItem(OnUpdateAllFeeds, "UpdateAllFeeds", false, "UpdateAllFeeds.bmp");
+			miAddSubscriptions = AddMenuItem(OnAddSubscriptions, "AddSubscriptions", true, "AddSubscriptions.bmp");
+			miManageSubscriptions = AddMenuItem(OnManageSubscriptions, "ManageSubscriptions", false, "ManageSubscriptions.bmp");
+			miReadingHabits = AddMenuItem(OnReadingHabits, "ReadingHabits", false, "ReadingHabits.bmp");
+			miCleanupWizard = AddMenuItem(OnCleanupWizard, "CleanupWizard", false, "CleanupWizard.bmp");
+			miPostToBlog = (Office.CommandBarPopup)m_cbpInboxPopupMenu.Controls.Add(Office.MsoControlType.msoControlPopup, Type.Missing, Type.Missing, Type.Missing, true);
+			miPostToBlog.Caption = _S("PostToBlog");
+			miStartNewPost = (Office.CommandBarButton)miPostToBlog.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+			SetCommandBarButtonProperties(miStartNewPost, new Office._CommandBarButtonEvents_ClickEventHandler(OnStartNewPost), _S("StartNewPost"), _S("StartNewPost"), Office.MsoButtonStyle.msoButtonIconAndCaption, false, "SelreLix.Toolbar.StartNewPost.bmp", "StartNewPost");
+			miStartNewQuotePost = (Office.CommandBarButton)miPostToBlog.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+			SetCommandBarButtonProperties(miStartNewQuotePost, new Office._CommandBarButtonEvents_ClickEventHandler(OnStartNewQuotePost), _S("StartNewQuotePost"), _S("StartNewQuotePost"), Office.MsoButtonStyle.msoButtonIconAndCaption, false, "SelreLix.Toolbar.StartNewQuotePost.bmp", "StartNewQuotePost");
+			miOtherOptions = AddMenuItem(OnOtherOptions, "OtherOptions", true, "OtherOptions.bmp");
+			miAlerts = AddMenuItem(OnAlerts, "Alerts", false, "Alerts.bmp");
+			miSynchronizeWithGarbeBex = AddMenuItem(OnSynchronize, "SynchronizeWithGarbeBex", true, "Synchronize.bmp");
+			miCheckForUpdates = AddMenuItem(OnCheckForUpdates, "CheckForUpdates", false, "CheckForUpdates.bmp");
+			miHelp = AddMenuItem(OnHelp, "Help", true, "Help.bmp");
+			miGarbeBexForums = AddMenuItem(OnForums, "GarbeBexForums", false, "Forums.bmp");
+			miProvideFeedback = AddMenuItem(OnProvideFeedback, "ProvideFeedback", false, "ProvideFeedback.bmp");
+			miAbout = AddMenuItem(OnAbout, "About", true, "About.bmp");
+
+			btnUpdateAllFeeds = (Office.CommandBarButton)AddControl(Office.MsoControlType.msoControlButton);
+			SetCommandBarButtonProperties(btnUpdateAllFeeds, new Office._CommandBarButtonEvents_ClickEventHandler(OnUpdateAllFeeds), _S("UpdateAllFeeds"), _S("UpdateAllFeeds"), Office.MsoButtonStyle.msoButtonIconAndCaption, false, "SelreLix.Toolbar.UpdateAllFeeds.bmp", "btnUpdateAllFeeds");
+
+			if (ConfigInfo.ShowSearchBar)
+			{
+				Office.CommandBarComboBox search = (Office.CommandBarComboBox)AddControl(Office.MsoControlType.msoControlEdit);
+				search.Caption = _S("SearchForFeeds");
+				search.TooltipText = _S("SearchForFeeds");
+				Connect.SyncForm.AddOutlookComboBox(search, m_nginbox);
+			}
+			m_cbInboxToolbar.Visible = true;
+			OnSyncChanged();
+		}
+
+		private object AddControl(Office.MsoControlType type)
+		{
+			return m_cbInboxToolbar.Controls.Add(type, Type.Missing, Type.Missing, Type.Missing, true);
+		}
+
+		private Office.CommandBarButton AddMenuItem(Office._CommandBarButtonEvents_ClickEventHandler onClick, string name, bool beginGroup, string icon)
+		{
+			Office.CommandBarButton item = (Office.CommandBarButton)m_cbpInboxPopupMenu.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+			SetCommandBarButtonProperties(item, onClick, _S(name), _S(name), Office.MsoButtonStyle.msoButtonIconAndCaption, beginGroup, "SelreLix.Toolbar." + icon, name);
+			return item;
+		}
+
+		#region Click handlers
+		private void OnUpdateAllFeeds(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			m_nginbox.UpdateAllFeeds();
+		}
+
+		private void OnAddSubscriptions(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			m_nginbox.ShowAddSubscriptions();
+		}
+
+		private void OnManageSubscriptions(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			using (Dialogs.DialogSubscriptionSettings dialog = new Dialogs.DialogSubscriptionSettings(new System.Collections.ArrayList(m_nginbox.InboxSubs.GetCompleteSubscriptionList())))
+				dialog.ShowDialog();
+		}
+
+		/// <summary>
+		/// Lists the subscriptions by the visits counted for their folders.
+		/// </summary>
+		private void OnReadingHabits(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			Aggregator.Subscription[] subs = m_nginbox.InboxSubs.GetCompleteSubscriptionList();
+			Array.Sort(subs, delegate(Aggregator.Subscription a, Aggregator.Subscription b) { return b.NumVisits.CompareTo(a.NumVisits); });
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			foreach (Aggregator.Subscription s in subs)
+				sb.AppendLine(_S("ReadingHabitsLine", s.Title, s.NumVisits));
+			MessageBox.Show(sb.ToString(), _S("ReadingHabits"));
+		}
+
+		private void OnCleanupWizard(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			using (WizardCleanUp.WizardFormCleanUp wizard = new WizardCleanUp.WizardFormCleanUp(m_nginbox))
+				wizard.ShowDialog();
+		}
+
+		private void OnStartNewPost(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			PostToWeblog post = new PostToWeblog(m_nginbox.postManager, m_nginbox);
+			if (post.Init())
+				post.PostThisItem(null);
+		}
+
+		private void OnStartNewQuotePost(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			Microsoft.Office.Interop.Outlook.Selection selection = m_olExplorer.Selection;
+			if (selection.Count == 0)
+				return;
+			PostToWeblog post = new PostToWeblog(m_nginbox.postManager, m_nginbox);
+			if (post.Init())
+				post.PostThisItem(selection[1]);
+		}
+
+		private void OnOtherOptions(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			m_nginbox.ShowOptions();
+		}
+
+		private void OnAlerts(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			m_nginbox.postManager.ShowAlerts();
+		}
+
+		private void OnSynchronize(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			m_nginbox.Synchronize();
+		}
+
+		private void OnCheckForUpdates(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			string version, message;
+			if (WebServiceManager.CheckForUpdates(out version, out message))
+			{
+				m_nginbox.NGAlerts.CreateNewAlert(Alerts.NGAlertType.UpdateAvailable, Alerts.NGAlertIcon.infoIcon, _S("UpdatesAvailableDescription", version), _S("UpdatesAvailableMessage"),
+					DateTime.Now, message, null, null, null, false);
+				Connect.SyncForm.ShowAlertsIcon(true);
+			}
+			else
+				MessageBox.Show(_S("NoUpdates"), _S("CheckForUpdates"));
+		}
+
+		private void OnHelp(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			OpenLink(ConfigInfo.HelpPath);
+		}
+
+		private void OnForums(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			OpenLink(ConfigInfo.NGINBOX_FORUMS_URL);
+		}
+
+		private void OnProvideFeedback(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			OpenLink(ConfigInfo.GarbeBexFeedbackUrl);
+		}
+
+		private void OnAbout(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			MessageBox.Show(_S("AboutText", BuildInfo.VersionString), _S("About"));
+		}
+
+		private void OpenLink(string link)
+		{
+			try
+			{
+				System.Diagnostics.Process.Start(link);
+			}
+			catch (Exception e)
+			{
+				Logger.Error("ToolbarWrapper: cannot open " + link, e);
+			}
+		}
+		#endregion
 
 		//Helper methods
 		
