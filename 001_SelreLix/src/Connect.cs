@@ -286,7 +286,7 @@ namespace SelreLix
 			syncData = new Aggregator.SyncData(inboxSubs);
 			inboxSubs.SetSyncData(syncData);
 
-			folderMonitor = new FolderMonitor(application, inboxSubs, syncData);
+			folderMonitor = new FolderMonitor(inboxSubs, syncData);
 			folderMonitor.FolderMoved += new FolderEventHandler(inboxSubs.OnFolderMoved);
 			folderMonitor.FolderCreated += new FolderAddEventHandler(inboxSubs.OnFolderCreated);
 			folderMonitor.FolderDeleted += new FolderEventHandler(inboxSubs.OnFolderDeleted);
@@ -431,8 +431,7 @@ namespace SelreLix
 					catch (System.Exception ex) { Logger.Error("Connect: sync on close", ex); }
 				}
 				ngAlerts.SaveAlerts();
-				inboxSubs.SaveSubscriptions();
-				syncData.Save();
+				inboxSubs.WriteToOPML();
 				if (scheduler != null)
 					scheduler.Dispose();
 				foreach (ExplorerWrapper wrapper in explorers)

@@ -118,6 +118,11 @@ namespace SelreLix
 			return true;
 		}
 
+		public static FindFeedsService.FeedInfo[] SearchForFeeds(string searchTerms)
+		{
+			return Prepare(new FindFeedsService.FindFeeds()).SearchForFeeds(searchTerms);
+		}
+
 		public static UserAccount CreateUserAccount(string firstName, string lastName, string userName, string password, string emailAddress, bool allowEmailNews)
 		{
 			return Prepare(new AccountManagment(), null, null).CreateUserAccount(firstName, lastName, userName, password, emailAddress, allowEmailNews);

@@ -14,6 +14,14 @@ namespace SelreLix.FindFeedsService {
         public FindFeeds() {
             this.Url = global::SelreLix.Properties.Settings.Default.SelreLix_FindFeedsService_FindFeeds;
         }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://services.garbebex.com/ngws/SearchForFeeds", RequestNamespace="http://services.garbebex.com/ngws/", ResponseNamespace="http://services.garbebex.com/ngws/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public FeedInfo[] SearchForFeeds(string searchTerms) {
+            object[] results = this.Invoke("SearchForFeeds", new object[] {
+                        searchTerms});
+            return ((FeedInfo[])(results[0]));
+        }
     }
     
     /// <remarks/>

@@ -281,7 +281,7 @@ namespace SelreLix.OutlookWrappers
 			Array.Sort(subs, delegate(Aggregator.Subscription a, Aggregator.Subscription b) { return b.NumVisits.CompareTo(a.NumVisits); });
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			foreach (Aggregator.Subscription s in subs)
-				sb.AppendLine(_S("ReadingHabitsLine", s.Title, s.NumVisits));
+				sb.AppendLine(_S("ReadingHabitsLine", s.title, s.NumVisits));
 			MessageBox.Show(sb.ToString(), _S("ReadingHabits"));
 		}
 

@@ -106,10 +106,7 @@ namespace SelreLix.WizardAddSubscriptions
 			Cursor.Current = Cursors.WaitCursor;
 			try
 			{
-				SelreLix.FindFeedsService.FindFeeds findFeeds = new SelreLix.FindFeedsService.FindFeeds();
-				System.Uri uri = new System.Uri(findFeeds.Url);
-				findFeeds.Url = ConfigInfo.NGOSBaseURL.Substring(0, ConfigInfo.NGOSBaseURL.Length - 1) + uri.PathAndQuery;
-				SelreLix.FindFeedsService.FeedInfo[] found = findFeeds.SearchForFeeds(form.SearchTerm);
+				SelreLix.FindFeedsService.FeedInfo[] found = WebServiceManager.SearchForFeeds(form.SearchTerm);
 				if (found != null)
 					form.FeedInfos.AddRange(found);
 			}

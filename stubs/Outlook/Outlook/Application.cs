@@ -98,6 +98,20 @@ namespace Microsoft.Office.Interop.Outlook
 			roots.Add(s.Root);
 		}
 
+		/// <summary>Closes the store whose root folder this is and takes it out of the profile.</summary>
+		public void RemoveStore(MAPIFolder Folder)
+		{
+			lock (Outlook.Store.Sync)
+			{
+				Store s = Stores.Find(delegate(Store x) { return x.Root == Folder; });
+				if (s == null || s == Default) return;
+				s.Save();
+				Stores.Remove(s);
+				roots.Remove(s.Root);
+				File.WriteAllLines(ProfileFile, Stores.GetRange(1, Stores.Count - 1).ConvertAll(delegate(Store x) { return x.Path; }).ToArray());
+			}
+		}
+
 		internal void SaveAll()
 		{
 			lock (Store.Sync)
@@ -275,6 +289,7 @@ namespace Microsoft.Office.Interop.Outlook
 		public event InspectorEvents_10_CloseEventHandler Close;
 		internal Inspector(object item) { this.item = item; }
 		public object CurrentItem { get { return item; } }
+		public Application Application { get { return new Application(); } }
 		internal void OnActivate() { if (Activate != null) Activate(); }
 		internal void OnClose() { if (Close != null) Close(); Application.AllInspectors.List.Remove(this); }
 	}

@@ -80,13 +80,15 @@ namespace Microsoft.Office.Interop.Outlook
 		[DataMember] internal string subject, body, htmlBody, categories, SenderName, SenderAddress, ConversationTopic;
 		[DataMember] internal OlBodyFormat format = OlBodyFormat.olFormatPlain;
 		[DataMember] internal bool unread = true;
-		[DataMember] internal DateTime Received = DateTime.Now, Sent = DateTime.Now;
+		[DataMember] internal DateTime Received = DateTime.Now, Sent = DateTime.Now, Created = DateTime.Now;
 		[DataMember] internal int FlagStatus, FlagIcon;
 		[DataMember] internal List<UserProperty> Props = new List<UserProperty>();
 		[DataMember] internal List<Attachment> Files = new List<Attachment>();
 		internal MAPIFolder Folder;
 
 		public string EntryID { get { return Id; } }
+		public DateTime CreationTime { get { return Created; } }
+		public bool IsMarkedAsTask { get { return FlagStatus != 0; } }
 		public string Subject { get { return subject; } set { subject = value; } }
 		public string Body
 		{
