@@ -155,7 +155,10 @@ namespace SelreLix.Dialogs
                 notifyIcon.Visible = true;
             }
             else if (numNewPosts > 0 && ConfigInfo.ShowNewMessageNotification)
-                notifyIcon.ShowBalloonAndHide(NGNotifyIcon.BalloonIcon.Info, _S("NewPosts", numNewPosts), Title, 5000);
+            {
+                notifyIcon.Text = _S("NewPosts", numNewPosts);
+                notifyIcon.ShowBalloon(NGNotifyIcon.BalloonIcon.Info, notifyIcon.Text, Title, 5000);
+            }
             else if (numAlerts == 0)
                 notifyIcon.Visible = false;
         }

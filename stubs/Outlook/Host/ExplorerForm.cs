@@ -40,6 +40,7 @@ namespace Microsoft.Office.Interop.Outlook.Host
 			main.Panel2.Controls.Add(right);
 			Controls.Add(main);
 			Controls.Add(strips);
+			Controls.Add(new StatusStrip { Items = { Tray.Label } });
 			tree.AfterSelect += delegate { if (!filling) explorer.CurrentFolder = (MAPIFolder)tree.SelectedNode.Tag; };
 			list.SelectedIndexChanged += delegate { if (!filling) OnSelect(); };
 			Load += delegate { main.SplitterDistance = 220; right.SplitterDistance = 250; };

@@ -16,6 +16,7 @@ namespace Microsoft.Office.Interop.Outlook.Host
 		static int Main(string[] args)
 		{
 			WinForms.Application.EnableVisualStyles();
+			Tray.Init();
 			Application app = new Application();
 			Explorer explorer = Application.AllExplorers.Open(app.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox));
 			ExplorerForm form = new ExplorerForm(explorer);
