@@ -897,7 +897,7 @@ namespace SelreLix
 
 		public static string PostingPlugInPath
 		{
-			get { return ReadCurrentUserString("PostingPlugInPath", ""); }
+			get { return ReadCurrentUserString("PostingPlugInPath", "QuabeRex.dll"); }
 			set { WriteCurrentUser("PostingPlugInPath", value); }
 		}
 

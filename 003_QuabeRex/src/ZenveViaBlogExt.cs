@@ -264,11 +264,7 @@ namespace QuabeRex
 								case BlogTypeEnum.LiveJournal:
 									//LiveJournal depends on appending "<title>" + title + "</title>" in front of the body because title is not allowed.
 									postLocation = blogInfo.PostingUrl;
-									// The body variable is shared across the loop, so a later blog
-									// in the same run receives the body with this title prefix
-									// already added.
-									body = "<title>" + title + "</title>" + body;
-									BloggerAPI.NewPost(blogInfo.PostingUrl, blogInfo.BlogID, blogInfo.Username, blogInfo.Password, body, publish, requestSBW, responseSBW);
+									BloggerAPI.NewPost(blogInfo.PostingUrl, blogInfo.BlogID, blogInfo.Username, blogInfo.Password, "<title>" + title + "</title>" + body, publish, requestSBW, responseSBW);
 									break;
 								// Unknown blogs post nothing but still reach the logging in
 								// finally, with an empty location.

@@ -204,7 +204,7 @@ namespace QuabeRex.NewBlogWizard
 				{
 					// The logger is created before the blog type is checked, so it exists even if
 					// the switch then throws.
-					WSLogger = new ZenveVia.WebServiceLogger(txtLogFile.Text, rbAlwaysAppend.Checked);
+					WSLogger = new QuabeRex.WebServiceLogger(txtLogFile.Text, rbAlwaysAppend.Checked);
 				}
 
 				// Hosted services go to authentication, while API-based types first need a service
