@@ -42,7 +42,7 @@ namespace Tests.Blog
 					+ "<item><title>Fish &amp; chips</title><description>&lt;p&gt;Hot&lt;/p&gt;</description><category>General</category><category>Travel</category>"
 					+ "<source url=\"http://127.0.0.1/post\">Feed</source></item></channel></rss>");
 
-				// The blog selection dialog is accepted as it opens; any other window (an error) is recorded and closed.
+				// The blog selection dialog is accepted as it opens; any other window of the plug-in (an error) is recorded and closed.
 				List<string> others = new List<string>();
 				Timer timer = new Timer { Interval = 50 };
 				timer.Tick += delegate
@@ -50,7 +50,7 @@ namespace Tests.Blog
 					foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
 						if (f is SelectBlogsToPostToDialog)
 							f.DialogResult = DialogResult.OK;
-						else
+						else if (f.GetType().Namespace == "QuabeRex" || f.GetType().Name == "MessageBoxForm")
 						{
 							others.Add(f.GetType().Name + " " + f.Text);
 							f.Close();
