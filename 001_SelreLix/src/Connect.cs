@@ -513,9 +513,10 @@ namespace SelreLix
 
 		public void PostEntryToWeblog(string entryId, string storeId)
 		{
-			using (PostToWeblog post = new PostToWeblog(postManager, this))
-				if (post.Init())
-					post.PostThisItem(application.GetNamespace("MAPI").GetItemFromID(entryId, storeId));
+			// Not disposed here: a post opened for editing lives on until its window closes.
+			PostToWeblog post = new PostToWeblog(postManager, this);
+			if (post.Init())
+				post.PostThisItem(application.GetNamespace("MAPI").GetItemFromID(entryId, storeId));
 		}
 
 		public string RenderRelatedLinks(string entryId, string storeId)

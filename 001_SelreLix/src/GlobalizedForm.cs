@@ -144,12 +144,12 @@ namespace SelreLix
 
 		public DialogResult MsgBox(string stringName, MessageBoxIcon icon)
 		{
-			return helper.MsgBox(this, stringName, this.Text, icon);
+			return helper.MsgBox(this, icon, stringName, this.Text);
 		}
 
 		public DialogResult MsgBox(string stringName, MessageBoxIcon icon, params object[] args)
 		{
-			return helper.MsgBox(this, stringName, this.Text, icon, args);
+			return helper.MsgBox(this, icon, stringName, this.Text, args);
 		}
 		
 		public DialogResult MsgBox(string stringName, MessageBoxButtons buttons, MessageBoxIcon icon)

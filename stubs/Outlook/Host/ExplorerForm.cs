@@ -199,7 +199,7 @@ namespace Microsoft.Office.Interop.Outlook.Host
 				foreach (UserProperty up in original.Props)
 					m.UserProperties.Add(up.Name, up.type, false, null).Value = up.Value;
 			}
-			new InspectorForm(Application.AllInspectors.Open(m), m).Show();
+			InspectorForm.Open(m);
 		}
 
 		class Picture : AxHost
@@ -213,30 +213,42 @@ namespace Microsoft.Office.Interop.Outlook.Host
 		}
 	}
 
+	/// <summary>A mail's window has To and Send; a post's has Post, which writes it to its folder.</summary>
 	class InspectorForm : Form
 	{
-		internal InspectorForm(Inspector inspector, MailItem mail)
+		internal static void Open(StoredItem item) { new InspectorForm(Application.AllInspectors.Open(item), item).Show(); }
+
+		InspectorForm(Inspector inspector, StoredItem item)
 		{
-			Text = "Untitled - Message";
+			MailItem mail = item as MailItem;
+			Text = mail != null ? "Untitled - Message" : "Untitled - Post";
 			Size = new Size(600, 450);
 			TextBox to = new TextBox { Dock = DockStyle.Top };
-			TextBox subject = new TextBox { Dock = DockStyle.Top, Text = mail.Subject };
-			TextBox body = new TextBox { Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, Text = mail.Body };
+			TextBox subject = new TextBox { Dock = DockStyle.Top, Text = item.Subject };
+			TextBox body = new TextBox { Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, Text = item.Body };
 			ToolStrip bar = new ToolStrip { Dock = DockStyle.Top };
-			bar.Items.Add("Send", null, delegate
+			bar.Items.Add(mail != null ? "Send" : "Post", null, delegate
 			{
+				item.Subject = subject.Text;
+				// An unchanged body keeps the item's HTML.
+				if (body.Text != (item.Body ?? "")) item.Body = body.Text;
+				if (mail == null)
+				{
+					item.Save();
+					Close();
+					return;
+				}
 				mail.To.Clear();
 				foreach (string r in to.Text.Split(';', ','))
 					if (r.Trim().Length > 0) mail.To.Add(r.Trim());
-				mail.Subject = subject.Text;
-				mail.Body = body.Text;
 				if (mail.DoSend()) Close();
 			});
 			Controls.Add(body);
 			Controls.Add(Labeled("Subject:", subject));
-			Controls.Add(Labeled("To:", to));
+			if (mail != null) Controls.Add(Labeled("To:", to));
 			Controls.Add(bar);
 			Activated += delegate { inspector.OnActivate(); };
+			FormClosing += (s, e) => { if (!item.OnClose()) e.Cancel = true; };
 			FormClosed += delegate { inspector.OnClose(); };
 		}
 

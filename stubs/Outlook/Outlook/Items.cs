@@ -133,6 +133,8 @@ namespace Microsoft.Office.Interop.Outlook
 		}
 
 		internal virtual void OnWrite() { }
+		/// <summary>The item's compose window is closing; false when a Close handler cancels.</summary>
+		internal virtual bool OnClose() { return true; }
 
 		public void Delete()
 		{
@@ -197,18 +199,40 @@ namespace Microsoft.Office.Interop.Outlook
 	}
 
 	[DataContract]
-	public class PostItem : StoredItem
+	public class PostItem : StoredItem, ItemEvents_10_Event
 	{
+		public event ItemEvents_10_WriteEventHandler Write;
+		public event ItemEvents_10_SendEventHandler Send;
+		public event ItemEvents_10_CloseEventHandler Close;
+
 		public void Post() { Save(); }
+
+		/// <summary>Opens the item in a compose window (an Inspector); Post there writes it.</summary>
+		public void Display(object Modal = null) { Host.InspectorForm.Open(this); }
+
+		internal override void OnWrite()
+		{
+			bool cancel = false;
+			if (Write != null) Write(ref cancel);
+		}
+
+		internal override bool OnClose()
+		{
+			bool cancel = false;
+			if (Close != null) Close(ref cancel);
+			return !cancel;
+		}
 	}
 
 	public delegate void ItemEvents_10_WriteEventHandler(ref bool Cancel);
 	public delegate void ItemEvents_10_SendEventHandler(ref bool Cancel);
+	public delegate void ItemEvents_10_CloseEventHandler(ref bool Cancel);
 
 	public interface ItemEvents_10_Event
 	{
 		event ItemEvents_10_WriteEventHandler Write;
 		event ItemEvents_10_SendEventHandler Send;
+		event ItemEvents_10_CloseEventHandler Close;
 	}
 
 	[DataContract]
@@ -217,6 +241,14 @@ namespace Microsoft.Office.Interop.Outlook
 		[DataMember] internal List<string> To = new List<string>();
 		public event ItemEvents_10_WriteEventHandler Write;
 		public event ItemEvents_10_SendEventHandler Send;
+		public event ItemEvents_10_CloseEventHandler Close;
+
+		internal override bool OnClose()
+		{
+			bool cancel = false;
+			if (Close != null) Close(ref cancel);
+			return !cancel;
+		}
 		public Recipients Recipients { get { return new Recipients(To); } }
 
 		internal override void OnWrite()
