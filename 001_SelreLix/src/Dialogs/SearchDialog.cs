@@ -82,6 +82,7 @@ namespace SelreLix.Dialogs
             ShowInTaskbar = false;
             FormBorderStyle = FormBorderStyle.None;
             Size = new System.Drawing.Size(1, 1);
+            Title = _S("Title");
             CreateHandle();
         }
 

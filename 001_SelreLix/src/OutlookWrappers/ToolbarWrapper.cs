@@ -566,7 +566,15 @@ namespace SelreLix.OutlookWrappers
 		/// <returns></returns>
 		public static stdole.IPictureDisp GetIPictureDispFromPicture( System.Drawing.Image image )
 		{
-			return (stdole.IPictureDisp)AxHost.GetIPictureDispFromPicture( image );
+			try
+			{
+				return (stdole.IPictureDisp)AxHost.GetIPictureDispFromPicture( image );
+			}
+			catch (NotImplementedException)
+			{
+				// Mono has no OLE pictures: the button keeps no face of its own
+				return null;
+			}
 		}
 	}
 }

@@ -24,6 +24,13 @@ namespace Microsoft.Office.Interop.Outlook.Host
 			Array custom = new object[0];
 			if (args.Length > 0)
 			{
+				// The add-in's own dependencies are found in its folder, as the host's loader probes there.
+				string addInDir = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(args[0]));
+				AppDomain.CurrentDomain.AssemblyResolve += delegate(object s, ResolveEventArgs e)
+				{
+					string file = System.IO.Path.Combine(addInDir, new AssemblyName(e.Name).Name + ".dll");
+					return System.IO.File.Exists(file) ? Assembly.LoadFrom(file) : null;
+				};
 				Type t = Assembly.LoadFrom(args[0]).GetType("SelreLix.Connect");
 				if (t == null)
 					Console.Error.WriteLine("{0} has no class SelreLix.Connect; no add-in loaded.", args[0]);
