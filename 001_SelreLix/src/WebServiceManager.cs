@@ -107,7 +107,17 @@ namespace SelreLix
 		{
 			version = "";
 			message = "";
-			string result = Prepare(new ClientProductInfoService.ClientProductInfo()).CheckForUpdates(ConfigInfo.PRODUCT_NAME, ConfigInfo.VersionNameWithoutBuild, ConfigInfo.CheckForBetaReleases.ToString());
+			string result;
+			try
+			{
+				result = Prepare(new ClientProductInfoService.ClientProductInfo()).CheckForUpdates(ConfigInfo.PRODUCT_NAME, ConfigInfo.VersionNameWithoutBuild, ConfigInfo.CheckForBetaReleases.ToString());
+			}
+			catch (Exception ex)
+			{
+				// the daily check runs on a timer thread, where a failure has no one to go to
+				Util.Logger.Error("WebServiceManager.CheckForUpdates", ex);
+				return false;
+			}
 			ConfigInfo.LastCheckDate = DateTime.UtcNow.ToString("s");
 			if (result == null || result.Length == 0)
 				return false;

@@ -139,6 +139,7 @@ namespace Microsoft.Office.Interop.Outlook.Host
 			own.Items.Add("New Mail", null, delegate { Compose(null); });
 			own.Items.Add("Forward", null, delegate { if (explorer.Selected.Count == 1) Compose((StoredItem)explorer.Selected[0]); });
 			own.Items.Add("Delete", null, delegate { foreach (StoredItem i in new List<object>(explorer.Selected)) i.Delete(); explorer.Selected.Clear(); });
+			own.Items.Add("Exit", null, delegate { Close(); });
 			strips.Controls.Add(own);
 			List<CommandBar> bars = new List<CommandBar>(explorer.Bars.List);
 			bars.Reverse();
