@@ -354,6 +354,8 @@ namespace SelreLix
                 }
 
                 Array.Sort(sites);
+                nextSubscriptionIndex = 0;
+                numNewPosts = 0;
 
                 int subCount = sites.GetLength(0);
                 string[] siteNames = new String[subCount];
