@@ -61,12 +61,12 @@ namespace SelreLix
 					firstIndex = lastIndex - maxMessages;
 					if (firstIndex < groupSize)
 					{
-						firstIndex = groupSize;
+						firstIndex = groupSize - 1;
 					}
 				}
 				else
 				{
-					firstIndex = groupSize;
+					firstIndex = groupSize - 1;
 				}
 
 				if( (mostRecentId >= 0) && (firstIndex < mostRecentId))

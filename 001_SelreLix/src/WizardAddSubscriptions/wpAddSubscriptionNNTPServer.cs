@@ -132,6 +132,8 @@ namespace SelreLix.WizardAddSubscriptions
             try
             {
                 nntpServer.Connect(txtNNTPServer.Text);
+                if (txtUsername.Text.Length > 0 || txtPassword.Text.Length > 0)
+                    nntpServer.AuthenticateUser(txtUsername.Text, txtPassword.Text);
                 NntpGroups = nntpServer.GetNewsgroups();
             }
             catch (Exception ex)
