@@ -898,6 +898,14 @@ namespace SelreLix
             catch (Exception ex)
             {
                 bool UsingNewFolder2 = false;
+                if (ConfigInfo.DebugMode)
+                {
+                    errorMessage = "Error: " + ex.Message + " / " + ex.StackTrace;
+                }
+                else
+                {
+                    errorMessage = this._S("Error", ex.Message);
+                }
 
                 String podcastFolderID = s.ClipPodcast ? s.PodcastFolderID : "";
 
@@ -912,14 +920,6 @@ namespace SelreLix
                     postManager.CreateSubRetrievalFailedAlert(s.title, ex.Message);
                 }
                 Logger.Log(Logger.Level.WARN, "Exception in NewsProcessor.ProcessSubscription: {0}", ex.ToString());
-                if (ConfigInfo.DebugMode)
-                {
-                    errorMessage = "Error: " + ex.Message + " / " + ex.StackTrace;
-                }
-                else
-                {
-                    errorMessage = this._S("Error", ex.Message);
-                }
                 downloadCompleted = true;
             }
 

@@ -99,6 +99,8 @@ namespace SelreLix.Dialogs
             if (Marshalled(new InitGUIElementsDelegate(InitGUIElements), connectObj)) return;
             connect = connectObj;
             progress = new DialogProgress();
+            progress.SizeForm();
+            progress.Show();
             notifyIcon = new NGNotifyIcon();
             try
             {
@@ -133,7 +135,13 @@ namespace SelreLix.Dialogs
             if (Marshalled(new MethodInvoker(ResetStats))) return;
             progress.ClearAll();
             if (ConfigInfo.ShowProgress)
+            {
                 progress.Show();
+                // the designer's place is off every screen until a position is saved
+                if (!SystemInformation.VirtualScreen.Contains(progress.Location))
+                    progress.Location = new System.Drawing.Point(100, 100);
+                progress.Activate();
+            }
         }
 
         public void ManualFolderDoesNotExist(string folderName)
@@ -288,7 +296,7 @@ namespace SelreLix.Dialogs
                 ConfigInfo.UseFastAddMode = false;
                 connect.postManager.AddItems(folderEID, items, extManager, ftype, podcastFolderID, out numNewItems, out complete);
             }
-            SetFeedDisposition(siteIndex, disposition, true);
+            SetFeedDisposition(siteIndex, disposition.Length > 0 ? disposition : _S("NewItems", numNewItems), true);
             return folderEID;
         }
 
