@@ -1,0 +1,38 @@
+// Stands in for the start of the online service's host: reads the command line and runs the Server.
+// Usage: OnlineService.exe PORT USER:PASSWORD ... [--version X.Y] [--feeds DIR] [--limit N]
+//   PORT on 127.0.0.1; the users of the sign-in part; the product version CheckForUpdates offers;
+//   a folder of feed files served as plain GETs; the smart-feed limit per user.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace OnlineService
+{
+	static class Program
+	{
+		static int Main(string[] args)
+		{
+			List<string> users = new List<string>();
+			string version = "0.0", feeds = null;
+			int limit = 10;
+			for (int i = 1; i < args.Length; i++)
+			{
+				if (args[i] == "--version" && i + 1 < args.Length) version = args[++i];
+				else if (args[i] == "--feeds" && i + 1 < args.Length) feeds = args[++i];
+				else if (args[i] == "--limit" && i + 1 < args.Length) limit = int.Parse(args[++i]);
+				else users.Add(args[i]);
+			}
+			int port;
+			if (args.Length < 1 || !int.TryParse(args[0], out port))
+			{
+				Console.Error.WriteLine("usage: OnlineService.exe PORT USER:PASSWORD ... [--version X.Y] [--feeds DIR] [--limit N]");
+				return 2;
+			}
+			Server server = new Server(port, users, version, feeds) { SmartFeedLimit = limit };
+			server.Start();
+			Console.WriteLine("OnlineService at " + server.Url + " (set NGOSBaseURL / BaseServicesUrl to it), version " + version);
+			Thread.Sleep(Timeout.Infinite);
+			return 0;
+		}
+	}
+}
