@@ -646,7 +646,12 @@ namespace OnlineService
 		{
 			token = null;
 			if (rest == "svc/KeywordRSS.aspx" || rest == "svc/RelatedRSS.aspx")
-				return SmartPage(a, FeedById(int.Parse(Query(query, "fid"))), baseUrl);
+			{
+				Feed smart = FeedById(int.Parse(Query(query, "fid")));
+				if (smart.Keyword == null && smart.Related == null)
+					throw new SoapFault("soap:Client", "Not a smart feed: " + smart.Id);
+				return SmartPage(a, smart, baseUrl);
+			}
 			if (!rest.StartsWith("svc/Feed.aspx/"))
 				throw new SoapFault("soap:Client", "No such page: " + rest);
 			// A synced feed: the feed's posts with the service's ids and this user's states.

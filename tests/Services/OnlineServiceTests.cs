@@ -11,6 +11,8 @@ using Xunit;
 namespace SelreLix.Tests.Services
 {
 	// WebServiceManager and ConnectTester against the online service stand-in, started in-process.
+	// Both classes set the service settings (ConfigInfo, one registry): not at the same time.
+	[Collection("ServiceSettings")]
 	public class OnlineServiceTests
 	{
 		static void WithService(Action<string> test)

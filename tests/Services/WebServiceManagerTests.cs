@@ -9,6 +9,7 @@ using Xunit;
 
 namespace SelreLix.Tests.Services
 {
+	[Collection("ServiceSettings")]
 	public class WebServiceManagerTests
 	{
 		[Fact]
