@@ -165,6 +165,7 @@ namespace SelreLix.Dialogs
             }
             else if (numNewPosts > 0 && ConfigInfo.ShowNewMessageNotification)
             {
+                notifyIcon.Visible = true;
                 notifyIcon.Text = _S("NewPosts", numNewPosts);
                 notifyIcon.ShowBalloon(NGNotifyIcon.BalloonIcon.Info, notifyIcon.Text, Title, 5000);
             }
@@ -257,7 +258,7 @@ namespace SelreLix.Dialogs
             this.numAlerts = show ? numAlerts : 0;
             notifyIcon.Visible = show;
             if (show && message != null)
-                notifyIcon.ShowBalloonLeaveIcon(NGNotifyIcon.BalloonIcon.Warning, message, Title, 5000);
+                notifyIcon.ShowBalloon(NGNotifyIcon.BalloonIcon.Warning, message, Title, 5000);
         }
 
         public bool IsOnline()
@@ -273,10 +274,12 @@ namespace SelreLix.Dialogs
         {
             if (InvokeRequired)
             {
-                object[] args = { folderName, folderEID, items, extManager, siteIndex, disposition, subscriptionID, autoFolderName, ftype, podcastFolderID, 0, false };
-                string eid = (string)Invoke(new DoAddItemsDelegate(AddItems), args);
-                numNewItems = (int)args[10];
-                usingNewFolder = (bool)args[11];
+                string eid = null;
+                int added = 0;
+                bool newFolder = false;
+                Invoke(new MethodInvoker(delegate { eid = AddItems(folderName, folderEID, items, extManager, siteIndex, disposition, subscriptionID, autoFolderName, ftype, podcastFolderID, out added, out newFolder); }));
+                numNewItems = added;
+                usingNewFolder = newFolder;
                 return eid;
             }
             numNewItems = 0;
