@@ -324,7 +324,12 @@ namespace SelreLix.Dialogs
                 new SelreLix.WizardAddSubscriptions.WizardFormAddSubscriptions(connect.folderMonitor, connect.InboxSubs))
             {
                 wizard.SearchTerm = terms;
-                wizard.Shown += delegate { wizard.ActivatePage(startSearch ? "wpAddSubscriptionSearchResults" : "wpAddSubscriptionSearchForFeeds"); };
+                wizard.Shown += delegate
+                {
+                    wizard.ActivatePage("wpAddSubscriptionSearchForFeeds");
+                    if (startSearch)
+                        wizard.OnClickNext(this, EventArgs.Empty);
+                };
                 wizard.ShowDialog();
             }
         }

@@ -81,6 +81,9 @@ namespace SelreLix.WizardAddSubscriptions
 		{
 			// Call the base implementation		
 			if (!base.OnSetActive()) return false;			
+			// terms typed in the toolbar's search box
+			if (txtKeyword.Text.Length == 0 && ((WizardFormAddSubscriptions)Wizard).SearchTerm != null)
+				txtKeyword.Text = ((WizardFormAddSubscriptions)Wizard).SearchTerm;
 
 			// Set the wizard buttons
 			Wizard.SetWizardButtons(SelreLix.WizardBase.WizardButton.Back | SelreLix.WizardBase.WizardButton.Next);
