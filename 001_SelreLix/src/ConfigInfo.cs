@@ -105,8 +105,7 @@ namespace SelreLix
 			get 
 			{
 				string end = Assembly.GetExecutingAssembly().CodeBase;
-				end = end.Substring(8, end.Length - 8); // start after "file:///"
-				end = end.Replace('/', '\\');
+				end = new Uri(end).LocalPath; // "file:///C:/x" or "file:///x" (no drive on Unix)
 				end = Path.GetDirectoryName(end);
 				return end;
 			}
