@@ -505,9 +505,22 @@ namespace SelreLix
 			return sb.ToString();
 		}
 
+		/// <summary>
+		/// The news page's options; Outlook 2007 runs the page's script from a store other than the
+		/// default one only when its security policy allows it, so that is asked first.
+		/// </summary>
 		public void ShowOptions()
 		{
-			using (Dialogs.Options.DialogUpdateFeedsOptions options = new Dialogs.Options.DialogUpdateFeedsOptions())
+			if (postManager.IsOutlook2007 && !ConfigInfo.OutlookSecurityNonDefaultStoreScript && ConfigInfo.ShowNewsPageWarning)
+			{
+				using (Dialogs.Questions.DialogAskOverrideOutlookSecurity question = new Dialogs.Questions.DialogAskOverrideOutlookSecurity())
+				{
+					question.ShowDialog();
+					if (question.DontShowAgain)
+						ConfigInfo.ShowNewsPageWarning = false;
+				}
+			}
+			using (Dialogs.Options.DialogNewsPageOptions options = new Dialogs.Options.DialogNewsPageOptions(this))
 				options.ShowDialog();
 		}
 

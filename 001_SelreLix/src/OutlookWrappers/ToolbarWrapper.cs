@@ -221,6 +221,8 @@ namespace SelreLix.OutlookWrappers
 			miStartNewQuotePost = (Office.CommandBarButton)miPostToBlog.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
 			SetCommandBarButtonProperties(miStartNewQuotePost, new Office._CommandBarButtonEvents_ClickEventHandler(OnStartNewQuotePost), _S("StartNewQuotePost"), _S("StartNewQuotePost"), Office.MsoButtonStyle.msoButtonIconAndCaption, false, "SelreLix.Toolbar.StartNewQuotePost.bmp", "StartNewQuotePost");
 			miOtherOptions = AddMenuItem(OnOtherOptions, "OtherOptions", true, "OtherOptions.bmp");
+			AddMenuItem(OnNewsPageOptions, "NewsPageOptions", false, "OtherOptions.bmp");
+			AddMenuItem(OnColumnMappings, "ColumnMappings", false, "OtherOptions.bmp");
 			miAlerts = AddMenuItem(OnAlerts, "Alerts", false, "Alerts.bmp");
 			miSynchronizeWithGarbeBex = AddMenuItem(OnSynchronize, "SynchronizeWithGarbeBex", true, "Synchronize.bmp");
 			miCheckForUpdates = AddMenuItem(OnCheckForUpdates, "CheckForUpdates", false, "CheckForUpdates.bmp");
@@ -310,7 +312,19 @@ namespace SelreLix.OutlookWrappers
 
 		private void OnOtherOptions(Office.CommandBarButton ctrl, ref bool cancelDefault)
 		{
+			using (Dialogs.Options.DialogUpdateFeedsOptions options = new Dialogs.Options.DialogUpdateFeedsOptions())
+				options.ShowDialog();
+		}
+
+		private void OnNewsPageOptions(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
 			m_nginbox.ShowOptions();
+		}
+
+		private void OnColumnMappings(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			using (Dialogs.ColMappingDlg dialog = new Dialogs.ColMappingDlg())
+				dialog.ShowDialog();
 		}
 
 		private void OnAlerts(Office.CommandBarButton ctrl, ref bool cancelDefault)
