@@ -219,8 +219,8 @@ namespace OnlineService
 
 		static int FeedOfPost(string postId)
 		{
-			int dash = postId.IndexOf('-'), id;
-			return dash > 0 && int.TryParse(postId.Substring(0, dash), out id) ? id : 0;
+			long id;
+			return long.TryParse(postId, out id) ? (int)(id / 1000000000000L) : 0;
 		}
 
 		static PostState Change(Account a, string postId, int feedId)

@@ -139,6 +139,12 @@ namespace Microsoft.Office.Interop.Outlook.Host
 			own.Items.Add("New Mail", null, delegate { Compose(null); });
 			own.Items.Add("Forward", null, delegate { if (explorer.Selected.Count == 1) Compose((StoredItem)explorer.Selected[0]); });
 			own.Items.Add("Delete", null, delegate { foreach (StoredItem i in new List<object>(explorer.Selected)) i.Delete(); explorer.Selected.Clear(); });
+			own.Items.Add("Copy to Folder", null, delegate
+			{
+				MAPIFolder to = explorer.Selected.Count > 0 ? NameSpace.Current.PickFolder() : null;
+				if (to != null) foreach (StoredItem i in new List<object>(explorer.Selected)) ((StoredItem)i.Copy()).Move(to);
+			});
+			own.Items.Add("New Folder", null, delegate { NewFolder(); });
 			own.Items.Add("Exit", null, delegate { Close(); });
 			strips.Controls.Add(own);
 			List<CommandBar> bars = new List<CommandBar>(explorer.Bars.List);
@@ -188,6 +194,22 @@ namespace Microsoft.Office.Interop.Outlook.Host
 			t.ToolTipText = c.TooltipText;
 			t.Enabled = c.Enabled;
 			items.Add(t);
+		}
+
+		/// <summary>Asks for a name and adds a folder of the same kind under the selected one, as Outlook's New Folder does.</summary>
+		void NewFolder()
+		{
+			MAPIFolder parent = explorer.CurrentFolder;
+			TextBox name = new TextBox { Dock = DockStyle.Top };
+			Button ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+			using (Form f = new Form { Text = "New Folder", ClientSize = new Size(300, 60), AcceptButton = ok, FormBorderStyle = FormBorderStyle.FixedDialog })
+			{
+				f.Controls.Add(name);
+				f.Controls.Add(ok);
+				if (parent == null || f.ShowDialog(this) != DialogResult.OK || name.Text.Trim().Length == 0) return;
+			}
+			try { parent.Folders.Add(name.Text.Trim(), parent.DefaultItemType); }
+			catch (ArgumentException e) { MessageBox.Show(e.Message, "New Folder"); }
 		}
 
 		/// <summary>Opens a compose window on a new mail in Drafts, forwarding the given item if any.</summary>
