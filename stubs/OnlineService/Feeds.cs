@@ -96,15 +96,12 @@ namespace OnlineService
 			return "";
 		}
 
-		/// <summary>
-		/// The service's id of a post, a number (the client syncs only ids that parse as long): its feed's id
-		/// times 10^12 plus a hash of the post's guid, link or title.
-		/// </summary>
+		/// <summary>The service's id of a post: its feed's id and a hash of the post's guid, link or title.</summary>
 		public static string PostId(int feedId, Item i)
 		{
 			string key = i.Guid.Length > 0 ? i.Guid : (i.Link.Length > 0 ? i.Link : i.Title);
 			using (MD5 md5 = MD5.Create())
-				return (feedId * 1000000000000L + (long)(BitConverter.ToUInt64(md5.ComputeHash(Encoding.UTF8.GetBytes(key)), 0) % 1000000000000UL)).ToString();
+				return feedId + "-" + BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(key))).Replace("-", "").Substring(0, 16).ToLowerInvariant();
 		}
 
 		public static XmlDocument Download(string url)

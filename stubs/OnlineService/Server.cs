@@ -37,6 +37,8 @@ namespace OnlineService
 		public readonly List<Feed> Catalog = new List<Feed>();
 		readonly Dictionary<string, Item> posts = new Dictionary<string, Item>();
 		readonly Dictionary<int, Job> jobs = new Dictionary<int, Job>();
+		readonly Dictionary<string, string> postIds = new Dictionary<string, string>();
+		readonly Dictionary<string, int> postFeeds = new Dictionary<string, int>();
 		readonly string feedDir, nonce = Guid.NewGuid().ToString("N");
 		readonly int port;
 		readonly HttpListener listener = new HttpListener();

@@ -217,10 +217,22 @@ namespace OnlineService
 			return long.TryParse(s, out t) ? t : 0;
 		}
 
-		static int FeedOfPost(string postId)
+		/// <summary>The number the client knows a post by (it keeps only ids that parse as Int32), given when first served.</summary>
+		string NumberOf(string key, int feedId)
 		{
-			long id;
-			return long.TryParse(postId, out id) ? (int)(id / 1000000000000L) : 0;
+			string id;
+			if (!postIds.TryGetValue(key, out id))
+			{
+				postIds[key] = id = NextId().ToString();
+				postFeeds[id] = feedId;
+			}
+			return id;
+		}
+
+		int FeedOfPost(string postId)
+		{
+			int feedId;
+			return postFeeds.TryGetValue(postId, out feedId) ? feedId : 0;
 		}
 
 		static PostState Change(Account a, string postId, int feedId)
@@ -663,7 +675,7 @@ namespace OnlineService
 				List<Item> items = new List<Item>();
 				foreach (Item i in c.Items)
 				{
-					i.PostId = Feeds.PostId(f.Id, i);
+					i.PostId = NumberOf(Feeds.PostId(f.Id, i), f.Id);
 					posts[i.PostId] = i;
 					PostState s;
 					if (a.States.TryGetValue(i.PostId, out s))

@@ -191,8 +191,11 @@ namespace Microsoft.Office.Interop.Outlook
 				f.CancelButton = cancel;
 				FillTree(tv.Nodes, Folders);
 				tv.ExpandAll();
-				if (f.ShowDialog() != DialogResult.OK || tv.SelectedNode == null) return null;
-				return (MAPIFolder)tv.SelectedNode.Tag;
+				// Mono's tree forgets its selection when the dialog closes: kept as it is made.
+				MAPIFolder picked = null;
+				tv.AfterSelect += (s, e) => picked = (MAPIFolder)e.Node.Tag;
+				if (f.ShowDialog() != DialogResult.OK) return null;
+				return picked;
 			}
 		}
 

@@ -33,9 +33,16 @@ namespace Microsoft.Office.Interop.Outlook
 
 		List<StoredItem> List { get { return found ?? folder.Contents; } }
 
-		internal void RaiseAdd(object i) { if (ItemAdd != null) ItemAdd(i); }
-		internal void RaiseChange(object i) { if (ItemChange != null) ItemChange(i); }
-		internal void RaiseRemove() { if (ItemRemove != null) ItemRemove(); }
+		internal void RaiseAdd(object i) { if (ItemAdd != null) Sink(() => ItemAdd(i)); }
+		internal void RaiseChange(object i) { if (ItemChange != null) Sink(() => ItemChange(i)); }
+		internal void RaiseRemove() { if (ItemRemove != null) Sink(() => ItemRemove()); }
+
+		/// <summary>As over COM, a handler that fails does not stop the host's own save, copy or move.</summary>
+		static void Sink(Action handler)
+		{
+			try { handler(); }
+			catch (Exception e) { Console.Error.WriteLine(e); }
+		}
 
 		public int Count { get { return List.Count; } }
 		public object this[object Index] { get { return List[Convert.ToInt32(Index) - 1]; } }
