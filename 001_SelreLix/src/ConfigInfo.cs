@@ -105,7 +105,7 @@ namespace SelreLix
 			get 
 			{
 				string end = Assembly.GetExecutingAssembly().CodeBase;
-				end = end.Substring(8, end.Length - 8); // start after "file:///"
+				end = new Uri(end).LocalPath; // "file:///" off, and the root kept where there is no drive letter
 				end = end.Replace('/', '\\');
 				end = Path.GetDirectoryName(end);
 				return end;

@@ -1,7 +1,7 @@
 // Stands in for the start of the online service's host: reads the command line and runs the Server.
-// Usage: OnlineService.exe PORT USER:PASSWORD ... [--version X.Y] [--feeds DIR] [--limit N]
+// Usage: OnlineService.exe PORT USER:PASSWORD ... [--version X.Y] [--feeds DIR] [--limit N] [--proxy PORT]
 //   PORT on 127.0.0.1; the users of the sign-in part; the product version CheckForUpdates offers;
-//   a folder of feed files served as plain GETs; the smart-feed limit per user.
+//   a folder of feed files served as plain GETs; the smart-feed limit per user; a web proxy stand-in.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -14,23 +14,29 @@ namespace OnlineService
 		{
 			List<string> users = new List<string>();
 			string version = "0.0", feeds = null;
-			int limit = 10;
+			int limit = 10, proxy = 0;
 			for (int i = 1; i < args.Length; i++)
 			{
 				if (args[i] == "--version" && i + 1 < args.Length) version = args[++i];
 				else if (args[i] == "--feeds" && i + 1 < args.Length) feeds = args[++i];
 				else if (args[i] == "--limit" && i + 1 < args.Length) limit = int.Parse(args[++i]);
+				else if (args[i] == "--proxy" && i + 1 < args.Length) proxy = int.Parse(args[++i]);
 				else users.Add(args[i]);
 			}
 			int port;
 			if (args.Length < 1 || !int.TryParse(args[0], out port))
 			{
-				Console.Error.WriteLine("usage: OnlineService.exe PORT USER:PASSWORD ... [--version X.Y] [--feeds DIR] [--limit N]");
+				Console.Error.WriteLine("usage: OnlineService.exe PORT USER:PASSWORD ... [--version X.Y] [--feeds DIR] [--limit N] [--proxy PORT]");
 				return 2;
 			}
 			Server server = new Server(port, users, version, feeds) { SmartFeedLimit = limit };
 			server.Start();
 			Console.WriteLine("OnlineService at " + server.Url + " (set NGOSBaseURL / BaseServicesUrl to it), version " + version);
+			if (proxy > 0)
+			{
+				new Proxy(proxy).Start();
+				Console.WriteLine("Proxy at 127.0.0.1:" + proxy + " (set ProxyServerType 1, ProxyAddress http://127.0.0.1:" + proxy + ")");
+			}
 			Thread.Sleep(Timeout.Infinite);
 			return 0;
 		}
