@@ -28,7 +28,8 @@ namespace SelreLix.WizardConnectionTest {
 			rtbResults.Clear();
 			lblResult.Text = "";
 
-			testSuite = new ConnectionTestSuite(this,
+			// The wizard form, whose window exists already: this page gets its own only when shown.
+			testSuite = new ConnectionTestSuite(Wizard,
 				new UpdateConnectionTestResultsDelegate(UpdateTestResults),
 				new ConnectionTestingCompleteDelegate(TestingComplete));
 			Thread worker = new Thread(new ThreadStart(testSuite.RunTests));
