@@ -96,7 +96,7 @@ namespace OnlineService
 			return "";
 		}
 
-		/// <summary>The service's id of a post: its feed's id and a hash of the post's guid, link or title.</summary>
+		/// <summary>The key the service numbers a post by (Server.NumberOf): its feed's id and a hash of the post's guid, link or title.</summary>
 		public static string PostId(int feedId, Item i)
 		{
 			string key = i.Guid.Length > 0 ? i.Guid : (i.Link.Length > 0 ? i.Link : i.Title);
