@@ -469,9 +469,17 @@ namespace SelreLix
 					newsProcessor.StartSpecificRetrieve((Aggregator.Subscription[])wizard.NewSubscriptions.ToArray(typeof(Aggregator.Subscription)));
 		}
 
+		/// <summary>
+		/// Offered while nothing is synchronized: the Welcome wizard signs in to (or creates) the online
+		/// account and merges the subscriptions with it.
+		/// </summary>
 		public void Synchronize()
 		{
-			newsProcessor.StartRetrieve(RetrieveMode.Global);
+			using (WizardWelcome.WizardFormWelcome welcome = new WizardWelcome.WizardFormWelcome(inboxSubs))
+				welcome.ShowDialog();
+			OnSyncChanged();
+			if (ConfigInfo.NGOSSyncSubscriptions)
+				newsProcessor.StartRetrieve(RetrieveMode.All);
 		}
 		#endregion
 

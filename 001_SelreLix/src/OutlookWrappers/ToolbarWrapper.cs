@@ -226,6 +226,7 @@ namespace SelreLix.OutlookWrappers
 			miAlerts = AddMenuItem(OnAlerts, "Alerts", false, "Alerts.bmp");
 			miSynchronizeWithGarbeBex = AddMenuItem(OnSynchronize, "SynchronizeWithGarbeBex", true, "Synchronize.bmp");
 			miCheckForUpdates = AddMenuItem(OnCheckForUpdates, "CheckForUpdates", false, "CheckForUpdates.bmp");
+			AddMenuItem(OnConnectionTest, "ConnectionTest", false, "Synchronize.bmp");
 			miHelp = AddMenuItem(OnHelp, "Help", true, "Help.bmp");
 			miGarbeBexForums = AddMenuItem(OnForums, "GarbeBexForums", false, "Forums.bmp");
 			miProvideFeedback = AddMenuItem(OnProvideFeedback, "ProvideFeedback", false, "ProvideFeedback.bmp");
@@ -335,6 +336,12 @@ namespace SelreLix.OutlookWrappers
 		private void OnSynchronize(Office.CommandBarButton ctrl, ref bool cancelDefault)
 		{
 			m_nginbox.Synchronize();
+		}
+
+		private void OnConnectionTest(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			using (WizardConnectionTest.WizardFromConnectionTest wizard = new WizardConnectionTest.WizardFromConnectionTest(m_nginbox))
+				wizard.ShowDialog();
 		}
 
 		private void OnCheckForUpdates(Office.CommandBarButton ctrl, ref bool cancelDefault)
