@@ -105,7 +105,7 @@ namespace SelreLix
 			get 
 			{
 				string end = Assembly.GetExecutingAssembly().CodeBase;
-				end = end.Substring(8, end.Length - 8); // start after "file:///"
+				end = new Uri(end).LocalPath; // the path of "file:///..."
 				end = end.Replace('/', '\\');
 				end = Path.GetDirectoryName(end);
 				return end;

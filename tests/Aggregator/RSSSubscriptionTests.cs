@@ -12,7 +12,7 @@ using Xunit;
 namespace SelreLix.Tests.Aggregator
 {
 	/// <summary>
-	/// A feed host on 127.0.0.1: /feed.xml gzip with an ETag (304 when it matches), /old a 301
+	/// A feed host on 127.0.0.1: /feed.xml (gzip when asked) with an ETag (304 when it matches), /old a 301
 	/// to it, anything else 404.
 	/// </summary>
 	sealed class FeedHost : IDisposable
@@ -53,15 +53,18 @@ namespace SelreLix.Tests.Aggregator
 				{
 					StringBuilder sb = new StringBuilder("<rss version='2.0'><channel><title>F</title><link>http://h/</link><description>d</description>");
 					for (int i = 1; i <= Items; i++)
-						sb.AppendFormat("<item><title>Item {0}</title><link>http://h/{0}</link><description>x{0}</description><guid>g{0}</guid></item>", i);
+						sb.AppendFormat("<item><title>Item {0}</title><link>http://h/{0}</link><description>x{0}</description><author>ann@h.example (Ann)</author><guid>g{0}</guid></item>", i);
 					sb.Append("</channel></rss>");
 					MemoryStream ms = new MemoryStream();
-					using (GZipStream gz = new GZipStream(ms, CompressionMode.Compress, true))
+					byte[] b = Encoding.UTF8.GetBytes(sb.ToString());
+					if ((c.Request.Headers["Accept-Encoding"] ?? "").Contains("gzip"))
 					{
-						byte[] b = Encoding.UTF8.GetBytes(sb.ToString());
-						gz.Write(b, 0, b.Length);
+						using (GZipStream gz = new GZipStream(ms, CompressionMode.Compress, true))
+							gz.Write(b, 0, b.Length);
+						c.Response.AddHeader("Content-Encoding", "gzip");
 					}
-					c.Response.AddHeader("Content-Encoding", "gzip");
+					else
+						ms.Write(b, 0, b.Length);
 					c.Response.AddHeader("ETag", etag);
 					c.Response.OutputStream.Write(ms.ToArray(), 0, (int)ms.Length);
 				}

@@ -1,67 +1,92 @@
-using System.Collections.Generic;
+using System;
 using System.Windows.Forms;
-using GarbeBex.WizardBase;
+using SelreLix.Aggregator;
+using SelreLix.Tests.Aggregator;
+using SelreLix.WizardAddSubscriptions;
+using SelreLix.WizardBase;
+using SelreLix.WizardWelcome;
 using Xunit;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelreLix.Tests.Wizard
 {
-	// The framework source is one file compiled into SelreLix and QuabeRex; QuabeRex's copy is
-	// used here.
 	public class WizardNavigationTests
 	{
-		class Page : WizardPage
+		static T Find<T>(WizardForm w, string name) where T : Control { return (T)w.CurrentPage.Controls.Find(name, true)[0]; }
+
+		static string Click(WizardForm w, string button)
 		{
-			public string Next = "";
-			public List<string> Log;
-			public Page(string name, List<string> log) { Name = name; Log = log; }
-			protected override bool OnSetActive()
-			{
-				Log.Add(Name + (Visible ? " visible" : " hidden"));
-				Wizard.SetWizardButtons(WizardButton.Back | WizardButton.Next);
-				return true;
-			}
-			protected override string OnWizardNext() { return Next; }
+			((Button)w.Controls["btnWizard" + button]).PerformClick();
+			return w.CurrentPage.Name;
 		}
 
-		class TestWizard : WizardForm
+		/// <summary>Runs act, closing (and counting) the message boxes it opens.</summary>
+		static int AnsweringMessages(Action act)
 		{
-			public void ClickBack() { btnWizardBack.PerformClick(); }
-			public void ClickNext() { btnWizardNext.PerformClick(); }
-			public void ClickFinish() { SetWizardButtons(WizardButton.Finish); btnWizardFinish.PerformClick(); }
-			public string Current { get { return CurrentPage.Name; } }
+			int shown = 0;
+			using (Timer t = new Timer { Interval = 100 })
+			{
+				t.Tick += delegate
+				{
+					foreach (Form f in Application.OpenForms)
+						if (f.Modal) { shown++; f.Close(); return; }
+				};
+				t.Start();
+				act();
+			}
+			return shown;
 		}
 
 		[Fact]
-		public void NextByNameNullAndNeighbour_BackThroughHistory_FinishIsOK()
+		public void WelcomeWizard_NextToNeighbourNullAndName_BackThroughHistory()
 		{
-			List<string> log = new List<string>();
-			Page p1 = new Page("p1", log), p2 = new Page("p2", log), p3 = new Page("p3", log), p4 = new Page("p4", log);
-			p1.Next = "p3";
-			using (TestWizard wizard = new TestWizard())
+			using (WizardFormWelcome wizard = new WizardFormWelcome(SubscriptionManager.CreateFromInitFile()))
 			{
-				wizard.Controls.AddRange(new Control[] { p1, p2, p3, p4 });
 				wizard.Show();
-				Assert.Equal("p1", wizard.Current);
+				Assert.Equal("wpWelcomeStart", wizard.CurrentPage.Name);
+				Assert.Equal("wpWelcomeContactInfo", Click(wizard, "Next"));
+				// No user name: a message, and the page stays.
+				Assert.Equal(1, AnsweringMessages(() => Click(wizard, "Next")));
+				Assert.Equal("wpWelcomeContactInfo", wizard.CurrentPage.Name);
+				Find<RadioButton>(wizard, "rbExistingAccount").Checked = true;
+				Find<TextBox>(wizard, "txtUsername").Text = "ann";
+				Find<TextBox>(wizard, "txtPassword").Text = "pw";
+				Assert.Equal("wpWelcomeAddSubscriptions", Click(wizard, "Next"));
+				Assert.Equal("wpWelcomeContactInfo", Click(wizard, "Back"));
+				Assert.Equal("wpWelcomeStart", Click(wizard, "Back"));
+			}
+		}
 
-				wizard.ClickNext();
-				Assert.Equal("p3", wizard.Current);
-				p3.Next = null;
-				wizard.ClickNext();
-				Assert.Equal("p3", wizard.Current);
-				p3.Next = "";
-				wizard.ClickNext();
-				Assert.Equal("p4", wizard.Current);
-				Assert.Equal("p3", wizard.GetPreviousPageName());
-
-				wizard.ClickBack();
-				Assert.Equal("p3", wizard.Current);
-				wizard.ClickBack();
-				Assert.Equal("p1", wizard.Current);
-				Assert.Null(wizard.GetPreviousPageName());
-				Assert.Equal(new[] { "p1 hidden", "p3 hidden", "p4 hidden", "p3 hidden", "p1 hidden" }, log.ToArray());
-
-				wizard.ClickFinish();
-				Assert.Equal(DialogResult.OK, wizard.DialogResult);
+		[Fact]
+		public void AddSubscriptions_UrlToFinishAddsTheFeedInTheChosenFolder()
+		{
+			SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
+			FolderMonitor monitor = new FolderMonitor(subs, new SyncData(subs));
+			monitor.newsFolder = new Outlook.Application().Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox);
+			Outlook.MAPIFolder tech = monitor.newsFolder.Folders.Add("Tech", Outlook.OlItemType.olPostItem);
+			using (FeedHost host = new FeedHost())
+			using (WizardFormAddSubscriptions wizard = new WizardFormAddSubscriptions(monitor, subs))
+			{
+				Assert.Equal(0, AnsweringMessages(delegate
+				{
+					wizard.Show();
+					Find<RadioButton>(wizard, "rbAdvanced").Checked = true;
+					Assert.Equal("wpAddSubscriptionAdvancedStart", Click(wizard, "Next"));
+					Assert.Equal("wpAddSubscriptionEnterUrl", Click(wizard, "Next"));
+					Find<TextBox>(wizard, "txtUrl").Text = host.Base + "feed.xml";
+					Assert.Equal("wpAddSubscriptionSelectFolders", Click(wizard, "Next"));
+					// Back goes to the page visited before, not to the one before it in order.
+					Assert.Equal("wpAddSubscriptionEnterUrl", Click(wizard, "Back"));
+					Assert.Equal("wpAddSubscriptionSelectFolders", Click(wizard, "Next"));
+					Find<RadioButton>(wizard, "rbOneFolder").Checked = true;
+					Find<ComboBox>(wizard, "cmbFolder").Text = "Tech";
+					Assert.Equal("wpAddSubscriptionFinish", Click(wizard, "Next"));
+					Click(wizard, "Finish");
+					Assert.Equal(DialogResult.OK, wizard.DialogResult);
+				}));
+				Subscription sub = subs.GetSubscription(host.Base + "feed.xml");
+				Assert.Equal("F", sub.title);
+				Assert.Equal(tech.EntryID, sub.LocalFolderEID);
 			}
 		}
 	}
