@@ -54,6 +54,26 @@ namespace SelreLix
             return true;
         }
 
+        /// <summary>
+        /// Opens the plug-in's own settings (the blog list) when it has any.
+        /// </summary>
+        public void Configure()
+        {
+            try
+            {
+                if (plugIn.HasConfiguration)
+                    plugIn.Configure(null);
+            }
+            catch (Exception e)
+            {
+                MsgBox("PluginError", e.Message);
+            }
+            finally
+            {
+                Dispose();
+            }
+        }
+
         public void Dispose()
         {
             IDisposable pi = plugIn as IDisposable;

@@ -29,6 +29,7 @@ namespace SelreLix.OutlookWrappers
 		private Microsoft.Office.Core.CommandBarPopup miPostToBlog;
 		private Microsoft.Office.Core.CommandBarButton miStartNewPost;
 		private Microsoft.Office.Core.CommandBarButton miStartNewQuotePost;
+		private Microsoft.Office.Core.CommandBarButton miConfigureBlogs;
 		private Microsoft.Office.Core.CommandBarButton miOtherOptions;
 		private Microsoft.Office.Core.CommandBarButton miHelp;
 		private Microsoft.Office.Core.CommandBarButton miGarbeBexForums;
@@ -147,6 +148,12 @@ namespace SelreLix.OutlookWrappers
 				miStartNewQuotePost = null;
 			}
 
+			if (miConfigureBlogs != null)
+			{
+				NGUtils.ReleaseComObject(miConfigureBlogs);
+				miConfigureBlogs = null;
+			}
+
 			if (miOtherOptions != null)
 			{
 				NGUtils.ReleaseComObject(miOtherOptions);
@@ -220,6 +227,8 @@ namespace SelreLix.OutlookWrappers
 			SetCommandBarButtonProperties(miStartNewPost, new Office._CommandBarButtonEvents_ClickEventHandler(OnStartNewPost), _S("StartNewPost"), _S("StartNewPost"), Office.MsoButtonStyle.msoButtonIconAndCaption, false, "SelreLix.Toolbar.StartNewPost.bmp", "StartNewPost");
 			miStartNewQuotePost = (Office.CommandBarButton)miPostToBlog.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
 			SetCommandBarButtonProperties(miStartNewQuotePost, new Office._CommandBarButtonEvents_ClickEventHandler(OnStartNewQuotePost), _S("StartNewQuotePost"), _S("StartNewQuotePost"), Office.MsoButtonStyle.msoButtonIconAndCaption, false, "SelreLix.Toolbar.StartNewQuotePost.bmp", "StartNewQuotePost");
+			miConfigureBlogs = (Office.CommandBarButton)miPostToBlog.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+			SetCommandBarButtonProperties(miConfigureBlogs, new Office._CommandBarButtonEvents_ClickEventHandler(OnConfigureBlogs), _S("ConfigureBlogs"), _S("ConfigureBlogs"), Office.MsoButtonStyle.msoButtonIconAndCaption, true, "SelreLix.Toolbar.OtherOptions.bmp", "ConfigureBlogs");
 			miOtherOptions = AddMenuItem(OnOtherOptions, "OtherOptions", true, "OtherOptions.bmp");
 			miAlerts = AddMenuItem(OnAlerts, "Alerts", false, "Alerts.bmp");
 			miSynchronizeWithGarbeBex = AddMenuItem(OnSynchronize, "SynchronizeWithGarbeBex", true, "Synchronize.bmp");
@@ -306,6 +315,13 @@ namespace SelreLix.OutlookWrappers
 			PostToWeblog post = new PostToWeblog(m_nginbox.postManager, m_nginbox);
 			if (post.Init())
 				post.PostThisItem(selection[1]);
+		}
+
+		private void OnConfigureBlogs(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			PostToWeblog post = new PostToWeblog(m_nginbox.postManager, m_nginbox);
+			if (post.Init())
+				post.Configure();
 		}
 
 		private void OnOtherOptions(Office.CommandBarButton ctrl, ref bool cancelDefault)

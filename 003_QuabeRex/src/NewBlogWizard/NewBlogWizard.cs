@@ -73,7 +73,7 @@ namespace QuabeRex.NewBlogWizard
 			this.lstBlogs.Name = "lstBlogs";
 			this.lstBlogs.Size = new System.Drawing.Size(392, 112);
 			this.lstBlogs.TabIndex = 6;
-			this.lstBlogs.View = System.Windows.Forms.View.Details;
+			this.lstBlogs.View = System.Windows.Forms.View.List;
 			// 
 			// NGWSelectBlog
 			// 
