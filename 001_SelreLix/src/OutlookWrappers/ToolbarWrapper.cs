@@ -230,9 +230,12 @@ namespace SelreLix.OutlookWrappers
 			miConfigureBlogs = (Office.CommandBarButton)miPostToBlog.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
 			SetCommandBarButtonProperties(miConfigureBlogs, new Office._CommandBarButtonEvents_ClickEventHandler(OnConfigureBlogs), _S("ConfigureBlogs"), _S("ConfigureBlogs"), Office.MsoButtonStyle.msoButtonIconAndCaption, true, "SelreLix.Toolbar.OtherOptions.bmp", "ConfigureBlogs");
 			miOtherOptions = AddMenuItem(OnOtherOptions, "OtherOptions", true, "OtherOptions.bmp");
+			AddMenuItem(OnNewsPageOptions, "NewsPageOptions", false, "OtherOptions.bmp");
+			AddMenuItem(OnColumnMappings, "ColumnMappings", false, "OtherOptions.bmp");
 			miAlerts = AddMenuItem(OnAlerts, "Alerts", false, "Alerts.bmp");
 			miSynchronizeWithGarbeBex = AddMenuItem(OnSynchronize, "SynchronizeWithGarbeBex", true, "Synchronize.bmp");
 			miCheckForUpdates = AddMenuItem(OnCheckForUpdates, "CheckForUpdates", false, "CheckForUpdates.bmp");
+			AddMenuItem(OnConnectionTest, "ConnectionTest", false, "Synchronize.bmp");
 			miHelp = AddMenuItem(OnHelp, "Help", true, "Help.bmp");
 			miGarbeBexForums = AddMenuItem(OnForums, "GarbeBexForums", false, "Forums.bmp");
 			miProvideFeedback = AddMenuItem(OnProvideFeedback, "ProvideFeedback", false, "ProvideFeedback.bmp");
@@ -326,7 +329,19 @@ namespace SelreLix.OutlookWrappers
 
 		private void OnOtherOptions(Office.CommandBarButton ctrl, ref bool cancelDefault)
 		{
+			using (Dialogs.Options.DialogUpdateFeedsOptions options = new Dialogs.Options.DialogUpdateFeedsOptions())
+				options.ShowDialog();
+		}
+
+		private void OnNewsPageOptions(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
 			m_nginbox.ShowOptions();
+		}
+
+		private void OnColumnMappings(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			using (Dialogs.ColMappingDlg dialog = new Dialogs.ColMappingDlg())
+				dialog.ShowDialog();
 		}
 
 		private void OnAlerts(Office.CommandBarButton ctrl, ref bool cancelDefault)
@@ -337,6 +352,12 @@ namespace SelreLix.OutlookWrappers
 		private void OnSynchronize(Office.CommandBarButton ctrl, ref bool cancelDefault)
 		{
 			m_nginbox.Synchronize();
+		}
+
+		private void OnConnectionTest(Office.CommandBarButton ctrl, ref bool cancelDefault)
+		{
+			using (WizardConnectionTest.WizardFromConnectionTest wizard = new WizardConnectionTest.WizardFromConnectionTest(m_nginbox))
+				wizard.ShowDialog();
 		}
 
 		private void OnCheckForUpdates(Office.CommandBarButton ctrl, ref bool cancelDefault)
