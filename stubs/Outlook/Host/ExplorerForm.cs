@@ -1,6 +1,7 @@
 // Stands in for Outlook's main window (an Explorer) and its compose window (an Inspector): the
 // command bars as tool strips, the folder tree, the current folder's items, a preview of the
-// selected one; a compose form with To, Subject and Body. Both raise the Outlook events.
+// selected one; a compose form with To (mail), Subject, Categories (posts) and Body. Both raise
+// the Outlook events.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -249,11 +250,13 @@ namespace Microsoft.Office.Interop.Outlook.Host
 			Size = new Size(600, 450);
 			TextBox to = new TextBox { Dock = DockStyle.Top };
 			TextBox subject = new TextBox { Dock = DockStyle.Top, Text = item.Subject };
+			TextBox categories = new TextBox { Dock = DockStyle.Top, Text = item.Categories };
 			TextBox body = new TextBox { Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, Text = item.Body };
 			ToolStrip bar = new ToolStrip { Dock = DockStyle.Top };
 			bar.Items.Add(mail != null ? "Send" : "Post", null, delegate
 			{
 				item.Subject = subject.Text;
+				if (mail == null) item.Categories = categories.Text;
 				// An unchanged body keeps the item's HTML.
 				if (body.Text != (item.Body ?? "")) item.Body = body.Text;
 				if (mail == null)
@@ -268,6 +271,7 @@ namespace Microsoft.Office.Interop.Outlook.Host
 				if (mail.DoSend()) Close();
 			});
 			Controls.Add(body);
+			if (mail == null) Controls.Add(Labeled("Categories:", categories));
 			Controls.Add(Labeled("Subject:", subject));
 			if (mail != null) Controls.Add(Labeled("To:", to));
 			Controls.Add(bar);
@@ -280,7 +284,7 @@ namespace Microsoft.Office.Interop.Outlook.Host
 		{
 			Panel p = new Panel { Dock = DockStyle.Top, Height = box.Height + 6 };
 			p.Controls.Add(box);
-			p.Controls.Add(new Label { Text = label, Dock = DockStyle.Left, Width = 60 });
+			p.Controls.Add(new Label { Text = label, Dock = DockStyle.Left, Width = 70 });
 			return p;
 		}
 	}
