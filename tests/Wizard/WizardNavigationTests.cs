@@ -87,6 +87,8 @@ namespace SelreLix.Tests.Wizard
 				Subscription sub = subs.GetSubscription(host.Base + "feed.xml");
 				Assert.Equal("F", sub.title);
 				Assert.Equal(tech.EntryID, sub.LocalFolderEID);
+				// "Get the new feeds' posts now" retrieves these.
+				Assert.True(wizard.NewSubscriptions.Contains(sub));
 			}
 		}
 	}

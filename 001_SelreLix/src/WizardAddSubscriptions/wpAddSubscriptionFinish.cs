@@ -58,6 +58,8 @@ namespace SelreLix.WizardAddSubscriptions
 						sub.title = fi.Title;
 					folders.ApplyFolder(sub);
 					Form.inboxSubs.Add(sub);
+					// Listed with the smart feeds, so "get the posts now" retrieves it too.
+					Form.NewSubscriptions.Add(sub);
 				}
 				// Smart feeds were already reported to the online service by their page.
 				foreach (Subscription sub in Form.NewSubscriptions)
