@@ -701,6 +701,7 @@ namespace SelreLix.Aggregator
 			lock (siteList_)
 			{
 				siteList_.Add(s);
+				htXmlUrlTable[PostManager.CreateHash(s.url)] = s;
 			}
 		}
 		#endregion ADD_SUBSCRIPTION
