@@ -223,12 +223,9 @@ namespace SelreLix.OutlookWrappers
 			miCleanupWizard = AddMenuItem(OnCleanupWizard, "CleanupWizard", false, "CleanupWizard.bmp");
 			miPostToBlog = (Office.CommandBarPopup)m_cbpInboxPopupMenu.Controls.Add(Office.MsoControlType.msoControlPopup, Type.Missing, Type.Missing, Type.Missing, true);
 			miPostToBlog.Caption = _S("PostToBlog");
-			miStartNewPost = (Office.CommandBarButton)miPostToBlog.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
-			SetCommandBarButtonProperties(miStartNewPost, new Office._CommandBarButtonEvents_ClickEventHandler(OnStartNewPost), _S("StartNewPost"), _S("StartNewPost"), Office.MsoButtonStyle.msoButtonIconAndCaption, false, "SelreLix.Toolbar.StartNewPost.bmp", "StartNewPost");
-			miStartNewQuotePost = (Office.CommandBarButton)miPostToBlog.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
-			SetCommandBarButtonProperties(miStartNewQuotePost, new Office._CommandBarButtonEvents_ClickEventHandler(OnStartNewQuotePost), _S("StartNewQuotePost"), _S("StartNewQuotePost"), Office.MsoButtonStyle.msoButtonIconAndCaption, false, "SelreLix.Toolbar.StartNewQuotePost.bmp", "StartNewQuotePost");
-			miConfigureBlogs = (Office.CommandBarButton)miPostToBlog.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
-			SetCommandBarButtonProperties(miConfigureBlogs, new Office._CommandBarButtonEvents_ClickEventHandler(OnConfigureBlogs), _S("ConfigureBlogs"), _S("ConfigureBlogs"), Office.MsoButtonStyle.msoButtonIconAndCaption, true, "SelreLix.Toolbar.OtherOptions.bmp", "ConfigureBlogs");
+			miStartNewPost = AddMenuItem(miPostToBlog, OnStartNewPost, "StartNewPost", false, "StartNewPost.bmp");
+			miStartNewQuotePost = AddMenuItem(miPostToBlog, OnStartNewQuotePost, "StartNewQuotePost", false, "StartNewQuotePost.bmp");
+			miConfigureBlogs = AddMenuItem(miPostToBlog, OnConfigureBlogs, "ConfigureBlogs", true, "OtherOptions.bmp");
 			miOtherOptions = AddMenuItem(OnOtherOptions, "OtherOptions", true, "OtherOptions.bmp");
 			AddMenuItem(OnNewsPageOptions, "NewsPageOptions", false, "OtherOptions.bmp");
 			AddMenuItem(OnColumnMappings, "ColumnMappings", false, "OtherOptions.bmp");
@@ -262,7 +259,12 @@ namespace SelreLix.OutlookWrappers
 
 		private Office.CommandBarButton AddMenuItem(Office._CommandBarButtonEvents_ClickEventHandler onClick, string name, bool beginGroup, string icon)
 		{
-			Office.CommandBarButton item = (Office.CommandBarButton)m_cbpInboxPopupMenu.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+			return AddMenuItem(m_cbpInboxPopupMenu, onClick, name, beginGroup, icon);
+		}
+
+		private Office.CommandBarButton AddMenuItem(Office.CommandBarPopup menu, Office._CommandBarButtonEvents_ClickEventHandler onClick, string name, bool beginGroup, string icon)
+		{
+			Office.CommandBarButton item = (Office.CommandBarButton)menu.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
 			SetCommandBarButtonProperties(item, onClick, _S(name), _S(name), Office.MsoButtonStyle.msoButtonIconAndCaption, beginGroup, "SelreLix.Toolbar." + icon, name);
 			return item;
 		}
