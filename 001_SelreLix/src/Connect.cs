@@ -235,12 +235,6 @@ namespace SelreLix
 			get { return ngAlerts; }
 		}
 
-		internal static int NGAlertsCount
-		{
-			get { return current == null ? 0 : current.ngAlerts.NumberOfUnreadAlerts; }
-		}
-		private static Connect current;
-
 		public Aggregator.SubscriptionManager InboxSubs
 		{
 			get { return inboxSubs; }
@@ -255,7 +249,6 @@ namespace SelreLix
 		public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref Array custom)
 		{
 			this.application = (Outlook.Application)application;
-			current = this;
 		}
 
 		public void OnStartupComplete(ref Array custom)

@@ -249,7 +249,7 @@ namespace SelreLix.Dialogs
 
         public void ShowAlertsIcon(bool show)
         {
-            ShowAlertsIcon(show, Connect.NGAlertsCount, null);
+            ShowAlertsIcon(show, connect.NGAlerts.NumberOfUnreadAlerts, null);
         }
 
         public void ShowAlertsIcon(bool show, int numAlerts, string message)
