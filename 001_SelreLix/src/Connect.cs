@@ -183,18 +183,28 @@ namespace SelreLix {
 			// Checks only when more than 24 hours have passed, auto-check is enabled, and the
 			// installation type is not "NGES". Between checks the 20-minute ticks do nothing.
 			if ((timeSinceLastAutoCheck.TotalHours > 24) && ConfigInfo.AutoCheckForUpdates && ConfigInfo.InstallationType != InstallType.NGES) {
-				string updateVersion = "";
-				string updateMessage = "";
-
-				if (WebServiceManager.CheckForUpdates(out updateVersion, out updateMessage) == true) {
-					GlobalizedObject localizer = new GlobalizedObject();
-					// The description is formatted with the new version.
-					connectObj.NGAlerts.CreateNewAlert(NGAlertType.UpdateAvailable, NGAlertIcon.infoIcon, localizer._S("UpdatesAvailableDescription", updateVersion),localizer._S("UpdatesAvailableMessage"),
-						DateTime.Now, updateMessage, null, null, null, false);
-					
-					Connect.SyncForm.ShowAlertsIcon(true);
-				}
+				CheckForUpdates();
 			}
+		}
+
+		/// <summary>
+		/// Asks the service; a newer version raises the update-available alert with its link. Also
+		/// run by the menu's Check for Updates.
+		/// </summary>
+		internal bool CheckForUpdates() {
+			string updateVersion = "";
+			string updateMessage = "";
+
+			if (WebServiceManager.CheckForUpdates(out updateVersion, out updateMessage) == true) {
+				GlobalizedObject localizer = new GlobalizedObject();
+				// The description is formatted with the new version.
+				connectObj.NGAlerts.CreateNewAlert(NGAlertType.UpdateAvailable, NGAlertIcon.infoIcon, localizer._S("UpdatesAvailableDescription", updateVersion),localizer._S("UpdatesAvailableMessage"),
+					DateTime.Now, updateMessage, null, null, null, false);
+				
+				Connect.SyncForm.ShowAlertsIcon(true);
+				return true;
+			}
+			return false;
 		}
 
 	}
@@ -460,6 +470,11 @@ namespace SelreLix
 			using (WizardAddSubscriptions.WizardFormAddSubscriptions wizard = new WizardAddSubscriptions.WizardFormAddSubscriptions(folderMonitor, inboxSubs, feeds))
 				if (wizard.ShowDialog() == System.Windows.Forms.DialogResult.OK && wizard.StartDownload)
 					newsProcessor.StartSpecificRetrieve((Aggregator.Subscription[])wizard.NewSubscriptions.ToArray(typeof(Aggregator.Subscription)));
+		}
+
+		internal bool CheckForUpdates()
+		{
+			return scheduler.CheckForUpdates();
 		}
 
 		/// <summary>

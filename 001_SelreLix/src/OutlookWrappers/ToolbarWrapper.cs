@@ -364,14 +364,7 @@ namespace SelreLix.OutlookWrappers
 
 		private void OnCheckForUpdates(Office.CommandBarButton ctrl, ref bool cancelDefault)
 		{
-			string version, message;
-			if (WebServiceManager.CheckForUpdates(out version, out message))
-			{
-				m_nginbox.NGAlerts.CreateNewAlert(Alerts.NGAlertType.UpdateAvailable, Alerts.NGAlertIcon.infoIcon, _S("UpdatesAvailableDescription", version), _S("UpdatesAvailableMessage"),
-					DateTime.Now, message, null, null, null, false);
-				Connect.SyncForm.ShowAlertsIcon(true);
-			}
-			else
+			if (!m_nginbox.CheckForUpdates())
 				MessageBox.Show(_S("NoUpdates"), _S("CheckForUpdates"));
 		}
 
