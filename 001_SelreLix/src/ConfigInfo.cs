@@ -697,9 +697,12 @@ namespace SelreLix
 			get { return ReadCurrentUserInt("ThreadCount", 3); }
 			set
 			{
-				RegistryKey r = Registry.CurrentUser.CreateSubKey(KEY_NAME);
-				r.SetValue("ThreadCount", value);
-				r.Close();
+				lock(registryLock)
+				{
+					RegistryKey r = Registry.CurrentUser.CreateSubKey(KEY_NAME);
+					r.SetValue("ThreadCount", value);
+					r.Close();
+				}
 			}
 		}
 		
@@ -1677,20 +1680,26 @@ namespace SelreLix
 			set { WriteCurrentUser("SupportEmail", value); }
 		}
 		
+		// Update threads read and write settings at once; Mono's registry is not safe for that.
+		private static readonly object registryLock = new object();
+
 		/// <summary>
 		/// CreateSubKey opens the key or creates it, so the first write for a new user creates
 		/// Software\GarbeBex\Inbox under HKCU.
 		/// </summary>
 		private static void WriteCurrentUser(string valueName, int newVal)
 		{
-			RegistryKey r = Registry.CurrentUser.CreateSubKey(KEY_NAME);
-			try
+			lock(registryLock)
 			{
-				r.SetValue(valueName, newVal);
-			}
-			finally
-			{
-				r.Close();
+				RegistryKey r = Registry.CurrentUser.CreateSubKey(KEY_NAME);
+				try
+				{
+					r.SetValue(valueName, newVal);
+				}
+				finally
+				{
+					r.Close();
+				}
 			}
 		}
 
@@ -1708,9 +1717,12 @@ namespace SelreLix
 		/// </summary>
 		private static void WriteCurrentUser(string valueName, String newVal)
 		{
-			RegistryKey r = Registry.CurrentUser.CreateSubKey(KEY_NAME);
-			r.SetValue(valueName, newVal);
-			r.Close();
+			lock(registryLock)
+			{
+				RegistryKey r = Registry.CurrentUser.CreateSubKey(KEY_NAME);
+				r.SetValue(valueName, newVal);
+				r.Close();
+			}
 		}
 
 		/// <summary>
@@ -1731,18 +1743,23 @@ namespace SelreLix
 		{
 			int retVal = defValue;
 
-			RegistryKey r = Registry.CurrentUser.OpenSubKey(KEY_NAME);
-			if(r != null)
+			lock(registryLock)
 			{
-				try
+				RegistryKey r = Registry.CurrentUser.OpenSubKey(KEY_NAME);
+				if(r != null)
 				{
-					// The default is passed as an int, so a missing value parses back from its own
-					// text, for example -1 gives "-1".
-					retVal = int.Parse(r.GetValue(valueName, defValue).ToString());
-				}
-				finally
-				{
-					r.Close();
+					try
+					{
+						// The default is passed as an int, so a missing value parses back from its own
+						// text, for example -1 gives "-1".
+						object val = r.GetValue(valueName, defValue);
+						if(val != null)
+							retVal = int.Parse(val.ToString());
+					}
+					finally
+					{
+						r.Close();
+					}
 				}
 			}
 			return retVal;
@@ -1755,16 +1772,21 @@ namespace SelreLix
 		private static string ReadCurrentUserString(string valueName, string defaultValue)
 		{
 			string retVal = defaultValue;
-			RegistryKey r = Registry.CurrentUser.OpenSubKey(KEY_NAME);
-			if(r != null)
+			lock(registryLock)
 			{
-				try
+				RegistryKey r = Registry.CurrentUser.OpenSubKey(KEY_NAME);
+				if(r != null)
 				{
-					retVal = r.GetValue(valueName, defaultValue).ToString();
-				}
-				finally
-				{
-					r.Close();
+					try
+					{
+						object val = r.GetValue(valueName, defaultValue);
+						if(val != null)
+							retVal = val.ToString();
+					}
+					finally
+					{
+						r.Close();
+					}
 				}
 			}
 

@@ -28,6 +28,7 @@ namespace SelreLix
 		public MAPIFolder delItemsFolder;
 		public FolderSyncData _folderSyncData;
 		public ClipSyncData _clipSyncData;
+		public PostSyncData _postSyncData;
 		public SubscriptionManager news;
 		public bool skipFolderEvents;
 		public string BaseNewsParentEID = "";
@@ -42,6 +43,7 @@ namespace SelreLix
 			this.news = news;
 			_folderSyncData = syncData.folderSyncData;
 			_clipSyncData = syncData.clipSyncData;
+			_postSyncData = syncData.postSyncData;
 		}
 
 		/// <summary>
@@ -305,7 +307,9 @@ namespace SelreLix
 				return;
 			if (ftype == FolderInfo.FolderType.NewsFolder)
 			{
-				news.SetParentFolderForItem(post.EntryID, folderEid);
+				// An item with no post record (the user's own post, the host's copy while moved) is not a feed post.
+				if (_postSyncData.HasEntryId(post.EntryID))
+					news.SetParentFolderForItem(post.EntryID, folderEid);
 				return;
 			}
 			ClipFolderInfo cfi = FindFolderInfo(ConfigInfo.ClippingsFolderStoreID, folderEid) as ClipFolderInfo;
