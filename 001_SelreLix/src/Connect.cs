@@ -259,6 +259,9 @@ namespace SelreLix
 		public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref Array custom)
 		{
 			this.application = (Outlook.Application)application;
+			// As an Outlook COM add-in does: the news pages' script reaches this object through
+			// Application.COMAddIns.Item("SelreLix.Connect").Object.
+			((Microsoft.Office.Core.COMAddIn)addInInst).Object = this;
 		}
 
 		public void OnStartupComplete(ref Array custom)
@@ -492,33 +495,166 @@ namespace SelreLix
 		#endregion
 
 		#region IGarbeBex
+		/// <summary>
+		/// Characters of a post's text that a news page summary shows.
+		/// </summary>
+		private const int NEWS_PAGE_EXCERPT_LENGTH = 300;
+
 		public string AddSubscription(string url)
 		{
-			ShowAddSubscriptions(RssUtils.GetFeedInfo(url));
-			return url;
+			int statusCode = 0;
+			return AddSubscription2(url, false, false, "", "", "", ref statusCode);
 		}
 
+		/// <summary>
+		/// The feed is fetched with the credentials given (the default ones, the online account's, or
+		/// user, password and domain) and statusCode is the Subscription.State that fetch left. A feed
+		/// that loads and is not subscribed yet with them is added and its posts are retrieved; its
+		/// title is returned, "" when nothing was added.
+		/// </summary>
 		public string AddSubscription2(string feedUrl, bool defaultCredentials, bool NGOSCredentials,
 			string user, string password, string domain, ref int statusCode)
 		{
-			FindFeedsService.FeedInfo info = RssUtils.GetFeedInfo(feedUrl);
-			ShowAddSubscriptions(info);
-			return feedUrl;
+			Aggregator.Subscription.CredentialMode mode = defaultCredentials ? Aggregator.Subscription.CredentialMode.Default
+				: NGOSCredentials ? Aggregator.Subscription.CredentialMode.NGOS : Aggregator.Subscription.CredentialMode.Custom;
+			Aggregator.Subscription sub = Aggregator.Subscription.CreateSubscription(feedUrl, mode, user, password, domain);
+			System.Xml.XmlDocument feed = null;
+			try
+			{
+				feed = sub.RetrieveAndParse(DateTime.Now, true, true, false, sub, false);
+			}
+			catch (System.Exception ex)
+			{
+				Logger.Error("Connect.AddSubscription2", ex);
+			}
+			statusCode = (int)sub.Status;
+			if (feed == null || inboxSubs.duplicateSubscriptionURL(feedUrl, mode, user, password, domain))
+				return "";
+			sub.title = feed.SelectSingleNode("/channel/title").InnerText.Trim();
+			inboxSubs.Add(sub);
+			inboxSubs.WriteToOPML();
+			newsProcessor.StartSpecificRetrieve(new Aggregator.Subscription[] { sub }, true, false);
+			return sub.title;
 		}
 
+		/// <summary>
+		/// The post through the stylesheet named (its feed's when none is), as posts are rendered when
+		/// they are filed. The rendering is given back in summary and returned too, as a page's script
+		/// gets only the return value.
+		/// </summary>
 		public string RenderSummary(string entryId, string storeId, ref string summary, ref string stylesheetName)
 		{
-			return RenderSummaryForFolder(entryId, storeId, "");
+			Outlook.PostItem post = (Outlook.PostItem)application.GetNamespace("MAPI").GetItemFromID(entryId, storeId);
+			string transformPath = String.IsNullOrEmpty(stylesheetName)
+				? TransformPathForFolder(((Outlook.MAPIFolder)post.Parent).EntryID) : RenderUtil.GetRootedTransformPath(stylesheetName);
+			summary = RenderArticle(GetArticle(post, storeId, 2), transformPath);
+			return summary;
 		}
 
+		/// <summary>
+		/// The news page of a folder: its unread posts, or for the news folder those of every folder
+		/// whose feeds are in the news page. Each folder shows its newest NewsPagePosts posts through
+		/// its feed's stylesheet, as headlines, summaries or full posts (NewsPageExcerpts 0, 1, 2),
+		/// each in a div of class ngpost whose id and storeid name the post, the folders by name after
+		/// prefix; a sidebar lists them when NewsPageShowSidebar is set, and the hidden field
+		/// ngAutoRefresh tells the page's script whether to refresh once all are read or deleted.
+		/// </summary>
 		public string RenderSummaryForFolder(string entryId, string storeId, string prefix)
 		{
+			ArrayList folderEIDs = new ArrayList();
+			if (entryId == ConfigInfo.NewsFolderEntryID)
+			{
+				foreach (Aggregator.Subscription s in inboxSubs.GetCompleteSubscriptionList())
+					if (s.IncludeInNewsPage && s.LocalFolderEID != null && !folderEIDs.Contains(s.LocalFolderEID))
+						folderEIDs.Add(s.LocalFolderEID);
+			}
+			else
+				folderEIDs.Add(entryId);
+
+			Outlook.NameSpace ns = application.GetNamespace("MAPI");
 			ArrayList folders = new ArrayList();
-			folders.Add(entryId);
+			foreach (string folderEID in folderEIDs)
+			{
+				ArrayList articles = new ArrayList();
+				foreach (Aggregator.PostSyncRecord row in inboxSubs.GetUnreadForRender(DateTime.MinValue, new ArrayList(new string[] { folderEID })))
+					articles.Add(GetArticle((Outlook.PostItem)ns.GetItemFromID(row.entryId, storeId), storeId, ConfigInfo.NewsPageExcerpts));
+				if (articles.Count == 0)
+					continue;
+				articles.Sort(new ArticleInfoComparer());
+				articles.Reverse();
+				string transformPath = TransformPathForFolder(folderEID);
+				StringBuilder posts = new StringBuilder();
+				for (int i = 0; i < articles.Count && i < ConfigInfo.NewsPagePosts; i++)
+				{
+					ArticleInfo article = (ArticleInfo)articles[i];
+					posts.AppendFormat("<div class=\"ngpost\" id=\"{0}\" storeid=\"{1}\">{2}</div>\n", article.EntryId, article.StoreId, RenderArticle(article, transformPath));
+				}
+				SummaryPageFolderInfo folder = new SummaryPageFolderInfo(ns.GetFolderFromID(folderEID, storeId).Name, posts.ToString());
+				folder.FolderEID = folderEID;
+				folders.Add(folder);
+			}
+			folders.Sort(new SummaryPageFolderInfoComparer());
+
 			StringBuilder sb = new StringBuilder(prefix);
-			foreach (Aggregator.PostSyncRecord row in inboxSubs.GetUnreadForRender(DateTime.MinValue, folders))
-				sb.Append(row.ToString());
+			if (ConfigInfo.NewsPageShowSidebar)
+			{
+				sb.Append("<div class=\"ngsidebar\">");
+				foreach (SummaryPageFolderInfo folder in folders)
+					sb.AppendFormat("<a href=\"#f{0}\">{1}</a><br>", folder.FolderEID, System.Web.HttpUtility.HtmlEncode(folder.FolderName));
+				sb.Append("</div>\n");
+			}
+			foreach (SummaryPageFolderInfo folder in folders)
+				sb.AppendFormat("<h2 class=\"ngfolder\" id=\"f{0}\">{1}</h2>\n{2}", folder.FolderEID, System.Web.HttpUtility.HtmlEncode(folder.FolderName), folder.RenderStr);
+			sb.AppendFormat("<input type=\"hidden\" id=\"ngAutoRefresh\" value=\"{0}\">", ConfigInfo.AutoRefreshNewsPage);
 			return sb.ToString();
+		}
+
+		/// <summary>
+		/// A filed post's fields; its excerpt is empty for headlines (0), the start of its text for
+		/// summaries (1) and the whole post for full posts (2).
+		/// </summary>
+		private ArticleInfo GetArticle(Outlook.PostItem post, string storeId, int excerpts)
+		{
+			string excerpt = "";
+			if (excerpts == 2)
+				excerpt = post.BodyFormat == Outlook.OlBodyFormat.olFormatHTML ? post.HTMLBody : System.Web.HttpUtility.HtmlEncode(post.Body);
+			else if (excerpts == 1)
+				excerpt = System.Web.HttpUtility.HtmlEncode(post.Body.Length > NEWS_PAGE_EXCERPT_LENGTH ? post.Body.Substring(0, NEWS_PAGE_EXCERPT_LENGTH) + "..." : post.Body);
+			return new ArticleInfo(post.Subject, ((Outlook.MAPIFolder)post.Parent).FolderPath, Convert.ToString(PostProperty(post, "FeedName")),
+				Convert.ToDateTime(PostProperty(post, "PublishDate")), post.EntryID, storeId, excerpt,
+				Convert.ToString(PostProperty(post, "PostLink")), Convert.ToString(PostProperty(post, "PostAuthor")));
+		}
+
+		/// <summary>
+		/// A user property the post was filed with, under its name in PostManager's strings; null when missing.
+		/// </summary>
+		private object PostProperty(Outlook.PostItem post, string name)
+		{
+			Outlook.UserProperty property = post.UserProperties[postManager._S(name)];
+			return property == null ? null : property.Value;
+		}
+
+		/// <summary>
+		/// The article as an item, with its excerpt as the description, through RenderUtil.
+		/// </summary>
+		private static string RenderArticle(ArticleInfo article, string transformPath)
+		{
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			System.Xml.XmlElement item = doc.CreateElement("item");
+			item.AppendChild(doc.CreateElement("title")).InnerText = article.Subject;
+			item.AppendChild(doc.CreateElement("link")).InnerText = article.Link;
+			item.AppendChild(doc.CreateElement("author")).InnerText = article.Author;
+			item.AppendChild(doc.CreateElement("date")).InnerText = RssUtils.GetDateTimeString(article.PublishDateTime);
+			return RenderUtil.GetDescriptionFromXslTransform(item, transformPath, article.Link, article.Excerpt);
+		}
+
+		/// <summary>
+		/// The stylesheet of the folder's first feed, the default one when no feed files there.
+		/// </summary>
+		private string TransformPathForFolder(string folderEID)
+		{
+			ArrayList subs = inboxSubs.GetSubsUsingEid(folderEID);
+			return RenderUtil.GetTransformPathForSubscription(subs != null && subs.Count > 0 ? (Aggregator.Subscription)subs[0] : null);
 		}
 
 		/// <summary>
@@ -548,9 +684,23 @@ namespace SelreLix
 				post.PostThisItem(application.GetNamespace("MAPI").GetItemFromID(entryId, storeId));
 		}
 
+		/// <summary>
+		/// Links to the posts of the online service's related feed for the post's link, the feed made
+		/// and addressed as the smart-feed page makes its related feeds; "" when the service makes none.
+		/// </summary>
 		public string RenderRelatedLinks(string entryId, string storeId)
 		{
-			return "";
+			Outlook.PostItem post = (Outlook.PostItem)application.GetNamespace("MAPI").GetItemFromID(entryId, storeId);
+			int feedId = WebServiceManager.CreateRelatedSearchFeed(Convert.ToString(PostProperty(post, "PostLink")));
+			if (feedId <= 0)
+				return "";
+			Aggregator.Subscription related = Aggregator.Subscription.CreateSubscription(
+				WizardAddSubscriptions.wpAddSubscriptionNGSmartFeed.RelatedFeedUrl(feedId), Aggregator.Subscription.CredentialMode.NGOS, "", "", "");
+			StringBuilder sb = new StringBuilder();
+			foreach (System.Xml.XmlNode item in related.RetrieveAndParse(DateTime.Now, true, true, false, related, false).SelectNodes("/channel/item"))
+				sb.AppendFormat("<a href=\"{0}\">{1}</a><br>", System.Web.HttpUtility.HtmlAttributeEncode(item.SelectSingleNode("link").InnerText),
+					System.Web.HttpUtility.HtmlEncode(item.SelectSingleNode("title").InnerText));
+			return sb.ToString();
 		}
 
 		public void ShowFeedWizard()
@@ -578,10 +728,22 @@ namespace SelreLix
 			UpdateAllFeeds();
 		}
 
+		/// <summary>
+		/// Copies the post into the clippings folder picked, as Copy to Folder does: the clippings
+		/// folder's watch takes the copy up as a clipping, and it syncs with the others.
+		/// </summary>
 		public void ClipPost(string entryId, string storeId)
 		{
 			using (Dialogs.DialogPickClippingFolder dialog = new Dialogs.DialogPickClippingFolder(postManager.ClipFolder))
-				dialog.ShowDialog();
+			{
+				if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+					return;
+				Outlook.NameSpace ns = application.GetNamespace("MAPI");
+				Outlook.PostItem copy = (Outlook.PostItem)((Outlook.PostItem)ns.GetItemFromID(entryId, storeId)).Copy();
+				copy.Move(ns.GetFolderFromID(dialog.SelectedFolderEntryId, dialog.SelectedFolderStoreId));
+				ConfigInfo.LastSelectedClipFolderEID = dialog.SelectedFolderEntryId;
+				ConfigInfo.LastSelectedClipFolderSID = dialog.SelectedFolderStoreId;
+			}
 		}
 		#endregion
 	}

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using SelreLix.Aggregator;
@@ -26,7 +29,7 @@ namespace SelreLix.Tests.Core
 			Outlook.Application app = new Outlook.Application();
 			Connect connect = new Connect();
 			Array custom = new object[0];
-			connect.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
+			connect.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, new Microsoft.Office.Core.COMAddIn(), ref custom);
 			connect.OnStartupComplete(ref custom);
 
 			Outlook.NameSpace ns = app.GetNamespace("MAPI");
@@ -64,6 +67,91 @@ namespace SelreLix.Tests.Core
 			Assert.Contains("feed.xml", File.ReadAllText(opml));
 			Assert.True(File.Exists(SyncData.POST_SYNC_STORE));
 			Assert.True(File.Exists(Alerts.NGAlerts.NG_ALERTS_FILE));
+		}
+
+		/// <summary>
+		/// A host's close marks the process's retrieval as shut down for good; each test's host starts
+		/// and closes as a process of its own.
+		/// </summary>
+		static void NewHostProcess()
+		{
+			typeof(NewsProcessor).GetField("shutdown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		}
+
+		/// <summary>The host's start, a feed of three posts filed in its own folder (name), and the host's close after act.</summary>
+		static void WithThreePosts(string name, Action<Connect, Outlook.MAPIFolder> act)
+		{
+			NewHostProcess();
+			ConfigInfo.ShowWelcomeWizard = false;
+			Outlook.Application app = new Outlook.Application();
+			Connect connect = new Connect();
+			Array custom = new object[0];
+			connect.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, new Microsoft.Office.Core.COMAddIn(), ref custom);
+			connect.OnStartupComplete(ref custom);
+			using (FeedHost host = new FeedHost { Items = 3 })
+			{
+				Subscription sub = Subscription.CreateSubscription(host.Base + "feed.xml", Subscription.CredentialMode.None, "", "", "");
+				sub.AutoFolderName = false;
+				sub.FolderName = name;
+				connect.InboxSubs.ClearSubscriptionList();
+				connect.InboxSubs.Add(sub);
+				connect.UpdateAllFeeds();
+				DateTime end = DateTime.Now.AddSeconds(60);
+				while (NewsProcessor.IsRetrieving() && DateTime.Now < end)
+				{
+					Application.DoEvents();
+					Thread.Sleep(20);
+				}
+				act(connect, app.GetNamespace("MAPI").GetFolderFromID(sub.LocalFolderEID, null));
+			}
+			connect.OnBeginShutdown(ref custom);
+			connect.OnDisconnection(Extensibility.ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+			NewHostProcess();
+		}
+
+		[Fact]
+		public void RenderSummaryForFolder_ShowsTheOptionsCountOfPostsThroughTheStylesheet()
+		{
+			WithThreePosts("News page", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				ConfigInfo.NewsPagePosts = 2;
+				string page = connect.RenderSummaryForFolder(folder.EntryID, folder.StoreID, "");
+				Assert.Equal(2, Regex.Matches(page, "<div class=\"ngpost\"").Count);
+				Assert.Equal(2, Regex.Matches(page, "<div class=\"title\">").Count);
+				// Dateless items take their times as filed, from the feed's end: Item 1 is the newest.
+				Assert.Contains(">Item 1</a>", page);
+				Assert.DoesNotContain(">Item 3</a>", page);
+			});
+		}
+
+		[Fact]
+		public void ClipPost_CopiesThePostIntoThePickedFolder()
+		{
+			WithThreePosts("Clip source", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				Outlook.MAPIFolder picked = connect.postManager.ClipFolder.Folders.Add("Picked", Outlook.OlDefaultFolders.olFolderInbox);
+				Outlook.PostItem post = (Outlook.PostItem)folder.Items.Find("[Subject] = 'Item 2'");
+				// The picker is answered as it opens: the folder "Picked", then OK.
+				using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
+				{
+					timer.Tick += delegate
+					{
+						foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+							if (f is SelreLix.Dialogs.DialogPickClippingFolder)
+							{
+								TreeView tree = (TreeView)f.Controls.Find("tvClipFolders", true)[0];
+								tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Picked");
+								f.DialogResult = DialogResult.OK;
+							}
+					};
+					timer.Start();
+					connect.ClipPost(post.EntryID, folder.StoreID);
+				}
+				Outlook.PostItem clip = (Outlook.PostItem)picked.Items.Find("[Subject] = 'Item 2'");
+				Assert.NotNull(clip);
+				Assert.Equal(post.HTMLBody, clip.HTMLBody);
+				Assert.Equal(3, folder.Items.Count);
+			});
 		}
 	}
 }

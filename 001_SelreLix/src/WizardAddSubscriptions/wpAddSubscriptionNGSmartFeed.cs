@@ -196,20 +196,8 @@ namespace SelreLix.WizardAddSubscriptions
             int feedId = WebServiceManager.CreateRelatedSearchFeed(txtUrl.Text);
             if (feedId > 0)
             {
-                string feedUrl = ConfigInfo.NGOSBaseURL;
-                // Same address rules as the keyword feed, except that non-NGES installations use
-                // RelatedRSS.aspx.
-                if (ConfigInfo.InstallationType == InstallType.NGES)
-                {
-                    feedUrl = string.Concat(feedUrl, "ngws/svc/Feed.aspx/", feedId);
-                }
-                else
-                {
-                    feedUrl = string.Concat(feedUrl, "ngws/svc/RelatedRSS.aspx?fid=", feedId);
-                }
-
                 Subscription subscription = new RSSSubscription();
-                subscription.url = feedUrl;
+                subscription.url = RelatedFeedUrl(feedId);
                 subscription.SubscriptionCredentialMode = Subscription.CredentialMode.NGOS;
                 WebServiceManager.SubscriptionAdded(subscription);
                 subscription.title = "Feedhub: Related to " + txtUrl.Text;
@@ -218,6 +206,24 @@ namespace SelreLix.WizardAddSubscriptions
             }
 
             throw new Exception(_S("SmartFeedLimitReached"));
+        }
+
+        /// <summary>
+        /// The address of a related feed: the keyword feed's address rules, except that non-NGES
+        /// installations use RelatedRSS.aspx. The news pages' related links read it too.
+        /// </summary>
+        internal static string RelatedFeedUrl(int feedId)
+        {
+            string feedUrl = ConfigInfo.NGOSBaseURL;
+            if (ConfigInfo.InstallationType == InstallType.NGES)
+            {
+                feedUrl = string.Concat(feedUrl, "ngws/svc/Feed.aspx/", feedId);
+            }
+            else
+            {
+                feedUrl = string.Concat(feedUrl, "ngws/svc/RelatedRSS.aspx?fid=", feedId);
+            }
+            return feedUrl;
         }
 
         private void OnAddSmartFeedComplete()

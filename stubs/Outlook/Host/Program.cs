@@ -1,7 +1,7 @@
 // Stands in for Outlook.exe's start: it creates the Application, loads the add-in assembly named
-// on the command line, creates its SelreLix.Connect and connects it (OnConnection,
-// OnStartupComplete), shows one Explorer window, and on close calls OnBeginShutdown and
-// OnDisconnection and writes the stores.
+// on the command line, creates its SelreLix.Connect and connects it (OnConnection with its
+// COMAddIn, kept in Application.COMAddIns; OnStartupComplete), shows one Explorer window, and on
+// close calls OnBeginShutdown and OnDisconnection and writes the stores.
 using System;
 using System.Reflection;
 using Extensibility;
@@ -38,7 +38,9 @@ namespace Microsoft.Office.Interop.Outlook.Host
 					try
 					{
 						addIn = (IDTExtensibility2)Activator.CreateInstance(t);
-						addIn.OnConnection(app, ext_ConnectMode.ext_cm_Startup, new COMAddIn { ProgId = t.FullName }, ref custom);
+						COMAddIn comAddIn = new COMAddIn { ProgId = t.FullName };
+						Application.AllAddIns.List.Add(comAddIn);
+						addIn.OnConnection(app, ext_ConnectMode.ext_cm_Startup, comAddIn, ref custom);
 						addIn.OnStartupComplete(ref custom);
 					}
 					catch (Exception e)

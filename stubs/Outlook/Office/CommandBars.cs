@@ -1,6 +1,7 @@
 // Stands in for the Office command bars (office.dll, Microsoft.Office.Core): the toolbars and
 // menus an add-in adds to an Outlook Explorer, its buttons, popups and combo boxes, and the
-// COMAddIn object handed to OnConnection. The host shows each bar as a tool strip.
+// COMAddIn object handed to OnConnection, kept in the Application's COMAddIns where a news page's
+// script finds it. The host shows each bar as a tool strip.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,6 +21,19 @@ namespace Microsoft.Office.Core
 	{
 		public object Object { get; set; }
 		public string ProgId { get; internal set; }
+	}
+
+	/// <summary>The add-ins the host loaded; Item finds one by its ProgId.</summary>
+	public class COMAddIns
+	{
+		internal readonly List<COMAddIn> List = new List<COMAddIn>();
+
+		public COMAddIn Item(object Index)
+		{
+			COMAddIn a = List.Find(x => x.ProgId == (string)Index);
+			if (a == null) throw new ArgumentException("No add-in '" + Index + "' is loaded.");
+			return a;
+		}
 	}
 
 	public class CommandBars : IEnumerable

@@ -1,6 +1,6 @@
 // Stands in for Outlook's Application, NameSpace (the MAPI session with its stores), Explorers,
-// Inspectors, Selection, Views and the Ol* enums. Every Application shares one session, as a
-// second "new Application()" reaches the running Outlook.
+// Inspectors, COMAddIns, Selection, Views and the Ol* enums. Every Application shares one
+// session, as a second "new Application()" reaches the running Outlook.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,6 +32,7 @@ namespace Microsoft.Office.Interop.Outlook
 		static ApplicationEvents_11_QuitEventHandler quit;
 		internal static readonly Explorers AllExplorers = new Explorers();
 		internal static readonly Inspectors AllInspectors = new Inspectors();
+		internal static readonly Microsoft.Office.Core.COMAddIns AllAddIns = new Microsoft.Office.Core.COMAddIns();
 
 		public event ApplicationEvents_11_ItemSendEventHandler ItemSend { add { itemSend += value; } remove { itemSend -= value; } }
 		public event ApplicationEvents_11_StartupEventHandler Startup { add { startup += value; } remove { startup -= value; } }
@@ -47,6 +48,7 @@ namespace Microsoft.Office.Interop.Outlook
 		public NameSpace Session { get { return NameSpace.Current; } }
 		public Explorers Explorers { get { return AllExplorers; } }
 		public Inspectors Inspectors { get { return AllInspectors; } }
+		public Microsoft.Office.Core.COMAddIns COMAddIns { get { return AllAddIns; } }
 		public Explorer ActiveExplorer() { return AllExplorers.Count > 0 ? AllExplorers[AllExplorers.Count] : null; }
 		public Inspector ActiveInspector() { return AllInspectors.Count > 0 ? AllInspectors[AllInspectors.Count] : null; }
 	}
