@@ -518,19 +518,18 @@ namespace SelreLix
 			Aggregator.Subscription.CredentialMode mode = defaultCredentials ? Aggregator.Subscription.CredentialMode.Default
 				: NGOSCredentials ? Aggregator.Subscription.CredentialMode.NGOS : Aggregator.Subscription.CredentialMode.Custom;
 			Aggregator.Subscription sub = Aggregator.Subscription.CreateSubscription(feedUrl, mode, user, password, domain);
-			System.Xml.XmlDocument feed = null;
 			try
 			{
-				feed = sub.RetrieveAndParse(DateTime.Now, true, true, false, sub, false);
+				// Not checked against the posts seen, the parse keeps no document: only the status and the feed's title.
+				sub.RetrieveAndParse(DateTime.Now, true, true, false, sub, false);
 			}
 			catch (System.Exception ex)
 			{
 				Logger.Error("Connect.AddSubscription2", ex);
 			}
 			statusCode = (int)sub.Status;
-			if (feed == null || inboxSubs.duplicateSubscriptionURL(feedUrl, mode, user, password, domain))
+			if (sub.Status != Aggregator.Subscription.State.Succeeded || inboxSubs.duplicateSubscriptionURL(feedUrl, mode, user, password, domain))
 				return "";
-			sub.title = feed.SelectSingleNode("/channel/title").InnerText.Trim();
 			inboxSubs.Add(sub);
 			inboxSubs.WriteToOPML();
 			newsProcessor.StartSpecificRetrieve(new Aggregator.Subscription[] { sub }, true, false);
@@ -696,10 +695,13 @@ namespace SelreLix
 				return "";
 			Aggregator.Subscription related = Aggregator.Subscription.CreateSubscription(
 				WizardAddSubscriptions.wpAddSubscriptionNGSmartFeed.RelatedFeedUrl(feedId), Aggregator.Subscription.CredentialMode.NGOS, "", "", "");
+			// The parse keeps a document only when the feed has posts.
+			System.Xml.XmlDocument feed = related.RetrieveAndParse(DateTime.Now, true, true, true, related, false);
 			StringBuilder sb = new StringBuilder();
-			foreach (System.Xml.XmlNode item in related.RetrieveAndParse(DateTime.Now, true, true, false, related, false).SelectNodes("/channel/item"))
-				sb.AppendFormat("<a href=\"{0}\">{1}</a><br>", System.Web.HttpUtility.HtmlAttributeEncode(item.SelectSingleNode("link").InnerText),
-					System.Web.HttpUtility.HtmlEncode(item.SelectSingleNode("title").InnerText));
+			if (feed != null)
+				foreach (System.Xml.XmlNode item in feed.SelectNodes("/channel/item"))
+					sb.AppendFormat("<a href=\"{0}\">{1}</a><br>", System.Web.HttpUtility.HtmlAttributeEncode(item.SelectSingleNode("link").InnerText),
+						System.Web.HttpUtility.HtmlEncode(item.SelectSingleNode("title").InnerText));
 			return sb.ToString();
 		}
 
@@ -708,14 +710,20 @@ namespace SelreLix
 			ShowAddSubscriptions();
 		}
 
+		/// <summary>
+		/// The post store records it too: the folder watch takes read states only from the Explorer's
+		/// selection, and the news page renders what the post store holds unread.
+		/// </summary>
 		public void MarkPostRead(string storeId, string entryId)
 		{
 			postManager.MarkPostRead(storeId, entryId, true);
+			inboxSubs.MarkEntryIDRead(entryId, true);
 		}
 
 		public void DeletePost(string storeId, string entryId)
 		{
 			postManager.DeletePost(storeId, entryId);
+			postManager.SetPostDeleted(entryId);
 		}
 
 		public void SyncReadStates()
