@@ -1,28 +1,11 @@
 using System;
-using System.Reflection;
-using System.Reflection.Emit;
-using System.Runtime.InteropServices;
+using System.IO;
 using LORLEVEL.HtmlTidy;
 
 namespace TidyExample
 {
     internal static class Program
     {
-        // Document has no parse member; the example hands it its HTML through libtidy directly.
-        [DllImport("libtidy.so.5deb1")]
-        private static extern int tidyParseString(IntPtr doc, string html);
-
-        // Reads the private document pointer (Mono's FieldInfo.GetValue crashes on pointer fields).
-        private static IntPtr Handle(Document doc)
-        {
-            DynamicMethod get = new DynamicMethod("tdoc", typeof(IntPtr), new[] { typeof(Document) }, typeof(Document), true);
-            ILGenerator il = get.GetILGenerator();
-            il.Emit(OpCodes.Ldarg_0);
-            il.Emit(OpCodes.Ldfld, typeof(Document).GetField("m_tdoc", BindingFlags.NonPublic | BindingFlags.Instance));
-            il.Emit(OpCodes.Ret);
-            return (IntPtr)get.Invoke(null, new object[] { doc });
-        }
-
         private static void Show(string title, Document doc)
         {
             Console.WriteLine("{0}: WrapLen={1} IndentSpaces={2} XhtmlOut={3} IndentContent={4} Doctype={5}", title,
@@ -31,8 +14,10 @@ namespace TidyExample
                 doc.GetOptionString(OptionId.Doctype));
         }
 
-        private static void Main()
+        // The HTML to tidy comes from the file named on the command line, or from standard input.
+        private static void Main(string[] args)
         {
+            string html = args.Length > 0 ? File.ReadAllText(args[0]) : Console.In.ReadToEnd();
             Console.WriteLine("libtidy release date: " + Document.LibraryReleaseDate());
             using (Document first = new Document())
             using (Document second = new Document())
@@ -51,7 +36,7 @@ namespace TidyExample
                 Console.WriteLine("copy: " + second.CopyOptions(first));
                 Show("second document", second);
 
-                tidyParseString(Handle(second), "<title>Sloppy</title><p>One <b>bold <i>text</b></i><p>Two<img src=x.png><font color=red>red");
+                Console.WriteLine("ParseString: " + second.ParseString(html));
                 Console.WriteLine("CleanAndRepair: {0}  RunDiagnostics: {1}", second.CleanAndRepair(), second.RunDiagnostics());
                 Console.WriteLine("Status={0} Errors={1} Warnings={2} AccessWarnings={3} ConfigErrors={4} HtmlVersion={5}",
                     second.Status, second.ErrorCount, second.WarningCount, second.AccessWarningCount,

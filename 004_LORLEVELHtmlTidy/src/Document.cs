@@ -429,6 +429,21 @@ namespace LORLEVEL.HtmlTidy
         #region Cleanup and diagnostics
 
         /// <summary>
+        /// Parses the given markup into the document; its errors and warnings go to the error buffer.
+        /// </summary>
+        /// <param name="html">Markup to parse.</param>
+        /// <returns>The engine's status code, with the same meaning as the Status property.</returns>
+        public unsafe int ParseString(string html)
+        {
+            CheckDisposed();
+            // The engine reads UTF-8 by default, so the text is handed on as zero-terminated UTF-8.
+            fixed (byte* text = System.Text.Encoding.UTF8.GetBytes(html + "\0"))
+            {
+                return Module.tidyParseString(m_tdoc, (sbyte*)text);
+            }
+        }
+
+        /// <summary>
         /// Utility to clean up errors and warnings in the markup.
         /// </summary>
         public unsafe int CleanAndRepair()

@@ -110,6 +110,7 @@ namespace LORLEVEL.HtmlTidy
             return result;
         }
 
+        public static int tidyParseString(_TidyDoc* doc, sbyte* html) { return Sync(doc, tidyParseString_(doc, html)); }
         public static int tidyCleanAndRepair(_TidyDoc* doc) { return Sync(doc, tidyCleanAndRepair_(doc)); }
         public static int tidyRunDiagnostics(_TidyDoc* doc) { return Sync(doc, tidyRunDiagnostics_(doc)); }
         public static void tidyErrorSummary(_TidyDoc* doc) { tidyErrorSummary_(doc); Sync(doc, 0); }
@@ -148,6 +149,7 @@ namespace LORLEVEL.HtmlTidy
         [DllImport(Lib)] private static extern int tidyOptGetIdForName(string name);
         [DllImport(Lib)] private static extern IntPtr tidyGetOption(IntPtr doc, int id);
         [DllImport(Lib)] private static extern IntPtr tidyOptGetName(IntPtr opt);
+        [DllImport(Lib, EntryPoint = "tidyParseString")] private static extern int tidyParseString_(_TidyDoc* doc, sbyte* html);
         [DllImport(Lib, EntryPoint = "tidyCleanAndRepair")] private static extern int tidyCleanAndRepair_(_TidyDoc* doc);
         [DllImport(Lib, EntryPoint = "tidyRunDiagnostics")] private static extern int tidyRunDiagnostics_(_TidyDoc* doc);
         [DllImport(Lib, EntryPoint = "tidyErrorSummary")] private static extern void tidyErrorSummary_(_TidyDoc* doc);

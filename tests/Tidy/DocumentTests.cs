@@ -28,6 +28,22 @@ namespace Tests.Tidy
         }
 
         [Fact]
+        public void ParsedHtmlIsCleanedAndDiagnosed()
+        {
+            using (Document doc = new Document())
+            {
+                Assert.Equal(2, doc.ParseString("<title>T</title><p>One <b>bold <i>text</b></i><p>Two<img src=x.png><blink2>odd</blink2>"));
+                doc.CleanAndRepair();
+                doc.RunDiagnostics();
+                Assert.Equal(2, doc.Status);
+                Assert.Equal(1, doc.ErrorCount);
+                Assert.True(doc.WarningCount > 0);
+                Assert.Contains("<blink2> is not recognized!", doc.Errors);
+                Assert.Contains("<img> lacks \"alt\" attribute", doc.Errors);
+            }
+        }
+
+        [Fact]
         public void DisposedDocumentRefusesUse()
         {
             Document doc = new Document();
