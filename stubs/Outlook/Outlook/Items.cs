@@ -107,7 +107,8 @@ namespace Microsoft.Office.Interop.Outlook
 			get { return htmlBody; }
 			set
 			{
-				htmlBody = value;
+				// As Outlook does, what stands after </html> is moved into the body, before </body>.
+				htmlBody = value == null ? null : Regex.Replace(value, @"(</body>\s*</html>)([\s\S]+)$", "$2$1", RegexOptions.IgnoreCase);
 				format = OlBodyFormat.olFormatHTML;
 				body = HttpUtility.HtmlDecode(Regex.Replace(value ?? "", "<[^>]*>", ""));
 			}
