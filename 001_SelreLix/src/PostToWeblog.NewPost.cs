@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelreLix
@@ -7,9 +8,9 @@ namespace SelreLix
 	{
 		/// <summary>
 		/// Opens an Outlook compose window on a new post in the news folder's Posted Items (Drafts
-		/// when there is no news folder), quoting the given post or mail if any. Posting it there
-		/// (Write) sends it through the plug-in; closing it ends this instance. Until then the
-		/// instance waits in pendingList, so Cleanup can unhook it at shutdown.
+		/// when there is no news folder), quoting the given post or mail if any. Saving it there
+		/// (Write) asks Post or Save, and Post sends it through the plug-in; closing it ends this
+		/// instance. Until then the instance waits in pendingList, so Cleanup can unhook it at shutdown.
 		/// </summary>
 		public void StartNewPost(object quoteItem)
 		{
@@ -67,11 +68,19 @@ namespace SelreLix
 		}
 
 		/// <summary>
-		/// The user posted the item: its subject, HTML body and categories, with the quoted
-		/// feed's name, link and custom data, go to the plug-in as an edited item.
+		/// The user saved the item and is asked to post or save it: on Post its subject, HTML body
+		/// and categories, with the quoted feed's name, link and custom data, go to the plug-in as
+		/// an edited item; on Save it is only kept.
 		/// </summary>
 		private void thePost_Write(ref bool Cancel)
 		{
+			using (PostSavePrompt prompt = new PostSavePrompt())
+			{
+				if (prompt.ShowDialog() != DialogResult.Yes)
+				{
+					return;
+				}
+			}
 			using (PostingStatus psForm = new PostingStatus(postManager, quotedPostEid))
 			{
 				psForm.Rss = GetRssFragment(thePost.Subject, thePost.HTMLBody, thePost.Categories, saveFeedName, savePostLink, saveCustomData, true);
