@@ -12,9 +12,9 @@ namespace SelreLix.Tests.Wizard
 {
 	public class WizardNavigationTests
 	{
-		static T Find<T>(WizardForm w, string name) where T : Control { return (T)w.CurrentPage.Controls.Find(name, true)[0]; }
+		internal static T Find<T>(WizardForm w, string name) where T : Control { return (T)w.CurrentPage.Controls.Find(name, true)[0]; }
 
-		static string Click(WizardForm w, string button)
+		internal static string Click(WizardForm w, string button)
 		{
 			((Button)w.Controls["btnWizard" + button]).PerformClick();
 			return w.CurrentPage.Name;

@@ -122,7 +122,7 @@ namespace SelreLix.WizardCleanUp
 			for (int i = 0; i < posts.Count; i++)
 			{
 				Outlook.PostItem post = (Outlook.PostItem)posts[i];
-				bool old = CleanupOptions.RemoveOlderPosts && post.CreationTime < cutoff;
+				bool old = CleanupOptions.RemoveOlderPosts && FeedDate(post) < cutoff;
 				bool overLimit = CleanupOptions.KeepTotalPosts && i >= CleanupOptions.KeepTotalPostsNum;
 				if (!old && !overLimit)
 					continue;
@@ -151,11 +151,18 @@ namespace SelreLix.WizardCleanUp
 			return parent.Folders.Add(name, Outlook.OlItemType.olPostItem);
 		}
 
+		/// <summary>The post's date in its feed (PostManager's "Publish Date"), else the day it was filed.</summary>
+		private static DateTime FeedDate(Outlook.PostItem post)
+		{
+			Outlook.UserProperty date = post.UserProperties[GlobalizedObject._S(typeof(PostManager), "PublishDate")];
+			return date == null ? post.CreationTime : (DateTime)date.Value;
+		}
+
 		private class NewestFirst : IComparer
 		{
 			public int Compare(object x, object y)
 			{
-				return ((Outlook.PostItem)y).CreationTime.CompareTo(((Outlook.PostItem)x).CreationTime);
+				return FeedDate((Outlook.PostItem)y).CompareTo(FeedDate((Outlook.PostItem)x));
 			}
 		}
 
