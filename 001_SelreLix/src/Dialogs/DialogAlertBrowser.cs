@@ -358,11 +358,13 @@ namespace SelreLix.Dialogs
                 this.MarkAlertAsRead(alertInfo);
 
                 // While the detail dialog is open the reference stays set, so a MoveSelection call
-                // made from it reloads its content instead of opening another modal dialog.
+                // made from it reloads its content instead of opening another modal dialog; it is
+                // dropped when the dialog closes (Mono raises no Activated for the browser then).
                 if (this.dlgAlertInfo == null)
                 {
                     this.dlgAlertInfo = new Alerts.DialogAlertInfo(alertInfo, inboxSubs, postManager, this);
                     this.dlgAlertInfo.ShowDialog();
+                    this.dlgAlertInfo = null;
                 }
                 else
                 {
