@@ -468,8 +468,14 @@ namespace SelreLix
 		public void ShowAddSubscriptions(params FindFeedsService.FeedInfo[] feeds)
 		{
 			using (WizardAddSubscriptions.WizardFormAddSubscriptions wizard = new WizardAddSubscriptions.WizardFormAddSubscriptions(folderMonitor, inboxSubs, feeds))
-				if (wizard.ShowDialog() == System.Windows.Forms.DialogResult.OK && wizard.StartDownload)
-					newsProcessor.StartSpecificRetrieve((Aggregator.Subscription[])wizard.NewSubscriptions.ToArray(typeof(Aggregator.Subscription)));
+				ShowAddSubscriptions(wizard);
+		}
+
+		/// <summary>Every opening of the Add Subscriptions wizard: "get the new feeds' posts now" retrieves them.</summary>
+		internal void ShowAddSubscriptions(WizardAddSubscriptions.WizardFormAddSubscriptions wizard)
+		{
+			if (wizard.ShowDialog() == System.Windows.Forms.DialogResult.OK && wizard.StartDownload)
+				newsProcessor.StartSpecificRetrieve((Aggregator.Subscription[])wizard.NewSubscriptions.ToArray(typeof(Aggregator.Subscription)));
 		}
 
 		internal bool CheckForUpdates()

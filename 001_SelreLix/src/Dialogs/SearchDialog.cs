@@ -330,7 +330,7 @@ namespace SelreLix.Dialogs
                     if (startSearch)
                         wizard.OnClickNext(this, EventArgs.Empty);
                 };
-                wizard.ShowDialog();
+                connect.ShowAddSubscriptions(wizard);
             }
         }
 

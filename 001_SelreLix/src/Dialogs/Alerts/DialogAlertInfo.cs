@@ -620,7 +620,7 @@ namespace SelreLix.Dialogs.Alerts
             }
 
             WizardAddSubscriptions.WizardFormAddSubscriptions addSubsForm = new WizardAddSubscriptions.WizardFormAddSubscriptions(postManager._connect.folderMonitor, inboxSubs, infos);
-            addSubsForm.ShowDialog();
+            postManager._connect.ShowAddSubscriptions(addSubsForm);
         }
 
         private void DeleteFolderAction(NGAlertInfo ai)
