@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
 using SelreLix.Data.Search;
 using Xunit;
 
@@ -5,11 +8,14 @@ namespace SelreLix.Tests.Wizard
 {
 	public class SearchEnginesTests
 	{
-		// The Add Subscriptions wizard reads them as it opens, from Data\Search beside the add-in.
+		// The search results page's "create a search feed" builds its address so, from the engines beside the add-in.
 		[Fact]
-		public void SearchEngineFilesAreFoundBesideTheAddIn()
+		public void SearchFeedAddressCarriesTheTermsWhole()
 		{
-			Assert.NotEmpty(SearchFeedUtils.GetSupportedSearchEngines());
+			List<string> terms = new List<string>();
+			foreach (SearchEngineInfo engine in SearchFeedUtils.GetSupportedSearchEngines())
+				terms.Add(HttpUtility.ParseQueryString(new Uri(engine.BuildUrl("rock & roll")).Query)["q"]);
+			Assert.Contains("rock & roll", terms);
 		}
 	}
 }

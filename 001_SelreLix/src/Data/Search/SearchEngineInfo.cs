@@ -101,10 +101,8 @@ namespace SelreLix.Data.Search {
         /// Builds an URL using the specified term
         /// </summary>
         public string BuildUrl(string searchTerm) {
-            // The term is HTML-encoded, not URL-encoded, before it replaces every {searchTerms}
-            // placeholder.
-            string htmlEncodedSearchTerm = System.Web.HttpUtility.HtmlEncode(searchTerm);    
-            return Url.Replace(SEARCH_TERM_HOLDER, htmlEncodedSearchTerm);
+            // The term is URL-escaped before it replaces every {searchTerms} placeholder.
+            return Url.Replace(SEARCH_TERM_HOLDER, Uri.EscapeDataString(searchTerm));
         }
     }
 
