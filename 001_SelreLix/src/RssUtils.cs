@@ -148,6 +148,7 @@ namespace SelreLix
 				responseMemoryStream.Write(streamReadBuffer, 0, count);
 			}
 			while (count != 0);
+			responseMemoryStream.Position = 0;
 			return responseMemoryStream;
 		}
 

@@ -13,7 +13,7 @@ namespace SelreLix.Tests.Aggregator
 {
 	/// <summary>
 	/// A feed host on 127.0.0.1: /feed.xml (gzip when asked) with an ETag (304 when it matches), /old a 301
-	/// to it, anything else 404.
+	/// to it, /page a web page naming it, anything else 404.
 	/// </summary>
 	sealed class FeedHost : IDisposable
 	{
@@ -44,6 +44,11 @@ namespace SelreLix.Tests.Aggregator
 				{
 					c.Response.StatusCode = 301;
 					c.Response.RedirectLocation = Base + "feed.xml";
+				}
+				else if (path == "/page")
+				{
+					byte[] page = Encoding.UTF8.GetBytes("<html><head><link rel='alternate' type='application/rss+xml' href='feed.xml'></head></html>");
+					c.Response.OutputStream.Write(page, 0, page.Length);
 				}
 				else if (path != "/feed.xml")
 					c.Response.StatusCode = 404;

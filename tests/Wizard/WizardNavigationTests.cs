@@ -91,5 +91,29 @@ namespace SelreLix.Tests.Wizard
 				Assert.True(wizard.NewSubscriptions.Contains(sub));
 			}
 		}
+
+		/// <summary>The address of a web page: the feed it names is read, and added under its own title.</summary>
+		[Fact]
+		public void AddSubscriptions_PageUrlFindsTheFeedItNames()
+		{
+			SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
+			FolderMonitor monitor = new FolderMonitor(subs, new SyncData(subs));
+			using (FeedHost host = new FeedHost())
+			using (WizardFormAddSubscriptions wizard = new WizardFormAddSubscriptions(monitor, subs))
+			{
+				Assert.Equal(0, AnsweringMessages(delegate
+				{
+					wizard.Show();
+					Find<RadioButton>(wizard, "rbAdvanced").Checked = true;
+					Click(wizard, "Next");
+					Click(wizard, "Next");
+					Find<TextBox>(wizard, "txtUrl").Text = host.Base + "page";
+					Assert.Equal("wpAddSubscriptionSelectFolders", Click(wizard, "Next"));
+				}));
+				FindFeedsService.FeedInfo feed = (FindFeedsService.FeedInfo)wizard.NewFeeds[0];
+				Assert.Equal(host.Base + "feed.xml", feed.XmlUrl);
+				Assert.Equal("F", feed.Title);
+			}
+		}
 	}
 }
