@@ -884,11 +884,7 @@ namespace SelreLix
 			get
 			{
 				string path = System.Reflection.Assembly.GetExecutingAssembly().Location;
-				string dir = Path.GetDirectoryName(path);
-				if(!dir.EndsWith(@"\"))
-					dir += @"\";
-
-				return dir + "SelreLix.chm";
+				return Path.Combine(Path.GetDirectoryName(path), "SelreLix.chm");
 			}
 		}
 
