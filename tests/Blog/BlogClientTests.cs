@@ -7,7 +7,7 @@ using BlogServer;
 using Xunit;
 using ZenveVia;
 
-namespace Tests.Blog
+namespace SelreLix.Tests.Blog
 {
 	// 002's XML-RPC and Atom clients against the BlogServer stand-in, started in-process on a free port.
 	public class BlogClientTests : IDisposable

@@ -10,7 +10,7 @@ using BlogServer;
 using QuabeRex;
 using Xunit;
 
-namespace Tests.Blog
+namespace SelreLix.Tests.Blog
 {
 	// 003's plug-in posting an item, as 001 hands it over, to two blogs of its configuration store.
 	public class BlogPlugInTests

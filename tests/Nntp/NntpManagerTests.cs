@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net.Sockets;
 using System.Text;
 using System.Xml;
 using Xunit;
@@ -12,12 +11,6 @@ namespace SelreLix.Tests.Nntp
 	public class NntpManagerTests
 	{
 		const string Server = "news://127.0.0.1/";
-
-		static bool ServerUp()
-		{
-			try { using (new TcpClient("127.0.0.1", 119)) return true; }
-			catch (SocketException) { Console.WriteLine("skipped: no news server on 127.0.0.1:119 (.ci/inn2.sh starts it)"); return false; }
-		}
 
 		static XmlDocument Download(string group, string user, string password, ref int mostRecentId)
 		{
@@ -39,7 +32,6 @@ namespace SelreLix.Tests.Nntp
 		[Fact]
 		public void GroupBecomesItems_MimeAndUuencodedFilesAttached_OnlyNewerNextTime()
 		{
-			if (!ServerUp()) return;
 			int id = -1;
 			XmlDocument doc = Download("local.test", "", "", ref id);
 			Assert.NotNull(doc.SelectSingleNode("//item[normalize-space(title)='A plain article']"));
@@ -58,7 +50,6 @@ namespace SelreLix.Tests.Nntp
 		[Fact]
 		public void BadGroupAndAuthFailuresThrow_PasswordOpensAuthGroup()
 		{
-			if (!ServerUp()) return;
 			int id = -1;
 			Assert.Throws<ApplicationException>(() => Download("no.such.group", "", "", ref id));
 			Assert.Throws<ApplicationException>(() => Download("local.auth", "", "", ref id));

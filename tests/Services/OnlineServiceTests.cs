@@ -15,6 +15,9 @@ namespace SelreLix.Tests.Services
 	[Collection("ServiceSettings")]
 	public class OnlineServiceTests
 	{
+		// The stand-in of the test running, whose account state a test reads back.
+		static OnlineService.Server service;
+
 		static void WithService(Action<string> test)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -23,6 +26,7 @@ namespace SelreLix.Tests.Services
 			probe.Stop();
 			OnlineService.Server server = new OnlineService.Server(port, new[] { "ann:s3cret" }, "1.0", null);
 			server.Start();
+			service = server;
 			string oldBase = ConfigInfo.NGOSBaseURL, oldMethod = ConfigInfo.AuthenticationMethod, oldUser = ConfigInfo.NGOSUsername, oldPassword = ConfigInfo.NGOSPassword;
 			bool oldSync = ConfigInfo.NGOSSyncSubscriptions;
 			int oldLocation = ConfigInfo.LocationID;
@@ -86,6 +90,7 @@ namespace SelreLix.Tests.Services
 				int feedId = OpmlHelper.GetGarbeBexFeedId(WebServiceManager.GetGlobalSubscriptionList(), first.url);
 				Assert.Equal(first.Id, feedId);
 				WebServiceManager.AddSubscriptionToLocation(feedId);
+				Assert.Equal(new[] { feedId }, service.Users["ann"].Locations.Find(l => l.Id == ConfigInfo.LocationID).Feeds);
 			});
 		}
 

@@ -1163,12 +1163,12 @@ namespace SelreLix.Aggregator
 			{
 				foreach(Subscription s in siteList_)
 				{
-					// AlreadyEncoded feeds cannot be shared through the service, and NGOS feeds
-					// always are. Any other feed is judged from its URL alone.
+					// Feeds with their own credentials cannot be shared through the service, and NGOS
+					// feeds always are. Any other feed is judged from its URL alone.
 					if (s.SubscriptionCredentialMode == Subscription.CredentialMode.Custom)
 					{
 						// We can't sync this subscription via the web service because
-						// it is using an encoded URL.  Mark it as private
+						// it is using its own credentials.  Mark it as private
 						s.IsPrivate = true; 
 					}	
 					else if (s.SubscriptionCredentialMode == Subscription.CredentialMode.NGOS)
