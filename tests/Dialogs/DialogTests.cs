@@ -1,7 +1,13 @@
+using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
+using System.Xml;
+using SelreLix.Aggregator;
 using SelreLix.Dialogs;
 using SelreLix.Dialogs.Alerts;
+using SelreLix.UtilOpml;
 using Xunit;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelreLix.Tests.Dialogs
 {
@@ -47,6 +53,66 @@ namespace SelreLix.Tests.Dialogs
 				Find<Button>(dlg, "btnNo").PerformClick();
 				Assert.Equal(DialogResult.No, dlg.DialogResult);
 				Assert.True(dlg.DontShowAgain);
+			}
+		}
+
+		static Subscription Feed(SubscriptionManager subs, string name, string folderEID, bool ownFolder)
+		{
+			Subscription s = Subscription.CreateSubscription("http://127.0.0.1:1/" + name + ".xml", Subscription.CredentialMode.None, "", "", "");
+			s.title = name;
+			s.LocalFolderEID = folderEID;
+			s.AutoFolderName = ownFolder;
+			subs.AddSubLocal(s);
+			return s;
+		}
+
+		static void Paths(TreeNodeCollection nodes, string path, List<string> paths)
+		{
+			foreach (TreeNode node in nodes)
+			{
+				TreeViewFeedInfo fi = node.Tag as TreeViewFeedInfo;
+				paths.Add(path + node.Text + (fi == null ? "" : " " + fi.XmlUrl));
+				Paths(node.Nodes, path + node.Text + "/", paths);
+			}
+		}
+
+		/// <summary>Manage Subscriptions' tree through TreeViewToOPML, back through the Add Subscriptions wizard's OPML reader.</summary>
+		[Fact]
+		public void ManageSubscriptions_TreeExportsToOpmlAndImportsBackInItsFolders()
+		{
+			ConfigInfo.ShowWelcomeWizard = false;
+			Connect connect = new Connect();
+			Array custom = new object[0];
+			connect.OnConnection(new Outlook.Application(), Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
+			connect.OnStartupComplete(ref custom);
+			try
+			{
+				// A feed in a folder of its own under Tech, one filed into Tech itself, one with no folder yet.
+				Outlook.MAPIFolder tech = connect.postManager.NewsFolder.Folders.Add("Tech", Outlook.OlItemType.olPostItem);
+				connect.InboxSubs.ClearSubscriptionList();
+				Feed(connect.InboxSubs, "own", tech.Folders.Add("own", Outlook.OlItemType.olPostItem).EntryID, true);
+				Feed(connect.InboxSubs, "filed", tech.EntryID, false);
+				Feed(connect.InboxSubs, "loose", "", true);
+
+				XmlDocument opml;
+				using (DialogManageSubscriptions dlg = new DialogManageSubscriptions(connect))
+				{
+					dlg.Show();
+					opml = new TreeViewToOPML(Find<TreeView>(dlg, "tvSubs"), false).CreateOPML(true, TreeViewToOPML.TAG_TYPE.SUBSCRIPTION);
+				}
+				TreeView back = new TreeView();
+				OpmlToTreeView reader = new OpmlToTreeView();
+				reader.OnAddTreeNode += delegate(TreeNodeCollection parent, TreeNode node) { parent.Add(node); };
+				reader.TransformOpmlToTreeView(back, opml.OuterXml, false);
+
+				List<string> paths = new List<string>();
+				Paths(back.Nodes, "", paths);
+				Assert.Equal(new string[] { "Tech", "Tech/own http://127.0.0.1:1/own.xml", "Tech/filed http://127.0.0.1:1/filed.xml", "loose http://127.0.0.1:1/loose.xml" }, paths);
+			}
+			finally
+			{
+				// No OnBeginShutdown: it ends retrieval for the whole process (a static flag), and a later test retrieves.
+				connect.OnDisconnection(Extensibility.ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
 			}
 		}
 	}

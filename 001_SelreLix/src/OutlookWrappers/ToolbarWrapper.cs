@@ -282,7 +282,7 @@ namespace SelreLix.OutlookWrappers
 
 		private void OnManageSubscriptions(Office.CommandBarButton ctrl, ref bool cancelDefault)
 		{
-			using (Dialogs.DialogSubscriptionSettings dialog = new Dialogs.DialogSubscriptionSettings(new System.Collections.ArrayList(m_nginbox.InboxSubs.GetCompleteSubscriptionList())))
+			using (Dialogs.DialogManageSubscriptions dialog = new Dialogs.DialogManageSubscriptions(m_nginbox))
 				dialog.ShowDialog();
 		}
 
