@@ -1290,10 +1290,10 @@ namespace SelreLix.Dialogs
 					sub.CollectAttentionData = chkCollectAttentionData.Checked;
 				}
 
-				// Empty text marks an interval that differed across the selection, and those
-				// intervals are left as they are. A disabled box stores 0, which Load reads back
-				// as "no override".
-				if (numUpdateInterval.Text.Length > 0)
+				// An indeterminate box marks an interval that differed across the selection, and
+				// those intervals are left as they are (Mono's NumericUpDown does not keep empty
+				// text). A disabled box stores 0, which Load reads back as "no override".
+				if (chkOverrideInterval.CheckState != CheckState.Indeterminate)
 				{
 					if (numUpdateInterval.Enabled)
 					{
