@@ -222,15 +222,16 @@ namespace SelreLix
 			DeleteSubscriptions(subs, true);
 		}
 
+		/// <summary>
+		/// Deletes each subscription given from the account, private or not: the settings dialog
+		/// turns its subscriptions private before it deletes them online.
+		/// </summary>
 		public static void DeleteSubscriptions(ArrayList subs, bool flushCache)
 		{
 			ArrayList ids = new ArrayList();
 			foreach (Subscription s in subs)
-			{
-				if (Synced(s))
-					ids.Add(s.Id);
-			}
-			if (ids.Count > 0)
+				ids.Add(s.Id);
+			if (ids.Count > 0 && ConfigInfo.NGOSSyncSubscriptions)
 				Subscriptions().DeleteSubscriptions((int[])ids.ToArray(typeof(int)), flushCache);
 		}
 

@@ -1,10 +1,14 @@
 using System;
+using System.Collections;
 using System.Net;
 using System.Net.Sockets;
 using System.Web.Services.Protocols;
+using System.Windows.Forms;
 using System.Xml;
 using SelreLix;
 using SelreLix.Aggregator;
+using SelreLix.Dialogs;
+using SelreLix.Dialogs.Questions;
 using SelreLix.UtilOpml;
 using Xunit;
 
@@ -86,6 +90,38 @@ namespace SelreLix.Tests.Services
 				int feedId = OpmlHelper.GetGarbeBexFeedId(WebServiceManager.GetGlobalSubscriptionList(), first.url);
 				Assert.Equal(first.Id, feedId);
 				WebServiceManager.AddSubscriptionToLocation(feedId);
+			});
+		}
+
+		[Fact]
+		public void SettingsDialogDeleteFromAccountSendsTheSubscriptionsIds()
+		{
+			WithService(baseUrl =>
+			{
+				Subscription a = Feed("http://127.0.0.1:1/a.xml", "A"), b = Feed("http://127.0.0.1:1/b.xml", "B");
+				WebServiceManager.SubscriptionAdded(a);
+				WebServiceManager.SubscriptionAdded(b);
+				using (DialogSubscriptionSettings dlg = new DialogSubscriptionSettings(new ArrayList { a, b }))
+				using (Timer answer = new Timer { Interval = 50 })
+				{
+					// "Delete from my account", for both.
+					answer.Tick += delegate
+					{
+						foreach (Form f in new ArrayList(Application.OpenForms))
+							if (f is DialogAskDeleteOrRemoveSub)
+							{
+								((CheckBox)f.Controls.Find("chkApplyToAll", true)[0]).Checked = true;
+								f.DialogResult = DialogResult.Yes;
+							}
+					};
+					dlg.Show();
+					((CheckBox)dlg.Controls.Find("chkSynchronize", true)[0]).Checked = false;
+					answer.Start();
+					((Button)dlg.Controls.Find("btnOk", true)[0]).PerformClick();
+				}
+				XmlElement account = WebServiceManager.GetGlobalSubscriptionList();
+				Assert.True(a.IsPrivate && b.IsPrivate);
+				Assert.Equal(0, account.SelectNodes("//*[@xmlUrl]").Count);
 			});
 		}
 
