@@ -126,7 +126,6 @@ namespace SelreLix.Dialogs
             // btnOk
             // 
             this.btnOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOk.Location = new System.Drawing.Point(228, 111);
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new System.Drawing.Size(75, 23);
@@ -538,7 +537,7 @@ namespace SelreLix.Dialogs
                 }
             }
 
-            // With nothing queued, the button's OK result closes the dialog as usual.
+            // With nothing queued, OK closes the dialog at the end.
             if (this.alUpdateClipFolders.Count > 0)
             {
 
@@ -551,10 +550,8 @@ namespace SelreLix.Dialogs
 
                 if (yesNo == DialogResult.Yes)
                 {
-                    // btnOk carries DialogResult.OK, so without this the dialog would close before
-                    // the online update finishes. UpdateGarbeBexComplete closes it instead.
-                    this.DialogResult = DialogResult.None;
-
+                    // btnOk carries no DialogResult (on Mono setting one closes a modal form at
+                    // once), so the dialog stays open until UpdateGarbeBexComplete closes it.
                     this.dlgStatus = new DialogStatus(this, "UpdatingGarbeBexOnline", "UpdatingGarbeBexOnline");
                     // The web service calls run off the UI thread so the status dialog can show.
                     // The status dialog is shown before the thread starts, so it exists when the
@@ -562,10 +559,10 @@ namespace SelreLix.Dialogs
                     System.Threading.Thread t = new System.Threading.Thread(new System.Threading.ThreadStart(this.UpdatePublicSettings));
                     this.dlgStatus.Show();
                     t.Start();
-
+                    return;
                 }
             }
-
+            this.DialogResult = DialogResult.OK;
 		}
 
         private void UpdatePublicSettings()
