@@ -83,7 +83,7 @@ namespace SelreLix.Tests.Dialogs
 			ConfigInfo.ShowWelcomeWizard = false;
 			Connect connect = new Connect();
 			Array custom = new object[0];
-			connect.OnConnection(new Outlook.Application(), Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
+			connect.OnConnection(new Outlook.Application(), Extensibility.ext_ConnectMode.ext_cm_Startup, new Microsoft.Office.Core.COMAddIn(), ref custom);
 			connect.OnStartupComplete(ref custom);
 			try
 			{
