@@ -35,6 +35,7 @@ namespace SelreLix
 		public string BaseClipParentEID = "";
 
 		private string currentSyncFolderEID = "";
+		private Items delItems;
 		private FolderInfo newsRoot;
 		private FolderInfo clipRoot;
 
@@ -61,6 +62,9 @@ namespace SelreLix
 			if (newsRoot != null)
 				newsRoot.RemoveMonitorsRecursive();
 			newsRoot = null;
+			if (delItems != null)
+				delItems.ItemAdd -= new ItemsEvents_ItemAddEventHandler(OnItemDeleted);
+			delItems = null;
 			newsFolder = folder;
 			BaseNewsParentEID = "";
 			if (folder == null)
@@ -68,7 +72,12 @@ namespace SelreLix
 			BaseNewsParentEID = folder.EntryID;
 			try
 			{
-				delItemsFolder = folder.Session.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems);
+				// The Deleted Items of the news folder's own store, where its posts go when deleted (as in
+				// PostManager.WalkCurrentOutlookFolders).
+				string bin = new MapiHelp.Class1().GetWasteBasketID(folder.StoreID);
+				delItemsFolder = String.IsNullOrEmpty(bin) ? folder.Session.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems) : folder.Session.GetFolderFromID(bin, folder.StoreID);
+				delItems = delItemsFolder.Items;
+				delItems.ItemAdd += new ItemsEvents_ItemAddEventHandler(OnItemDeleted);
 			}
 			catch (System.Exception e)
 			{
@@ -319,6 +328,16 @@ namespace SelreLix
 				cfi.LookForNewPosts(folder, new ArrayList());
 				ReleaseComFolder(folder);
 			}
+		}
+
+		/// <summary>
+		/// A post of the news folders the user deleted (moved to Deleted Items) goes up as deleted.
+		/// </summary>
+		public void OnItemDeleted(object item)
+		{
+			PostItem post = item as PostItem;
+			if (post != null && !skipFolderEvents && _postSyncData.HasEntryId(post.EntryID))
+				news.MarkEntryIDDeleted(post.EntryID, true, FolderInfo.FolderType.NewsFolder);
 		}
 
 		/// <summary>

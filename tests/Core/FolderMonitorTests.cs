@@ -1,3 +1,4 @@
+using System;
 using SelreLix.Aggregator;
 using Xunit;
 using Outlook = Microsoft.Office.Interop.Outlook;
@@ -19,6 +20,31 @@ namespace SelreLix.Tests.Core
 			Outlook.PostItem post = (Outlook.PostItem)folder.Items.Add(Outlook.OlItemType.olPostItem);
 			post.Save();
 			monitor.OnItemAdded(post, FolderInfo.FolderType.NewsFolder, folder.EntryID);
+		}
+
+		/// <summary>The user deletes one of a news folder's posts: it goes to Deleted Items, and up to the account as deleted.</summary>
+		[Fact]
+		public void PostDeletedFromNewsFolderIsSentAsDeleted()
+		{
+			SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
+			SyncData syncData = new SyncData(subs);
+			subs.SetSyncData(syncData);
+			FolderMonitor monitor = new FolderMonitor(subs, syncData);
+			Outlook.MAPIFolder inbox = new Outlook.Application().Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox);
+			Outlook.MAPIFolder folder = inbox.Folders.Add("Deleting", Outlook.OlItemType.olPostItem);
+			monitor.InitNewsFolder(folder);
+			string postId = DateTime.Now.Ticks.ToString();
+			Outlook.PostItem[] posts = new Outlook.PostItem[2];
+			for (int i = 0; i < 2; i++)
+			{
+				posts[i] = (Outlook.PostItem)folder.Items.Add(Outlook.OlItemType.olPostItem);
+				posts[i].Save();
+				syncData.postSyncData.InsertPostData(postId + i, false, false, 0, posts[i].EntryID, DateTime.Now, DateTime.Now, folder.EntryID, "", "", "", "", "", "");
+			}
+
+			posts[0].Delete();
+
+			Assert.Equal(new[] { postId + 0 }, syncData.postSyncData.GetDeletedItems(DateTime.MinValue));
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace SelreLix.Tests.Services
 	[Collection("ServiceSettings")]
 	public class OnlineServiceTests
 	{
-		static void WithService(Action<string> test)
+		internal static void WithService(Action<string> test)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();

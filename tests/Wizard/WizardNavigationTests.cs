@@ -2,6 +2,8 @@ using System;
 using System.Windows.Forms;
 using SelreLix.Aggregator;
 using SelreLix.Tests.Aggregator;
+using SelreLix.Tests.Services;
+using SelreLix.UtilOpml;
 using SelreLix.WizardAddSubscriptions;
 using SelreLix.WizardBase;
 using SelreLix.WizardWelcome;
@@ -90,6 +92,33 @@ namespace SelreLix.Tests.Wizard
 				// "Get the new feeds' posts now" retrieves these.
 				Assert.True(wizard.NewSubscriptions.Contains(sub));
 			}
+		}
+
+		/// <summary>A feed added by URL without credentials is not private: it goes to the online account.</summary>
+		[Fact]
+		public void AddSubscriptions_FeedWithoutCredentialsIsSynchronized()
+		{
+			OnlineServiceTests.WithService(baseUrl =>
+			{
+				SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
+				using (FeedHost host = new FeedHost())
+				using (WizardFormAddSubscriptions wizard = new WizardFormAddSubscriptions(null, subs))
+				{
+					wizard.Show();
+					Find<RadioButton>(wizard, "rbAdvanced").Checked = true;
+					Click(wizard, "Next");
+					Click(wizard, "Next");
+					Find<TextBox>(wizard, "txtUrl").Text = host.Base + "feed.xml";
+					Click(wizard, "Next");
+					Assert.Equal("wpAddSubscriptionFinish", Click(wizard, "Next"));
+					Click(wizard, "Finish");
+
+					Subscription sub = subs.GetSubscription(host.Base + "feed.xml");
+					Assert.False(sub.IsPrivate);
+					Assert.True(sub.Id > 0);
+					Assert.Equal(sub.Id, OpmlHelper.GetGarbeBexFeedId(WebServiceManager.GetGlobalSubscriptionList(), sub.url));
+				}
+			});
 		}
 	}
 }

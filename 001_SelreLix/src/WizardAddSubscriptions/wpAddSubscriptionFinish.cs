@@ -94,7 +94,7 @@ namespace SelreLix.WizardAddSubscriptions
 				return Subscription.CreateSubscription(fi.XmlUrl, Subscription.CredentialMode.Custom, tvfi.Username, tvfi.Password, tvfi.Domain);
 			if (Subscription.IsNNTPSubscription(fi.XmlUrl) && Form.NntpUserName != null && Form.NntpUserName.Length > 0)
 				return Subscription.CreateSubscription(fi.XmlUrl, Subscription.CredentialMode.Custom, Form.NntpUserName, Form.NntpPassword, "");
-			return Subscription.CreateSubscription(fi.XmlUrl);
+			return Subscription.CreateSubscription(fi.XmlUrl, Subscription.CredentialMode.None, "", "", "");
 		}
 
 		#region Windows Form Designer generated code
