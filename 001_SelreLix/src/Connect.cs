@@ -351,8 +351,11 @@ namespace SelreLix
 			Outlook.NameSpace ns = application.GetNamespace("MAPI");
 			ns.AddStore(pst);
 			Outlook.MAPIFolder root = ns.Folders[ns.Folders.Count];
-			postManager.NewsFolder = FindOrAddFolder(root, newsName);
-			postManager.ClipFolder = FindOrAddFolder(root, clipName);
+			// Base folders chosen on the Welcome wizard's Configure Sync page are kept.
+			if (postManager.NewsFolder == null)
+				postManager.NewsFolder = FindOrAddFolder(root, newsName);
+			if (postManager.ClipFolder == null)
+				postManager.ClipFolder = FindOrAddFolder(root, clipName);
 			ConfigInfo.ShowWelcomeWizard = false;
 		}
 

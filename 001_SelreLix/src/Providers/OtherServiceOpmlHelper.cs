@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Net;
 using System.Windows.Forms;
 using System.Xml;
+using SelreLix.UtilOpml;
 
 namespace SelreLix.Providers
 {
@@ -18,7 +19,8 @@ namespace SelreLix.Providers
 		}
 
 		/// <summary>
-		/// Asks for the Bloglines account and fetches its list; null when the user cancels.
+		/// Asks for the Bloglines account and fetches its list; null when the user cancels. A reply
+		/// that is not OPML throws, as a failed download does.
 		/// </summary>
 		public XmlDocument GetBloglineSubs(string prompt, string userLabel, string pwdLabel)
 		{
@@ -33,6 +35,9 @@ namespace SelreLix.Providers
 			doc.XmlResolver = null;
 			using (WebResponse response = request.GetResponse())
 				doc.Load(response.GetResponseStream());
+			// A reply that is not OPML (a sign-in or error page) is no subscription list.
+			if (!OpmlValidator.IsOpml(doc.OuterXml))
+				throw new XmlException("Not an OPML list: " + BloglinesListUrl);
 			return doc;
 		}
 

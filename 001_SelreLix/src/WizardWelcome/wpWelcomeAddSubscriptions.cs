@@ -21,6 +21,10 @@ namespace SelreLix.WizardWelcome
 		public wpWelcomeAddSubscriptions()
 		{
 			InitializeComponent();
+			// A failed import and a refused sign-in are said in the words of the Add Subscriptions
+			// wizard's OPML import and of the connection test.
+			AlternateResourceClassNames.Add("wpAddSubscriptionImportOpml");
+			AlternateResourceClassNames.Add("ConnectionTestSuite");
 		}
 
 		private bool m_finished = false;
@@ -90,7 +94,17 @@ namespace SelreLix.WizardWelcome
 					switch ((string)cmbSource.Items[cmbSource.SelectedIndex])
 					{
 						case "Bloglines":
-							WelcomeOptions.MergeOpml = otherServiceOpmlHelper.GetBloglineSubs(_S("EnterBloglinesCredentials"), _C("lblEmailAddress"), _C("lblPassword"));
+							try
+							{
+								WelcomeOptions.MergeOpml = otherServiceOpmlHelper.GetBloglineSubs(_S("EnterBloglinesCredentials"), _C("lblEmailAddress"), _C("lblPassword"));
+							}
+							catch (Exception ex)
+							{
+								Logger.Error("wpWelcomeAddSubscriptions: Bloglines import failed: ", ex);
+								MsgBox("OpmlDownloadFailed", MessageBoxButtons.OK, MessageBoxIcon.Hand, "Bloglines");
+								Wizard.SetWizardButtons(WizardButton.Back | WizardButton.Next);
+								return null;
+							}
 							break;
 
 						case "My Yahoo!":
@@ -158,7 +172,8 @@ namespace SelreLix.WizardWelcome
 				return null;
 			}
 			
-			return "wpWelcomeFinish";
+			// A returning user chooses on the Configure Sync page how the account and this computer are synchronized.
+			return WelcomeOptions.CreateAccount ? "wpWelcomeFinish" : "wpWelcomeExistingUserConfigure";
 		}
 
 		/// <summary>
@@ -318,9 +333,9 @@ namespace SelreLix.WizardWelcome
 					}
 
 					// Existing local subscriptions are written to OPML, read back and merged as
-					// well, so they reach the online account too. Failed titles from both merges
-					// are collected in one list.
-					if ((WelcomeOptions.inboxSubs != null) && (WelcomeOptions.inboxSubs.localSubscriptionList.Length > 0))
+					// well, so they reach a new online account too (a returning user's go by the
+					// Configure Sync page's choice). Failed titles from both merges are collected in one list.
+					if (WelcomeOptions.CreateAccount && (WelcomeOptions.inboxSubs != null) && (WelcomeOptions.inboxSubs.localSubscriptionList.Length > 0))
 					{
 						WelcomeOptions.inboxSubs.WriteToOPML();
 						XmlDocument resourceDoc = new XmlDocument();
@@ -395,6 +410,11 @@ namespace SelreLix.WizardWelcome
 								WelcomeOptions.Username = d.NewData;
 								Wizard.OnClickNext(this, null);
 							}
+						}
+						else if (webResponse is HttpWebResponse && ((HttpWebResponse)webResponse).StatusCode == HttpStatusCode.Unauthorized)
+						{
+							displayMessage = false;
+							MsgBox("NGConExcpt401", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 						}
 					}
 				}

@@ -4,12 +4,13 @@ using System.Drawing;
 using System.Windows.Forms;
 using SelreLix.WizardBase;
 using SelreLix;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelreLix.WizardWelcome
 {
     /// <summary>
-    /// Sync options page for a returning user. Next always leads to wpWelcomeFinish, and the
-    /// choices on this page are not checked before leaving.
+    /// Sync options page for a returning user, after signing in. Next applies the choices (the
+    /// chosen base folders, then the manual sync) and leads to wpWelcomeFinish.
     /// </summary>
     public class wpWelcomeExistingUserConfigure : ExtWizardPage
     {
@@ -45,7 +46,60 @@ namespace SelreLix.WizardWelcome
 
         protected internal override string OnWizardNext()
         {
+            ManualSyncMode mode = rbReplaceLocal.Checked ? ManualSyncMode.ReplaceLocalWithOnline
+                : rbReplaceOnline.Checked ? ManualSyncMode.ReplaceOnlineWithLocal : ManualSyncMode.Merge;
+            Outlook.MAPIFolder newsFolder = (Outlook.MAPIFolder)txtBaseNewsFolder.Tag, clipFolder = (Outlook.MAPIFolder)txtBaseClipFolder.Tag;
+            if (!chkAutoCreateFolders.Checked && newsFolder != null)
+            {
+                ConfigInfo.NewsFolderStoreID = newsFolder.StoreID;
+                ConfigInfo.NewsFolderEntryID = newsFolder.EntryID;
+            }
+            if (!chkAutoCreateFolders.Checked && clipFolder != null)
+            {
+                ConfigInfo.ClippingsFolderStoreID = clipFolder.StoreID;
+                ConfigInfo.ClippingsFolderEntryID = clipFolder.EntryID;
+            }
+            Cursor.Current = Cursors.WaitCursor;
+            try
+            {
+                SelreLix.Aggregator.SubscriptionManager subs = ((WizardFormWelcome)Wizard).welcomeWizardOptions.inboxSubs;
+                // The manual sync sends the local list from its file, which a new computer has not written yet.
+                subs.WriteToOPML();
+                subs.DoManualSync(mode, true, !chkAutoCreateFolders.Checked);
+            }
+            catch (Exception ex)
+            {
+                SelreLix.Util.Logger.Error("wpWelcomeExistingUserConfigure.OnWizardNext: ", ex);
+                MsgBox("SyncFailed", MessageBoxButtons.OK, MessageBoxIcon.Hand, ex.Message);
+                return null;
+            }
+            finally
+            {
+                Cursor.Current = Cursors.Default;
+            }
             return "wpWelcomeFinish";
+        }
+
+        private void btnSelectNewsFolder_Click(object sender, EventArgs e)
+        {
+            PickFolder(txtBaseNewsFolder);
+        }
+
+        private void btnSelectClipFolder_Click(object sender, EventArgs e)
+        {
+            PickFolder(txtBaseClipFolder);
+        }
+
+        /// <summary>
+        /// The host's Select Folder dialog, as PostManager.UserChangeFolder uses it; the box keeps the folder.
+        /// </summary>
+        private static void PickFolder(TextBox box)
+        {
+            Outlook.MAPIFolder folder = new Outlook.Application().Session.PickFolder();
+            if (folder == null)
+                return;
+            box.Text = folder.FolderPath;
+            box.Tag = folder;
         }
 
         protected override void OnLoad(EventArgs e)
@@ -210,6 +264,7 @@ namespace SelreLix.WizardWelcome
             this.btnSelectClipFolder.TabIndex = 13;
             this.btnSelectClipFolder.Text = "Select";
             this.btnSelectClipFolder.UseVisualStyleBackColor = true;
+            this.btnSelectClipFolder.Click += new System.EventHandler(this.btnSelectClipFolder_Click);
             // 
             // txtBaseClipFolder
             // 
@@ -230,6 +285,7 @@ namespace SelreLix.WizardWelcome
             this.btnSelectNewsFolder.TabIndex = 11;
             this.btnSelectNewsFolder.Text = "Select";
             this.btnSelectNewsFolder.UseVisualStyleBackColor = true;
+            this.btnSelectNewsFolder.Click += new System.EventHandler(this.btnSelectNewsFolder_Click);
             // 
             // txtBaseNewsFolder
             // 
