@@ -90,7 +90,8 @@ namespace SelreLix.Tests.Core
 			connect.OnStartupComplete(ref custom);
 			using (FeedHost host = new FeedHost { Items = 3 })
 			{
-				Subscription sub = Subscription.CreateSubscription(host.Base + "feed.xml", Subscription.CredentialMode.None, "", "", "");
+				// A feed address of its own (a port may come round again): its posts are known by it.
+				Subscription sub = Subscription.CreateSubscription(host.Base + "feed.xml?" + name.Replace(' ', '-'), Subscription.CredentialMode.None, "", "", "");
 				sub.AutoFolderName = false;
 				sub.FolderName = name;
 				connect.InboxSubs.ClearSubscriptionList();

@@ -22,7 +22,7 @@ namespace SelreLix.Tests.Services
 		// The stand-in of the test running, whose account state a test reads back.
 		static OnlineService.Server service;
 
-		static void WithService(Action<string> test)
+		internal static void WithService(Action<string> test)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();

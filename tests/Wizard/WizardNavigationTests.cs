@@ -2,6 +2,8 @@ using System;
 using System.Windows.Forms;
 using SelreLix.Aggregator;
 using SelreLix.Tests.Aggregator;
+using SelreLix.Tests.Services;
+using SelreLix.UtilOpml;
 using SelreLix.WizardAddSubscriptions;
 using SelreLix.WizardBase;
 using SelreLix.WizardWelcome;
@@ -58,38 +60,45 @@ namespace SelreLix.Tests.Wizard
 		}
 
 		[Fact]
-		public void AddSubscriptions_UrlToFinishAddsTheFeedInTheChosenFolder()
+		public void AddSubscriptions_UrlToFinishAddsTheFeedInTheChosenFolderAndTheAccount()
 		{
-			SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
-			FolderMonitor monitor = new FolderMonitor(subs, new SyncData(subs));
-			monitor.newsFolder = new Outlook.Application().Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox);
-			Outlook.MAPIFolder tech = monitor.newsFolder.Folders.Add("Tech", Outlook.OlItemType.olPostItem);
-			using (FeedHost host = new FeedHost())
-			using (WizardFormAddSubscriptions wizard = new WizardFormAddSubscriptions(monitor, subs))
+			OnlineServiceTests.WithService(baseUrl =>
 			{
-				Assert.Equal(0, AnsweringMessages(delegate
+				SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
+				FolderMonitor monitor = new FolderMonitor(subs, new SyncData(subs));
+				monitor.newsFolder = new Outlook.Application().Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox);
+				Outlook.MAPIFolder tech = monitor.newsFolder.Folders.Add("Tech", Outlook.OlItemType.olPostItem);
+				using (FeedHost host = new FeedHost())
+				using (WizardFormAddSubscriptions wizard = new WizardFormAddSubscriptions(monitor, subs))
 				{
-					wizard.Show();
-					Find<RadioButton>(wizard, "rbAdvanced").Checked = true;
-					Assert.Equal("wpAddSubscriptionAdvancedStart", Click(wizard, "Next"));
-					Assert.Equal("wpAddSubscriptionEnterUrl", Click(wizard, "Next"));
-					Find<TextBox>(wizard, "txtUrl").Text = host.Base + "feed.xml";
-					Assert.Equal("wpAddSubscriptionSelectFolders", Click(wizard, "Next"));
-					// Back goes to the page visited before, not to the one before it in order.
-					Assert.Equal("wpAddSubscriptionEnterUrl", Click(wizard, "Back"));
-					Assert.Equal("wpAddSubscriptionSelectFolders", Click(wizard, "Next"));
-					Find<RadioButton>(wizard, "rbOneFolder").Checked = true;
-					Find<ComboBox>(wizard, "cmbFolder").Text = "Tech";
-					Assert.Equal("wpAddSubscriptionFinish", Click(wizard, "Next"));
-					Click(wizard, "Finish");
-					Assert.Equal(DialogResult.OK, wizard.DialogResult);
-				}));
-				Subscription sub = subs.GetSubscription(host.Base + "feed.xml");
-				Assert.Equal("F", sub.title);
-				Assert.Equal(tech.EntryID, sub.LocalFolderEID);
-				// "Get the new feeds' posts now" retrieves these.
-				Assert.True(wizard.NewSubscriptions.Contains(sub));
-			}
+					Assert.Equal(0, AnsweringMessages(delegate
+					{
+						wizard.Show();
+						Find<RadioButton>(wizard, "rbAdvanced").Checked = true;
+						Assert.Equal("wpAddSubscriptionAdvancedStart", Click(wizard, "Next"));
+						Assert.Equal("wpAddSubscriptionEnterUrl", Click(wizard, "Next"));
+						Find<TextBox>(wizard, "txtUrl").Text = host.Base + "feed.xml";
+						Assert.Equal("wpAddSubscriptionSelectFolders", Click(wizard, "Next"));
+						// Back goes to the page visited before, not to the one before it in order.
+						Assert.Equal("wpAddSubscriptionEnterUrl", Click(wizard, "Back"));
+						Assert.Equal("wpAddSubscriptionSelectFolders", Click(wizard, "Next"));
+						Find<RadioButton>(wizard, "rbOneFolder").Checked = true;
+						Find<ComboBox>(wizard, "cmbFolder").Text = "Tech";
+						Assert.Equal("wpAddSubscriptionFinish", Click(wizard, "Next"));
+						Click(wizard, "Finish");
+						Assert.Equal(DialogResult.OK, wizard.DialogResult);
+					}));
+					Subscription sub = subs.GetSubscription(host.Base + "feed.xml");
+					Assert.Equal("F", sub.title);
+					Assert.Equal(tech.EntryID, sub.LocalFolderEID);
+					// "Get the new feeds' posts now" retrieves these.
+					Assert.True(wizard.NewSubscriptions.Contains(sub));
+					// A feed without credentials is not private: it goes to the online account.
+					Assert.False(sub.IsPrivate);
+					Assert.True(sub.Id > 0);
+					Assert.Equal(sub.Id, OpmlHelper.GetGarbeBexFeedId(WebServiceManager.GetGlobalSubscriptionList(), sub.url));
+				}
+			});
 		}
 
 		/// <summary>The address of a web page: the feed it names is read, and added under its own title.</summary>
