@@ -450,6 +450,8 @@ namespace SelreLix
 				postManager.Dispose();
 				if (SyncForm != null)
 					SyncForm.Dispose();
+				olExplorers.NewExplorer -= new Outlook.ExplorersEvents_NewExplorerEventHandler(OnNewExplorer);
+				olInspectors.NewInspector -= new Outlook.InspectorsEvents_NewInspectorEventHandler(OnNewInspector);
 			}
 			catch (System.Exception ex)
 			{
