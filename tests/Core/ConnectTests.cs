@@ -79,7 +79,7 @@ namespace SelreLix.Tests.Core
 		}
 
 		/// <summary>The host's start, a feed of three posts filed in its own folder (name), and the host's close after act.</summary>
-		static void WithThreePosts(string name, Action<Connect, Outlook.MAPIFolder> act)
+		internal static void WithThreePosts(string name, Action<Connect, Outlook.MAPIFolder> act)
 		{
 			NewHostProcess();
 			ConfigInfo.ShowWelcomeWizard = false;
@@ -121,6 +121,23 @@ namespace SelreLix.Tests.Core
 				// Dateless items take their times as filed, from the feed's end: Item 1 is the newest.
 				Assert.Contains(">Item 1</a>", page);
 				Assert.DoesNotContain(">Item 3</a>", page);
+			});
+		}
+
+		/// <summary>The visits of a feed's folder, and the attention data the sync sends up.</summary>
+		[Fact]
+		public void FolderSwitch_CountsEachVisitOfTheFeedsFolder()
+		{
+			WithThreePosts("Visited", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				Subscription sub = connect.InboxSubs.GetCompleteSubscriptionList()[0];
+				Outlook.Explorer explorer = Outlook.Application.AllExplorers.Open(connect.postManager.NewsFolder);
+				explorer.CurrentFolder = folder;
+				explorer.CurrentFolder = connect.postManager.NewsFolder;
+				explorer.CurrentFolder = folder;
+				explorer.OnClose();
+				Assert.Equal(2, sub.NumVisits);
+				Assert.Equal("V2", sub.UserActions);
 			});
 		}
 

@@ -7,7 +7,7 @@ namespace SelreLix.Tests.Dialogs
 {
 	public class DialogTests
 	{
-		static T Find<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true)[0]; }
+		internal static T Find<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true)[0]; }
 
 		[Fact]
 		public void AlertOptions_OkWritesTheChosenBitsOnly()

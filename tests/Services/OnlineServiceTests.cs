@@ -15,13 +15,13 @@ namespace SelreLix.Tests.Services
 	[Collection("ServiceSettings")]
 	public class OnlineServiceTests
 	{
-		static void WithService(Action<string> test)
+		internal static void WithService(Action<string> test)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			OnlineService.Server server = new OnlineService.Server(port, new[] { "ann:s3cret" }, "1.0", null);
+			OnlineService.Server server = new OnlineService.Server(port, new[] { "ann:s3cret" }, Offered, null);
 			server.Start();
 			string oldBase = ConfigInfo.NGOSBaseURL, oldMethod = ConfigInfo.AuthenticationMethod, oldUser = ConfigInfo.NGOSUsername, oldPassword = ConfigInfo.NGOSPassword;
 			bool oldSync = ConfigInfo.NGOSSyncSubscriptions;
@@ -43,11 +43,15 @@ namespace SelreLix.Tests.Services
 				ConfigInfo.NGOSPassword = oldPassword;
 				ConfigInfo.NGOSSyncSubscriptions = oldSync;
 				ConfigInfo.LocationID = oldLocation;
+				Offered = "1.0";
 				server.Stop();
 			}
 		}
 
-		static Subscription Feed(string url, string title)
+		/// <summary>The version the next WithService's service offers in CheckForUpdates.</summary>
+		internal static string Offered = "1.0";
+
+		internal static Subscription Feed(string url, string title)
 		{
 			Subscription s = new RSSSubscription();
 			s.url = url;

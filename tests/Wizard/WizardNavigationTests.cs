@@ -21,7 +21,7 @@ namespace SelreLix.Tests.Wizard
 		}
 
 		/// <summary>Runs act, closing (and counting) the message boxes it opens.</summary>
-		static int AnsweringMessages(Action act)
+		internal static int AnsweringMessages(Action act)
 		{
 			int shown = 0;
 			using (Timer t = new Timer { Interval = 100 })

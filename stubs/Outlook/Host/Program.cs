@@ -8,6 +8,9 @@ using Extensibility;
 using Microsoft.Office.Core;
 using WinForms = System.Windows.Forms;
 
+// The tests play the host's part: they open its windows and press its buttons.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SelreLix.Tests")]
+
 namespace Microsoft.Office.Interop.Outlook.Host
 {
 	static class Program
