@@ -21,6 +21,18 @@ namespace SelreLix.Tests.Core
 			return null;
 		}
 
+		/// <summary>Update All Feeds, waiting (up to a minute) until the retrieval ends.</summary>
+		static void UpdateAll(Connect connect)
+		{
+			connect.UpdateAllFeeds();
+			DateTime end = DateTime.Now.AddSeconds(60);
+			while (NewsProcessor.IsRetrieving() && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+		}
+
 		/// <summary>The host's start, Update All Feeds and the host's close, as the stand-in host's Main runs them.</summary>
 		[Fact]
 		public void StartMakesTheStore_UpdateFilesPosts_CloseSaves()
@@ -43,13 +55,7 @@ namespace SelreLix.Tests.Core
 				Subscription sub = Subscription.CreateSubscription(host.Base + "feed.xml", Subscription.CredentialMode.None, "", "", "");
 				connect.InboxSubs.ClearSubscriptionList();
 				connect.InboxSubs.Add(sub);
-				connect.UpdateAllFeeds();
-				DateTime end = DateTime.Now.AddSeconds(60);
-				while (NewsProcessor.IsRetrieving() && DateTime.Now < end)
-				{
-					Application.DoEvents();
-					Thread.Sleep(20);
-				}
+				UpdateAll(connect);
 				Assert.False(NewsProcessor.IsRetrieving());
 
 				Outlook.MAPIFolder folder = ns.GetFolderFromID(sub.LocalFolderEID, null);
@@ -96,13 +102,7 @@ namespace SelreLix.Tests.Core
 				sub.FolderName = name;
 				connect.InboxSubs.ClearSubscriptionList();
 				connect.InboxSubs.Add(sub);
-				connect.UpdateAllFeeds();
-				DateTime end = DateTime.Now.AddSeconds(60);
-				while (NewsProcessor.IsRetrieving() && DateTime.Now < end)
-				{
-					Application.DoEvents();
-					Thread.Sleep(20);
-				}
+				UpdateAll(connect);
 				act(connect, app.GetNamespace("MAPI").GetFolderFromID(sub.LocalFolderEID, null));
 			}
 			connect.OnBeginShutdown(ref custom);

@@ -7,14 +7,21 @@ namespace SelreLix.Tests.Core
 {
 	public class FolderMonitorTests
 	{
+		/// <summary>The folder watch over the program's subscriptions and post store, as Connect joins them.</summary>
+		static FolderMonitor Monitor(out SyncData syncData)
+		{
+			SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
+			syncData = new SyncData(subs);
+			subs.SetSyncData(syncData);
+			return new FolderMonitor(subs, syncData);
+		}
+
 		/// <summary>The host's copy of a post, or the user's own post, lands in a news folder without a post record.</summary>
 		[Fact]
 		public void ItemWithNoPostRecordAddedToNewsFolderRaisesNothing()
 		{
-			SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
-			SyncData syncData = new SyncData(subs);
-			subs.SetSyncData(syncData);
-			FolderMonitor monitor = new FolderMonitor(subs, syncData);
+			SyncData syncData;
+			FolderMonitor monitor = Monitor(out syncData);
 			Outlook.Application app = new Outlook.Application();
 			Outlook.MAPIFolder folder = app.GetNamespace("MAPI").Folders[1];
 			Outlook.PostItem post = (Outlook.PostItem)folder.Items.Add(Outlook.OlItemType.olPostItem);
@@ -26,10 +33,8 @@ namespace SelreLix.Tests.Core
 		[Fact]
 		public void PostDeletedFromNewsFolderIsSentAsDeleted()
 		{
-			SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
-			SyncData syncData = new SyncData(subs);
-			subs.SetSyncData(syncData);
-			FolderMonitor monitor = new FolderMonitor(subs, syncData);
+			SyncData syncData;
+			FolderMonitor monitor = Monitor(out syncData);
 			Outlook.MAPIFolder inbox = new Outlook.Application().Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox);
 			Outlook.MAPIFolder folder = inbox.Folders.Add("Deleting", Outlook.OlItemType.olPostItem);
 			monitor.InitNewsFolder(folder);
