@@ -630,18 +630,9 @@ namespace SelreLix
 				excerpt = post.BodyFormat == Outlook.OlBodyFormat.olFormatHTML ? post.HTMLBody : System.Web.HttpUtility.HtmlEncode(post.Body);
 			else if (excerpts == 1)
 				excerpt = System.Web.HttpUtility.HtmlEncode(post.Body.Length > NEWS_PAGE_EXCERPT_LENGTH ? post.Body.Substring(0, NEWS_PAGE_EXCERPT_LENGTH) + "..." : post.Body);
-			return new ArticleInfo(post.Subject, ((Outlook.MAPIFolder)post.Parent).FolderPath, Convert.ToString(PostProperty(post, "FeedName")),
-				Convert.ToDateTime(PostProperty(post, "PublishDate")), post.EntryID, storeId, excerpt,
-				Convert.ToString(PostProperty(post, "PostLink")), Convert.ToString(PostProperty(post, "PostAuthor")));
-		}
-
-		/// <summary>
-		/// A user property the post was filed with, under its name in PostManager's strings; null when missing.
-		/// </summary>
-		private object PostProperty(Outlook.PostItem post, string name)
-		{
-			Outlook.UserProperty property = post.UserProperties[postManager._S(name)];
-			return property == null ? null : property.Value;
+			return new ArticleInfo(post.Subject, ((Outlook.MAPIFolder)post.Parent).FolderPath, Convert.ToString(PostManager.PostProperty(post, "FeedName")),
+				Convert.ToDateTime(PostManager.PostProperty(post, "PublishDate")), post.EntryID, storeId, excerpt,
+				Convert.ToString(PostManager.PostProperty(post, "PostLink")), Convert.ToString(PostManager.PostProperty(post, "PostAuthor")));
 		}
 
 		/// <summary>
@@ -701,7 +692,7 @@ namespace SelreLix
 		public string RenderRelatedLinks(string entryId, string storeId)
 		{
 			Outlook.PostItem post = (Outlook.PostItem)application.GetNamespace("MAPI").GetItemFromID(entryId, storeId);
-			int feedId = WebServiceManager.CreateRelatedSearchFeed(Convert.ToString(PostProperty(post, "PostLink")));
+			int feedId = WebServiceManager.CreateRelatedSearchFeed(Convert.ToString(PostManager.PostProperty(post, "PostLink")));
 			if (feedId <= 0)
 				return "";
 			Aggregator.Subscription related = Aggregator.Subscription.CreateSubscription(
@@ -734,7 +725,6 @@ namespace SelreLix
 		public void DeletePost(string storeId, string entryId)
 		{
 			postManager.DeletePost(storeId, entryId);
-			postManager.SetPostDeleted(entryId);
 		}
 
 		public void SyncReadStates()

@@ -1070,6 +1070,15 @@ namespace SelreLix
         }
 
         /// <summary>
+        /// A user property the post was filed with, under its name in these strings; null when missing.
+        /// </summary>
+        internal static object PostProperty(PostItem post, string name)
+        {
+            UserProperty property = post.UserProperties[_S(typeof(PostManager), name)];
+            return property == null ? null : property.Value;
+        }
+
+        /// <summary>
         /// Applies read, flag and deleted states from the server. skipFolderEvents is raised for
         /// the whole loop so these edits are not reported back as local changes. A failing record
         /// is logged and the loop moves on to the next one.

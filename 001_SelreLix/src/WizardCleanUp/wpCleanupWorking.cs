@@ -154,8 +154,8 @@ namespace SelreLix.WizardCleanUp
 		/// <summary>The post's date in its feed (PostManager's "Publish Date"), else the day it was filed.</summary>
 		private static DateTime FeedDate(Outlook.PostItem post)
 		{
-			Outlook.UserProperty date = post.UserProperties[GlobalizedObject._S(typeof(PostManager), "PublishDate")];
-			return date == null ? post.CreationTime : (DateTime)date.Value;
+			object date = PostManager.PostProperty(post, "PublishDate");
+			return date == null ? post.CreationTime : (DateTime)date;
 		}
 
 		private class NewestFirst : IComparer
