@@ -109,22 +109,6 @@ namespace SelreLix.Dialogs
 			return node;
 		}
 
-		private void tvSubs_AfterCheck(object sender, TreeViewEventArgs e)
-		{
-			// A folder's tick goes to everything under it.
-			if (e.Action != TreeViewAction.Unknown)
-				CheckChildren(e.Node.Nodes, e.Node.Checked);
-		}
-
-		private void CheckChildren(TreeNodeCollection nodes, bool check)
-		{
-			foreach (TreeNode node in nodes)
-			{
-				node.Checked = check;
-				CheckChildren(node.Nodes, check);
-			}
-		}
-
 		private void btnSettings_Click(object sender, EventArgs e)
 		{
 			ArrayList subs = new ArrayList();
@@ -267,7 +251,8 @@ namespace SelreLix.Dialogs
 			this.tvSubs.Name = "tvSubs";
 			this.tvSubs.Size = new System.Drawing.Size(320, 336);
 			this.tvSubs.TabIndex = 0;
-			this.tvSubs.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.tvSubs_AfterCheck);
+			// A folder's tick goes to everything under it, as in the OPML browser.
+			this.tvSubs.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(WizardAddSubscriptions.wpAddSubscriptionOpmlBrowser.tvFeeds_AfterCheck);
 			// 
 			// btnSettings
 			// 

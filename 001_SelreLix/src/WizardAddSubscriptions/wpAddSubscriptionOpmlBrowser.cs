@@ -79,14 +79,16 @@ namespace SelreLix.WizardAddSubscriptions
 			}
 		}
 
-		private void tvFeeds_AfterCheck(object sender, TreeViewEventArgs e)
+		/// <summary>
+		/// A folder's tick goes to everything under it; the Manage Subscriptions tree ticks so too.
+		/// </summary>
+		internal static void tvFeeds_AfterCheck(object sender, TreeViewEventArgs e)
 		{
-			// A folder's tick goes to everything under it.
 			if (e.Action != TreeViewAction.Unknown)
 				CheckChildren(e.Node.Nodes, e.Node.Checked);
 		}
 
-		private void CheckChildren(TreeNodeCollection nodes, bool check)
+		private static void CheckChildren(TreeNodeCollection nodes, bool check)
 		{
 			foreach (TreeNode node in nodes)
 			{
@@ -132,7 +134,7 @@ namespace SelreLix.WizardAddSubscriptions
 			this.tvFeeds.Name = "tvFeeds";
 			this.tvFeeds.Size = new System.Drawing.Size(387, 190);
 			this.tvFeeds.TabIndex = 3;
-			this.tvFeeds.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.tvFeeds_AfterCheck);
+			this.tvFeeds.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(tvFeeds_AfterCheck);
 			this.tvFeeds.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tvFeeds_AfterSelect);
 			// 
 			// lblFeedInfo
