@@ -695,15 +695,7 @@ namespace SelreLix
 		public static int ThreadCount
 		{
 			get { return ReadCurrentUserInt("ThreadCount", 3); }
-			set
-			{
-				lock(registryLock)
-				{
-					RegistryKey r = Registry.CurrentUser.CreateSubKey(KEY_NAME);
-					r.SetValue("ThreadCount", value);
-					r.Close();
-				}
-			}
+			set { WriteCurrentUser("ThreadCount", value); }
 		}
 		
 		public static int NewsPagePosts
