@@ -527,10 +527,12 @@ namespace SelreLix
 			string user, string password, string domain, ref int statusCode)
 		{
 			Aggregator.Subscription.CredentialMode mode = defaultCredentials ? Aggregator.Subscription.CredentialMode.Default
-				: NGOSCredentials ? Aggregator.Subscription.CredentialMode.NGOS : Aggregator.Subscription.CredentialMode.Custom;
-			Aggregator.Subscription sub = Aggregator.Subscription.CreateSubscription(feedUrl, mode, user, password, domain);
+				: NGOSCredentials ? Aggregator.Subscription.CredentialMode.NGOS
+				: user.Length > 0 ? Aggregator.Subscription.CredentialMode.Custom : Aggregator.Subscription.CredentialMode.None;
+			Aggregator.Subscription sub = null;
 			try
 			{
+				sub = Aggregator.Subscription.CreateSubscription(feedUrl, mode, user, password, domain);
 				// Not checked against the posts seen, the parse keeps no document: only the status and the feed's title.
 				sub.RetrieveAndParse(DateTime.Now, true, true, false, sub, false);
 			}
@@ -538,8 +540,8 @@ namespace SelreLix
 			{
 				Logger.Error("Connect.AddSubscription2", ex);
 			}
-			statusCode = (int)sub.Status;
-			if (sub.Status != Aggregator.Subscription.State.Succeeded || inboxSubs.duplicateSubscriptionURL(feedUrl, mode, user, password, domain))
+			statusCode = (int)(sub == null ? Aggregator.Subscription.State.Failed : sub.Status);
+			if (statusCode != (int)Aggregator.Subscription.State.Succeeded || inboxSubs.duplicateSubscriptionURL(feedUrl, mode, user, password, domain))
 				return "";
 			inboxSubs.Add(sub);
 			inboxSubs.WriteToOPML();

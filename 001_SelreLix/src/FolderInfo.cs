@@ -428,7 +428,7 @@ namespace SelreLix
 					if (folderMonitor._folderSyncData.FolderNameExistsForParent
 					    (folder.Name, parentID, folderType) == false)
 					{
-						folderMonitor._folderSyncData.AddNewFolder(folder.EntryID, folder.Name, folder.EntryID, isSubFolder, parentID, "", false);
+						folderMonitor._folderSyncData.AddNewFolder(folder.EntryID, folder.Name, folder.EntryID, folderType == 5 ? folderType : isSubFolder, parentID, "", false);
 					}
 					folderMonitor.OnFolderInfoChanged();
 				}
@@ -505,7 +505,7 @@ namespace SelreLix
 								isSubFolder = 1;
 
 							Logger.Debug("!!!!!!!!!!!!!!  HERE !!!!!!!!!!!!!!!!!!");
-							folderMonitor._folderSyncData.AddNewFolder(addedFolderInfo.EntryId, addedFolderInfo.Name, addedFolderInfo.EntryId, isSubFolder, parentID, "", false);
+							folderMonitor._folderSyncData.AddNewFolder(addedFolderInfo.EntryId, addedFolderInfo.Name, addedFolderInfo.EntryId, this.Foldertype == FolderInfo.FolderType.NewsFolder ? isSubFolder : 5, parentID, "", false);
 						}
 						else
 						{

@@ -166,7 +166,8 @@ namespace SelreLix
 
 		public static void RemoveSubscriptionFromLocation(int feedId)
 		{
-			Locations().RemoveSubscription(ConfigInfo.LocationID, feedId);
+			if (ConfigInfo.NGOSSyncSubscriptions)
+				Locations().RemoveSubscription(ConfigInfo.LocationID, feedId);
 		}
 
 		/// <summary>

@@ -161,10 +161,13 @@ namespace OnlineService
 					string text = S(m, keyword ? "keyword" : "url");
 					if (string.IsNullOrEmpty(text))
 						throw new SoapFault("soap:Client", "Missing " + (keyword ? "keyword" : "url"));
+					Feed f = Catalog.Find(x => (keyword ? x.Keyword : x.Related) == text);
+					if (f != null)
+						return f.Id;
 					if (a.SmartFeeds >= SmartFeedLimit)
 						return 0;
 					a.SmartFeeds++;
-					Feed f = new Feed { Id = NextId(), Keyword = keyword ? text : null, Related = keyword ? null : text };
+					f = new Feed { Id = NextId(), Keyword = keyword ? text : null, Related = keyword ? null : text };
 					f.Title = keyword ? "Keyword search for " + text : "Related to " + text;
 					f.XmlUrl = baseUrl + "ngws/svc/" + (keyword ? "KeywordRSS" : "RelatedRSS") + ".aspx?fid=" + f.Id;
 					Catalog.Add(f);

@@ -132,6 +132,9 @@ namespace SelreLix.Tests.Core
 			WithThreePosts("Visited", delegate(Connect connect, Outlook.MAPIFolder folder)
 			{
 				Subscription sub = connect.InboxSubs.GetCompleteSubscriptionList()[0];
+				// Each update lists the feed's folder again: a visit still counts once.
+				UpdateAll(connect);
+				UpdateAll(connect);
 				Outlook.Explorer explorer = Outlook.Application.AllExplorers.Open(connect.postManager.NewsFolder);
 				explorer.CurrentFolder = folder;
 				explorer.CurrentFolder = connect.postManager.NewsFolder;
@@ -139,6 +142,28 @@ namespace SelreLix.Tests.Core
 				explorer.OnClose();
 				Assert.Equal(2, sub.NumVisits);
 				Assert.Equal("V2", sub.UserActions);
+			});
+		}
+
+		/// <summary>A news page's script adds a feed with no credentials: it goes to the account; an address that is none is a failed fetch.</summary>
+		[Fact]
+		public void AddSubscription_WithoutCredentialsIsSynchronized_NoAddressFails()
+		{
+			WithThreePosts("Adding", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				Services.OnlineServiceTests.WithService(url =>
+				{
+					// No items: the feed files nothing into the folder its title names, which other tests' feeds share.
+					using (FeedHost host = new FeedHost { Items = 0 })
+					{
+						Assert.Equal("F", connect.AddSubscription(host.Base + "feed.xml?added"));
+						Assert.True(UtilOpml.OpmlHelper.GetGarbeBexFeedId(WebServiceManager.GetGlobalSubscriptionList(), host.Base + "feed.xml?added") > 0);
+						UpdateAll(connect);
+					}
+					int status = 0;
+					Assert.Equal("", connect.AddSubscription2("not a url", false, false, "", "", "", ref status));
+					Assert.Equal((int)Subscription.State.Failed, status);
+				});
 			});
 		}
 

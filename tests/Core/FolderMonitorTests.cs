@@ -29,6 +29,19 @@ namespace SelreLix.Tests.Core
 			monitor.OnItemAdded(post, FolderInfo.FolderType.NewsFolder, folder.EntryID);
 		}
 
+		/// <summary>The user makes a folder under the clippings folder: it is recorded as a clippings folder, not a news folder.</summary>
+		[Fact]
+		public void FolderAddedUnderClippingsIsRecordedAsClippingsFolder()
+		{
+			SyncData syncData;
+			FolderMonitor monitor = Monitor(out syncData);
+			Outlook.MAPIFolder inbox = new Outlook.Application().Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox);
+			Outlook.MAPIFolder clippings = inbox.Folders.Add("Clippings " + DateTime.Now.Ticks, Outlook.OlItemType.olPostItem);
+			monitor.InitClipFolder(clippings);
+			Outlook.MAPIFolder keepsakes = clippings.Folders.Add("Keepsakes", Outlook.OlItemType.olPostItem);
+			Assert.Equal(5, syncData.folderSyncData.GetFolderTypeFromEid(keepsakes.EntryID));
+		}
+
 		/// <summary>The user deletes one of a news folder's posts: it goes to Deleted Items, and up to the account as deleted.</summary>
 		[Fact]
 		public void PostDeletedFromNewsFolderIsSentAsDeleted()

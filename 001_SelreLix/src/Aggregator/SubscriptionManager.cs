@@ -1546,7 +1546,8 @@ namespace SelreLix.Aggregator
 						subsWithEid = new ArrayList();
 					}
 
-					subsWithEid.Add(subscription);
+					if (!subsWithEid.Contains(subscription))
+						subsWithEid.Add(subscription);
 
 					htEidTable[subscription.LocalFolderEID] = subsWithEid;
 
@@ -2113,7 +2114,8 @@ namespace SelreLix.Aggregator
 							subsWithEid = new ArrayList();
 						}
 
-						subsWithEid.Add(sub);
+						if (!subsWithEid.Contains(sub))
+							subsWithEid.Add(sub);
 
 						htEidTable[sub.LocalFolderEID] = subsWithEid;
 
@@ -2135,7 +2137,8 @@ namespace SelreLix.Aggregator
 							subsWithEid = new ArrayList();
 						}
 
-						subsWithEid.Add(sub);
+						if (!subsWithEid.Contains(sub))
+							subsWithEid.Add(sub);
 
 						htEidTable[sub.LocalFolderEID] = subsWithEid;
 
@@ -2223,7 +2226,8 @@ namespace SelreLix.Aggregator
 					subsWithEid = new ArrayList();
 				}
 
-				subsWithEid.Add(sub);
+				if (!subsWithEid.Contains(sub))
+					subsWithEid.Add(sub);
 
 				htEidTable[sub.LocalFolderEID] = subsWithEid;
 

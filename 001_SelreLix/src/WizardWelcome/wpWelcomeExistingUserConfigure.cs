@@ -48,17 +48,6 @@ namespace SelreLix.WizardWelcome
         {
             ManualSyncMode mode = rbReplaceLocal.Checked ? ManualSyncMode.ReplaceLocalWithOnline
                 : rbReplaceOnline.Checked ? ManualSyncMode.ReplaceOnlineWithLocal : ManualSyncMode.Merge;
-            Outlook.MAPIFolder newsFolder = (Outlook.MAPIFolder)txtBaseNewsFolder.Tag, clipFolder = (Outlook.MAPIFolder)txtBaseClipFolder.Tag;
-            if (!chkAutoCreateFolders.Checked && newsFolder != null)
-            {
-                ConfigInfo.NewsFolderStoreID = newsFolder.StoreID;
-                ConfigInfo.NewsFolderEntryID = newsFolder.EntryID;
-            }
-            if (!chkAutoCreateFolders.Checked && clipFolder != null)
-            {
-                ConfigInfo.ClippingsFolderStoreID = clipFolder.StoreID;
-                ConfigInfo.ClippingsFolderEntryID = clipFolder.EntryID;
-            }
             Cursor.Current = Cursors.WaitCursor;
             try
             {
@@ -82,24 +71,24 @@ namespace SelreLix.WizardWelcome
 
         private void btnSelectNewsFolder_Click(object sender, EventArgs e)
         {
-            PickFolder(txtBaseNewsFolder);
+            PickFolder(txtBaseNewsFolder, FolderInfo.FolderType.NewsFolder);
         }
 
         private void btnSelectClipFolder_Click(object sender, EventArgs e)
         {
-            PickFolder(txtBaseClipFolder);
+            PickFolder(txtBaseClipFolder, FolderInfo.FolderType.ClipFolder);
         }
 
         /// <summary>
-        /// The host's Select Folder dialog, as PostManager.UserChangeFolder uses it; the box keeps the folder.
+        /// PostManager.UserChangeFolder picks the base folder and watches it at once; the box shows the base folder then set.
         /// </summary>
-        private static void PickFolder(TextBox box)
+        private void PickFolder(TextBox box, FolderInfo.FolderType folderType)
         {
-            Outlook.MAPIFolder folder = new Outlook.Application().Session.PickFolder();
-            if (folder == null)
-                return;
-            box.Text = folder.FolderPath;
-            box.Tag = folder;
+            ((WizardFormWelcome)Wizard).welcomeWizardOptions.inboxSubs.connect.postManager.UserChangeFolder(folderType);
+            bool news = folderType == FolderInfo.FolderType.NewsFolder;
+            string entryId = news ? ConfigInfo.NewsFolderEntryID : ConfigInfo.ClippingsFolderEntryID;
+            if (entryId.Length > 0)
+                box.Text = new Outlook.Application().Session.GetFolderFromID(entryId, news ? ConfigInfo.NewsFolderStoreID : ConfigInfo.ClippingsFolderStoreID).FolderPath;
         }
 
         protected override void OnLoad(EventArgs e)
