@@ -25,6 +25,11 @@ namespace SelreLix.Tests.Core
 		static void UpdateAll(Connect connect)
 		{
 			connect.UpdateAllFeeds();
+			WaitForRetrieval();
+		}
+
+		static void WaitForRetrieval()
+		{
 			DateTime end = DateTime.Now.AddSeconds(60);
 			while (NewsProcessor.IsRetrieving() && DateTime.Now < end)
 			{
@@ -158,7 +163,7 @@ namespace SelreLix.Tests.Core
 					{
 						Assert.Equal("F", connect.AddSubscription(host.Base + "feed.xml?added"));
 						Assert.True(UtilOpml.OpmlHelper.GetGarbeBexFeedId(WebServiceManager.GetGlobalSubscriptionList(), host.Base + "feed.xml?added") > 0);
-						UpdateAll(connect);
+						WaitForRetrieval();
 					}
 					int status = 0;
 					Assert.Equal("", connect.AddSubscription2("not a url", false, false, "", "", "", ref status));
