@@ -56,6 +56,25 @@ namespace SelreLix.Tests.Dialogs
 			}
 		}
 
+		/// <summary>A status window shown while a modal dialog runs (Mono ignores Close on it then).</summary>
+		[Fact]
+		public void Status_ClosesWhileAModalDialogRuns()
+		{
+			DialogStatus status = null;
+			using (Form modal = new Form())
+			{
+				modal.Shown += delegate
+				{
+					status = new DialogStatus(modal, "UpdatingGarbeBexOnline", "UpdatingGarbeBexOnline");
+					status.Show();
+					status.CloseStatusDialog();
+					modal.DialogResult = DialogResult.OK;
+				};
+				modal.ShowDialog();
+			}
+			Assert.False(status.Visible);
+		}
+
 		static Subscription Feed(SubscriptionManager subs, string name, string folderEID, bool ownFolder)
 		{
 			Subscription s = Subscription.CreateSubscription("http://127.0.0.1:1/" + name + ".xml", Subscription.CredentialMode.None, "", "", "");

@@ -58,9 +58,9 @@ namespace SelreLix.Dialogs
         /// </summary>
         public void CloseStatusDialog()
         {
-            // The flag must be set before Close, or the FormClosing handler cancels the close.
+            // Dispose, not Close: Mono ignores Close on a modeless form while a modal dialog runs.
             allowClose = true;
-            this.Close();
+            this.Dispose();
         }
 
         /// <summary>
