@@ -68,10 +68,6 @@ namespace SelreLix.Dialogs
         {
             GlobalizeControl(colFeedName, "colFeedName");
             GlobalizeControl(colUpdateStatus, "colUpdateStatus");
-            
-            this.ClearAll();
-            // The form stays hidden after loading until a caller shows it.
-            this.Hide();
 
         }//end Progress_Load()
 

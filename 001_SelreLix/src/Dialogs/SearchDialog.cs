@@ -100,7 +100,8 @@ namespace SelreLix.Dialogs
             connect = connectObj;
             progress = new DialogProgress();
             progress.SizeForm();
-            progress.Show();
+            // Not shown here: it stays hidden until a caller shows it.
+            progress.ClearAll();
             notifyIcon = new NGNotifyIcon();
             try
             {
