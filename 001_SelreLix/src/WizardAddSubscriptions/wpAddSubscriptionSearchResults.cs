@@ -331,10 +331,11 @@ namespace SelreLix.WizardAddSubscriptions
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 alSelectedSearchEngines.Clear();
-                // Setting Checked here can raise chkCreateSearchFeed_CheckedChanged, which clears
-                // the list; the clear above and the fill below run after it, so the dialog's
-                // selection is what remains.
+                // The handler is detached while Checked is set, as in LoadFeedInfos, so it does not
+                // open the engine dialog again.
+                this.chkCreateSearchFeed.CheckedChanged -= new System.EventHandler(this.chkCreateSearchFeed_CheckedChanged);
                 this.chkCreateSearchFeed.Checked = true;
+                this.chkCreateSearchFeed.CheckedChanged += new System.EventHandler(this.chkCreateSearchFeed_CheckedChanged);
                 foreach (SelreLix.Data.Search.SearchEngineInfo engine in dlg.SelectedSearchEngines)
                 {
                     alSelectedSearchEngines.Add(engine);
