@@ -209,6 +209,7 @@ namespace SelreLix.WizardAddSubscriptions
 			this.ClientSize = new System.Drawing.Size(498, 354);
 			this.Name = "WizardFormAddSubscriptions";
 			this.ShowInTaskbar = false;
+			this.Text = "Add Subscriptions";
 			this.ResumeLayout(false);
 		}
 		#endregion
