@@ -69,7 +69,7 @@ namespace SelreLix.Dialogs
 		{
 			c.Name = name;
 			c.Location = new Point(x, y);
-			c.Size = new Size(w, 20);
+			c.Size = new Size(w, c is Button ? 23 : 20);
 			if (text != null)
 				c.Text = text;
 		}
