@@ -604,7 +604,7 @@ namespace SelreLix.Dialogs
                 // These are set only for a single folder that ends up shared. Otherwise they stay
                 // unset.
                 this.newClippingsRssUrl = this.inboxFolderInfo.ClippingsRssUrl;
-                this.newClippingsRssName = this.inboxFolderInfo.FolderName;
+                this.newClippingsRssName = this.txtFolderName.Text;
             }
 
             this.Close();
@@ -643,7 +643,7 @@ namespace SelreLix.Dialogs
 			if (this.inboxFolderInfo.ClippingsRssUrl.Length > 0)
 			{
 				this.newClippingsRssUrl = this.inboxFolderInfo.ClippingsRssUrl;
-				this.newClippingsRssName = this.inboxFolderInfo.FolderName;
+				this.newClippingsRssName = this.txtFolderName.Text;
 				this.DialogResult = DialogResult.Abort;
 				this.Close();
 			}

@@ -143,7 +143,14 @@ namespace SelreLix.Dialogs
 			}
 			DialogFolderProperties.FOLDER_TYPE type = root == tvSubs.Nodes[1] ? DialogFolderProperties.FOLDER_TYPE.CLIP_FOLDER : DialogFolderProperties.FOLDER_TYPE.NEWS_FOLDER;
 			using (DialogFolderProperties dialog = new DialogFolderProperties(type, folders, inboxConnect))
-				dialog.ShowDialog(this);
+				if (dialog.ShowDialog(this) == DialogResult.Abort)
+				{
+					// Email of a shared clippings folder: its feed's address goes out in a new mail.
+					Outlook.MailItem mail = (Outlook.MailItem)inboxConnect.postManager.Application.CreateItem(Outlook.OlItemType.olMailItem);
+					mail.Subject = _S("EmailClippingsSubject", dialog.NewClippingsRssName);
+					mail.Body = _S("EmailClippingsBody", dialog.NewClippingsRssName, dialog.NewClippingsRssUrl);
+					mail.Display();
+				}
 			LoadTree();
 		}
 

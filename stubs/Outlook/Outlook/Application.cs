@@ -51,6 +51,8 @@ namespace Microsoft.Office.Interop.Outlook
 		public Microsoft.Office.Core.COMAddIns COMAddIns { get { return AllAddIns; } }
 		public Explorer ActiveExplorer() { return AllExplorers.Count > 0 ? AllExplorers[AllExplorers.Count] : null; }
 		public Inspector ActiveInspector() { return AllInspectors.Count > 0 ? AllInspectors[AllInspectors.Count] : null; }
+		/// <summary>A new item, kept in Drafts once it is saved.</summary>
+		public object CreateItem(OlItemType ItemType) { return NameSpace.Current.GetDefaultFolder(OlDefaultFolders.olFolderDrafts).Items.Add(ItemType); }
 	}
 
 	public class NameSpace

@@ -258,6 +258,8 @@ namespace Microsoft.Office.Interop.Outlook
 			return !cancel;
 		}
 		public Recipients Recipients { get { return new Recipients(To); } }
+		/// <summary>Opens the mail in a compose window (an Inspector).</summary>
+		public void Display(object Modal = null) { Host.InspectorForm.Open(this); }
 
 		internal override void OnWrite()
 		{
