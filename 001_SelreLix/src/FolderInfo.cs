@@ -428,7 +428,7 @@ namespace SelreLix
 					if (folderMonitor._folderSyncData.FolderNameExistsForParent
 					    (folder.Name, parentID, folderType) == false)
 					{
-						folderMonitor._folderSyncData.AddNewFolder(folder.EntryID, folder.Name, folder.EntryID, folderType == 5 ? folderType : isSubFolder, parentID, "", false);
+						folderMonitor._folderSyncData.AddNewFolder(folder.EntryID, folder.Name, folder.EntryID, this.Foldertype == FolderInfo.FolderType.NewsFolder ? isSubFolder : 5, parentID, "", false);
 					}
 					folderMonitor.OnFolderInfoChanged();
 				}

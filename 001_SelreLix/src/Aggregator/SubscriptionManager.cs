@@ -1536,22 +1536,7 @@ namespace SelreLix.Aggregator
 				// or syncing and score updates will not find the feed.
 				htXmlUrlTable[PostManager.CreateHash(subscription.url)] = subscription;
 
-				if (subscription.LocalFolderEID.Length > 0)
-				{
-					// add to eid table
-					ArrayList subsWithEid = (ArrayList) htEidTable[subscription.LocalFolderEID];
-
-					if (subsWithEid == null)
-					{
-						subsWithEid = new ArrayList();
-					}
-
-					if (!subsWithEid.Contains(subscription))
-						subsWithEid.Add(subscription);
-
-					htEidTable[subscription.LocalFolderEID] = subsWithEid;
-
-				}
+				UpdateFolderEidHashTable(subscription);
 
 				bRtVal = true;
 			}
@@ -2104,22 +2089,7 @@ namespace SelreLix.Aggregator
 
 					htXmlUrlTable[PostManager.CreateHash(sub.url)] = sub;
 
-					if (sub.LocalFolderEID.Length > 0)
-					{
-						// add to eid table
-						ArrayList subsWithEid = (ArrayList) htEidTable[sub.LocalFolderEID];
-
-						if (subsWithEid == null)
-						{
-							subsWithEid = new ArrayList();
-						}
-
-						if (!subsWithEid.Contains(sub))
-							subsWithEid.Add(sub);
-
-						htEidTable[sub.LocalFolderEID] = subsWithEid;
-
-					}
+					UpdateFolderEidHashTable(sub);
 				}					
 				else if(sub.IsPrivate)//Local At this point due to opml parsing -- ADD to our list
 				{
@@ -2127,22 +2097,7 @@ namespace SelreLix.Aggregator
 				
 					htXmlUrlTable[PostManager.CreateHash(sub.url)] = sub;
 
-					if (sub.LocalFolderEID.Length > 0)
-					{
-						// add to eid table
-						ArrayList subsWithEid = (ArrayList) htEidTable[sub.LocalFolderEID];
-
-						if (subsWithEid == null)
-						{
-							subsWithEid = new ArrayList();
-						}
-
-						if (!subsWithEid.Contains(sub))
-							subsWithEid.Add(sub);
-
-						htEidTable[sub.LocalFolderEID] = subsWithEid;
-
-					}
+					UpdateFolderEidHashTable(sub);
 				}
 				else if (!SubExistsByName(sub.title) && ((ConfigInfo.AlertOptions & (int) AlertRestrictionOptions.SyncSubscriptionRemoved) > 0))
 				{

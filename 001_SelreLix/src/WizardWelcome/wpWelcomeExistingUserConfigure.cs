@@ -84,11 +84,11 @@ namespace SelreLix.WizardWelcome
         /// </summary>
         private void PickFolder(TextBox box, FolderInfo.FolderType folderType)
         {
-            ((WizardFormWelcome)Wizard).welcomeWizardOptions.inboxSubs.connect.postManager.UserChangeFolder(folderType);
-            bool news = folderType == FolderInfo.FolderType.NewsFolder;
-            string entryId = news ? ConfigInfo.NewsFolderEntryID : ConfigInfo.ClippingsFolderEntryID;
-            if (entryId.Length > 0)
-                box.Text = new Outlook.Application().Session.GetFolderFromID(entryId, news ? ConfigInfo.NewsFolderStoreID : ConfigInfo.ClippingsFolderStoreID).FolderPath;
+            PostManager postManager = ((WizardFormWelcome)Wizard).welcomeWizardOptions.inboxSubs.connect.postManager;
+            postManager.UserChangeFolder(folderType);
+            Outlook.MAPIFolder folder = folderType == FolderInfo.FolderType.NewsFolder ? postManager.NewsFolder : postManager.ClipFolder;
+            if (folder != null)
+                box.Text = folder.FolderPath;
         }
 
         protected override void OnLoad(EventArgs e)
