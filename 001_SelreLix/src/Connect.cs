@@ -436,7 +436,7 @@ namespace SelreLix
 					return;
 				if (ConfigInfo.UpdateNOGSOnShutdown && ConfigInfo.NGOSSyncSubscriptions)
 				{
-					try { inboxSubs.ReadSynchronize(); }
+					try { postManager.SyncItemStates(inboxSubs.ReadSynchronize()); }
 					catch (System.Exception ex) { Logger.Error("Connect: sync on close", ex); }
 				}
 				ngAlerts.SaveAlerts();
@@ -689,12 +689,15 @@ namespace SelreLix
 
 		/// <summary>
 		/// Links to the posts of the online service's related feed for the post's link, the feed made
-		/// and addressed as the smart-feed page makes its related feeds; "" when the service makes none.
+		/// and addressed as the smart-feed page makes its related feeds; "" when the service makes none
+		/// or its call fails.
 		/// </summary>
 		public string RenderRelatedLinks(string entryId, string storeId)
 		{
 			Outlook.PostItem post = (Outlook.PostItem)application.GetNamespace("MAPI").GetItemFromID(entryId, storeId);
-			int feedId = WebServiceManager.CreateRelatedSearchFeed(Convert.ToString(PostManager.PostProperty(post, "PostLink")));
+			int feedId = 0;
+			try { feedId = WebServiceManager.CreateRelatedSearchFeed(Convert.ToString(PostManager.PostProperty(post, "PostLink"))); }
+			catch (System.Exception ex) { Logger.Error("Connect.RenderRelatedLinks", ex); }
 			if (feedId <= 0)
 				return "";
 			Aggregator.Subscription related = Aggregator.Subscription.CreateSubscription(
@@ -731,7 +734,7 @@ namespace SelreLix
 
 		public void SyncReadStates()
 		{
-			inboxSubs.ReadSynchronize();
+			SyncForm.SyncItemStates(inboxSubs.ReadSynchronize());
 		}
 
 		public void GetNews()

@@ -61,7 +61,6 @@ namespace OnlineService
 
 		public string Name, Password, Id, Email = "", FirstName = "", LastName = "";
 		public bool AllowEmailNews, ClipRootPublic;
-		public int SmartFeeds;
 		// The sync token: every change to the account takes the next value.
 		public long Seq;
 		public List<Sub> Subs = new List<Sub>();

@@ -164,9 +164,9 @@ namespace OnlineService
 					Feed f = Catalog.Find(x => (keyword ? x.Keyword : x.Related) == text);
 					if (f != null)
 						return f.Id;
-					if (a.SmartFeeds >= SmartFeedLimit)
+					// The limit counts the smart feeds the account is subscribed to.
+					if (a.Subs.FindAll(x => Catalog.Exists(c => c.Id == x.FeedId && (c.Keyword != null || c.Related != null))).Count >= SmartFeedLimit)
 						return 0;
-					a.SmartFeeds++;
 					f = new Feed { Id = NextId(), Keyword = keyword ? text : null, Related = keyword ? null : text };
 					f.Title = keyword ? "Keyword search for " + text : "Related to " + text;
 					f.XmlUrl = baseUrl + "ngws/svc/" + (keyword ? "KeywordRSS" : "RelatedRSS") + ".aspx?fid=" + f.Id;
@@ -333,7 +333,14 @@ namespace OnlineService
 			int folder;
 			if (!int.TryParse(outline.GetAttribute("folderID", OPML_NS) + outline.GetAttribute("folderId", OPML_NS), out folder)
 				|| a.FindFolder(folder) == null || a.FindFolder(folder).Type != Account.NEWS)
+			{
+				// A feed filed in a folder chosen for it goes in the folder of that name (a path of names joined by newlines).
 				folder = 0;
+				if (outline.GetAttribute("folderType", OPML_NS) == "manual")
+					foreach (string name in outline.GetAttribute("folderName", OPML_NS).Split('\n'))
+						if (name.Length > 0)
+							folder = GetOrCreateFolder(a, name, folder, Account.NEWS);
+			}
 			Sub s = new Sub { FeedId = f.Id, FolderId = folder, Title = title.Length > 0 ? title : f.Title, Outline = (XmlElement)new XmlDocument().ImportNode(outline, true) };
 			a.Subs.Add(s);
 			a.Seq++;

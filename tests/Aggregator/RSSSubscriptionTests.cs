@@ -20,6 +20,7 @@ namespace SelreLix.Tests.Aggregator
 		readonly HttpListener listener = new HttpListener();
 		public readonly string Base;
 		public volatile int Items = 2;
+		public string Title = "F";
 
 		public FeedHost()
 		{
@@ -56,7 +57,7 @@ namespace SelreLix.Tests.Aggregator
 					c.Response.StatusCode = 304;
 				else
 				{
-					StringBuilder sb = new StringBuilder("<rss version='2.0'><channel><title>F</title><link>http://h/</link><description>d</description>");
+					StringBuilder sb = new StringBuilder("<rss version='2.0'><channel><title>" + Title + "</title><link>http://h/</link><description>d</description>");
 					for (int i = 1; i <= Items; i++)
 						sb.AppendFormat("<item><title>Item {0}</title><link>http://h/{0}</link><description>x{0}</description><author>ann@h.example (Ann)</author><guid>g{0}</guid></item>", i);
 					sb.Append("</channel></rss>");

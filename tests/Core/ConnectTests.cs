@@ -172,6 +172,49 @@ namespace SelreLix.Tests.Core
 			});
 		}
 
+		/// <summary>The news page's SyncReadStates: a post read on the account (another profile) is shown read.</summary>
+		[Fact]
+		public void SyncReadStates_MarksReadAPostTheAccountRead()
+		{
+			WithThreePosts("Read states", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				Services.OnlineServiceTests.WithService(url =>
+				{
+					// Each service stand-in numbers its feeds and posts from 1: earlier tests' records of them go.
+					connect.postManager.SyncData.postSyncData.ClearPostData();
+					connect.postManager.SyncData.folderSyncData.ClearFolderData();
+					using (FeedHost host = new FeedHost { Items = 1, Title = "Read on the account" })
+					{
+						connect.AddSubscription(host.Base + "feed.xml?read-states");
+						WaitForRetrieval();
+					}
+					Outlook.MAPIFolder synced = Child(connect.postManager.NewsFolder, "Read on the account");
+					Outlook.PostItem post = (Outlook.PostItem)synced.Items.Find("[Subject] = 'Item 1'");
+					WebServiceManager.SetItemsState(new string[] { (string)post.UserProperties["Post ID"].Value }, new string[0], new string[0]);
+
+					connect.SyncReadStates();
+					Assert.False(((Outlook.PostItem)synced.Items.Find("[Subject] = 'Item 1'")).UnRead);
+				});
+			});
+		}
+
+		/// <summary>Folder Properties' OK on the clippings root in a fresh profile, before any sync: nothing changes and it closes.</summary>
+		[Fact]
+		public void FolderProperties_OkOnTheClippingsRootBeforeAnySyncCloses()
+		{
+			File.Delete(FolderSyncData.FOLDER_SYNC_STORE);
+			WithThreePosts("Clippings root", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				System.Collections.ArrayList nodes = new System.Collections.ArrayList { new TreeNode { Tag = connect.postManager.ClipFolder } };
+				using (SelreLix.Dialogs.DialogFolderProperties dlg = new SelreLix.Dialogs.DialogFolderProperties(SelreLix.Dialogs.DialogFolderProperties.FOLDER_TYPE.CLIP_FOLDER, nodes, connect))
+				{
+					dlg.Show();
+					((Button)dlg.Controls.Find("btnOk", true)[0]).PerformClick();
+					Assert.Equal(DialogResult.OK, dlg.DialogResult);
+				}
+			});
+		}
+
 		[Fact]
 		public void ClipPost_CopiesThePostIntoThePickedFolder()
 		{

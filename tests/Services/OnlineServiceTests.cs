@@ -81,6 +81,22 @@ namespace SelreLix.Tests.Services
 			});
 		}
 
+		/// <summary>The wizard's "Put all of them in this folder": the feed stands in that folder in the account's list.</summary>
+		[Fact]
+		public void FeedAddedIntoAChosenFolderStandsInThatFolder()
+		{
+			WithService(baseUrl =>
+			{
+				Subscription s = Feed("http://127.0.0.1:1/a.xml", "A");
+				s.AutoFolderName = false;
+				s.FolderName = "Lynx";
+				WebServiceManager.SubscriptionAdded(s);
+
+				XmlNode folder = WebServiceManager.GetOnlineFolders().SelectSingleNode("//outline[@*[local-name()='id']='" + s.FolderId + "']");
+				Assert.Equal("Lynx", folder.Attributes["title"].Value);
+			});
+		}
+
 		[Fact]
 		public void DuplicateFaultsWithTheCodeThatSendsTheSettingsDialogToTheGlobalList()
 		{

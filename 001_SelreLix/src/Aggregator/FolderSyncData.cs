@@ -39,6 +39,7 @@ namespace SelreLix.Aggregator
 				Logger.Error("FolderSyncData: cannot load {0}: {1}", fileName_, ex);
 				folders_.Clear();
 			}
+			AddClipRoot();
 		}
 
 		public void Dispose()
@@ -119,6 +120,17 @@ namespace SelreLix.Aggregator
 		{
 			lock (folders_)
 				folders_.Clear();
+			AddClipRoot();
+		}
+
+		/// <summary>
+		/// The clippings root (MYC on the account) stands from the start, not shared; the account's
+		/// folder list updates it.
+		/// </summary>
+		private void AddClipRoot()
+		{
+			if (ById("0", 5) == null)
+				AddNewFolder("0", "", "", 5, "0", "", false);
 		}
 		#endregion
 

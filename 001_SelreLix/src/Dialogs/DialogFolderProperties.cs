@@ -202,7 +202,7 @@ namespace SelreLix.Dialogs
 			// 
 			// chkPublic
 			// 
-			this.chkPublic.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this.chkPublic.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
 			this.chkPublic.AutoSize = true;
 			this.chkPublic.Location = new System.Drawing.Point(4, 5);
 			this.chkPublic.Name = "chkPublic";
