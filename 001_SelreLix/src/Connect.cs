@@ -734,7 +734,10 @@ namespace SelreLix
 
 		public void SyncReadStates()
 		{
-			SyncForm.SyncItemStates(inboxSubs.ReadSynchronize());
+			ArrayList syncedStates = null;
+			try { syncedStates = inboxSubs.ReadSynchronize(); }
+			catch (System.Exception ex) { Logger.Error("Connect.SyncReadStates", ex); }
+			SyncForm.SyncItemStates(syncedStates);
 		}
 
 		public void GetNews()

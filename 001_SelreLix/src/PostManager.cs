@@ -2405,7 +2405,7 @@ namespace SelreLix
                     if (!folderSyncData.SubFolderIdExists(ngFolderID))
                         folderSyncData.AddNewFolder(ngFolderID, folderName, "", 1, "0", "", false);
 
-                    folder = subFolders.Add(folderName, OlItemType.olPostItem);
+                    folder = CreateFolder(parentFolder, folderName);
 
                     folderMonitor.CurrentSyncFolderEID = folder.EntryID;
 

@@ -11,7 +11,7 @@ namespace OnlineService
 {
 	public partial class Server
 	{
-		static readonly string[] serverSetAttributes = { "id", "syncXmlUrl", "folderId", "folderID", "folderName", "folderEID", "username",
+		static readonly string[] serverSetAttributes = { "id", "syncXmlUrl", "folderId", "folderID", "folderEID", "username",
 			"passwordenc", "password", "domain", "useDefaultCredentials", "token", "private" };
 
 		object Call(string service, string method, XmlElement m, XmlElement header, Account a, string baseUrl)
@@ -333,14 +333,7 @@ namespace OnlineService
 			int folder;
 			if (!int.TryParse(outline.GetAttribute("folderID", OPML_NS) + outline.GetAttribute("folderId", OPML_NS), out folder)
 				|| a.FindFolder(folder) == null || a.FindFolder(folder).Type != Account.NEWS)
-			{
-				// A feed filed in a folder chosen for it goes in the folder of that name (a path of names joined by newlines).
 				folder = 0;
-				if (outline.GetAttribute("folderType", OPML_NS) == "manual")
-					foreach (string name in outline.GetAttribute("folderName", OPML_NS).Split('\n'))
-						if (name.Length > 0)
-							folder = GetOrCreateFolder(a, name, folder, Account.NEWS);
-			}
 			Sub s = new Sub { FeedId = f.Id, FolderId = folder, Title = title.Length > 0 ? title : f.Title, Outline = (XmlElement)new XmlDocument().ImportNode(outline, true) };
 			a.Subs.Add(s);
 			a.Seq++;

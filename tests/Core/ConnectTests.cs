@@ -102,7 +102,7 @@ namespace SelreLix.Tests.Core
 			using (FeedHost host = new FeedHost { Items = 3 })
 			{
 				// A feed address of its own (a port may come round again): its posts are known by it.
-				Subscription sub = Subscription.CreateSubscription(host.Base + "feed.xml?" + name.Replace(' ', '-'), Subscription.CredentialMode.None, "", "", "");
+				Subscription sub = Subscription.CreateSubscription(host.Base + "feed.xml?" + name.Replace(' ', '-').Replace('\n', '-'), Subscription.CredentialMode.None, "", "", "");
 				sub.AutoFolderName = false;
 				sub.FolderName = name;
 				connect.InboxSubs.ClearSubscriptionList();
@@ -113,6 +113,17 @@ namespace SelreLix.Tests.Core
 			connect.OnBeginShutdown(ref custom);
 			connect.OnDisconnection(Extensibility.ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
 			NewHostProcess();
+		}
+
+		/// <summary>A folder typed as a nested path (Lynx\Cubs): the feed's posts are filed in Cubs inside Lynx.</summary>
+		[Fact]
+		public void GetFolderEID_MakesTheSecondFolderOfAPathInsideTheFirst()
+		{
+			WithThreePosts("Lynx\nCubs", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				Assert.Equal(folder.EntryID, Child(Child(connect.postManager.NewsFolder, "Lynx"), "Cubs").EntryID);
+				Assert.Equal(3, folder.Items.Count);
+			});
 		}
 
 		[Fact]

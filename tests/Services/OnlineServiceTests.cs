@@ -81,7 +81,11 @@ namespace SelreLix.Tests.Services
 			});
 		}
 
-		/// <summary>The wizard's "Put all of them in this folder": the feed stands in that folder in the account's list.</summary>
+		/// <summary>
+		/// The wizard's "Put all of them in this folder": another computer reads the account's list (as its
+		/// merge and read sync do) with the feed in a folder of its own, named as chosen; the account makes
+		/// no folder of that name.
+		/// </summary>
 		[Fact]
 		public void FeedAddedIntoAChosenFolderStandsInThatFolder()
 		{
@@ -92,8 +96,13 @@ namespace SelreLix.Tests.Services
 				s.FolderName = "Lynx";
 				WebServiceManager.SubscriptionAdded(s);
 
-				XmlNode folder = WebServiceManager.GetOnlineFolders().SelectSingleNode("//outline[@*[local-name()='id']='" + s.FolderId + "']");
-				Assert.Equal("Lynx", folder.Attributes["title"].Value);
+				SubscriptionManager merged = SubscriptionManager.CreateFromInitFile();
+				merged.ClearSubscriptionList();
+				WebServiceManager.DoReadSync(merged, "");
+				Subscription back = merged.GetSubscription(s.url);
+				Assert.False(back.AutoFolderName);
+				Assert.Equal("Lynx", back.FolderName);
+				Assert.Null(WebServiceManager.GetOnlineFolders().SelectSingleNode("//outline[@title='Lynx']"));
 			});
 		}
 

@@ -101,6 +101,23 @@ namespace SelreLix.Tests.Wizard
 			});
 		}
 
+		/// <summary>The smart-feed page on an empty clipboard (Mono gives no data object): it opens with its boxes empty.</summary>
+		[Fact]
+		public void AddSubscriptions_SmartFeedPageOpensOnAnEmptyClipboard()
+		{
+			SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
+			using (WizardFormAddSubscriptions wizard = new WizardFormAddSubscriptions(new FolderMonitor(subs, new SyncData(subs)), subs))
+			{
+				Clipboard.Clear();
+				wizard.Show();
+				Find<RadioButton>(wizard, "rbAdvanced").Checked = true;
+				Click(wizard, "Next");
+				Find<RadioButton>(wizard, "rbNGSmartFeed").Checked = true;
+				Assert.Equal("wpAddSubscriptionNGSmartFeed", Click(wizard, "Next"));
+				Assert.Equal("", Find<TextBox>(wizard, "txtKeyword").Text);
+			}
+		}
+
 		/// <summary>The address of a web page: the feed it names is read, and added under its own title.</summary>
 		[Fact]
 		public void AddSubscriptions_PageUrlFindsTheFeedItNames()

@@ -236,11 +236,12 @@ namespace SelreLix.WizardAddSubscriptions
         private void wpAddSubscriptionNGSmartFeed_Load(object sender, EventArgs e)
         {
             // Text on the clipboard pre-fills both boxes, trimmed, whichever option the user then
-            // picks.
-            if (Clipboard.GetDataObject().GetDataPresent(DataFormats.Text))
+            // picks; an empty clipboard (no data object on Mono) leaves them empty.
+            IDataObject clipboard = Clipboard.GetDataObject();
+            if (clipboard != null && clipboard.GetDataPresent(DataFormats.Text))
             {
-                txtKeyword.Text = Clipboard.GetDataObject().GetData(DataFormats.Text).ToString().Trim();
-                txtUrl.Text = Clipboard.GetDataObject().GetData(DataFormats.Text).ToString().Trim();
+                txtKeyword.Text = clipboard.GetData(DataFormats.Text).ToString().Trim();
+                txtUrl.Text = clipboard.GetData(DataFormats.Text).ToString().Trim();
             }
         }
 

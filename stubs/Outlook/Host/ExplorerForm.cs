@@ -134,7 +134,8 @@ namespace Microsoft.Office.Interop.Outlook.Host
 		{
 			explorer.Bars.Changed = false;
 			strips.SuspendLayout();
-			foreach (Control c in strips.Controls) c.Dispose();
+			// Each Dispose takes the strip out of the collection: from the end, so none is skipped.
+			for (int i = strips.Controls.Count - 1; i >= 0; i--) strips.Controls[i].Dispose();
 			strips.Controls.Clear();
 			ToolStrip own = new ToolStrip { Dock = DockStyle.Top };
 			own.Items.Add("New Mail", null, delegate { Compose(null); });
