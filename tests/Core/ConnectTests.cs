@@ -121,8 +121,11 @@ namespace SelreLix.Tests.Core
 		{
 			WithThreePosts("Lynx\nCubs", delegate(Connect connect, Outlook.MAPIFolder folder)
 			{
-				Assert.Equal(folder.EntryID, Child(Child(connect.postManager.NewsFolder, "Lynx"), "Cubs").EntryID);
+				Outlook.MAPIFolder lynx = Child(connect.postManager.NewsFolder, "Lynx");
+				Assert.Equal(folder.EntryID, Child(lynx, "Cubs").EntryID);
 				Assert.Equal(3, folder.Items.Count);
+				// Lynx is a plain news folder, which Manage Subscriptions' tree would show in a later test.
+				lynx.Delete();
 			});
 		}
 
