@@ -106,6 +106,20 @@ namespace SelreLix.Tests.Services
 			});
 		}
 
+		/// <summary>A newsgroup with no user name (the NNTP wizard pages' CredentialMode.None) stays out of the account.</summary>
+		[Fact]
+		public void NewsgroupAddedWhileSignedInIsNotSentToTheAccount()
+		{
+			WithService(baseUrl =>
+			{
+				SubscriptionManager manager = SubscriptionManager.CreateFromInitFile();
+				manager.ClearSubscriptionList();
+				manager.Add(Subscription.CreateSubscription("news://127.0.0.1/local.test", Subscription.CredentialMode.None, "", "", ""));
+
+				Assert.Equal(0, WebServiceManager.GetGlobalSubscriptionList().SelectNodes("//*[@xmlUrl]").Count);
+			});
+		}
+
 		[Fact]
 		public void DuplicateFaultsWithTheCodeThatSendsTheSettingsDialogToTheGlobalList()
 		{

@@ -16,6 +16,7 @@ namespace SelreLix.Aggregator
 		public NNTPSubscription(String uri, CredentialMode credentialMode, String username, String password, String domain)
 			: base(uri, credentialMode, username, password, domain)
 		{
+			IsPrivate = true;
 		}
 
 		protected override Stream Go(bool addToCache, bool forceDownload)
