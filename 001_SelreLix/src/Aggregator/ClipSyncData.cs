@@ -610,7 +610,8 @@ namespace SelreLix.Aggregator
 
 					// The old mail-store mapping is dropped before the new one is added, so the
 					// reverse table points only at the current ID.
-					htEid.Remove(item.postEID);
+					if (item.postEID != null)
+						htEid.Remove(item.postEID);
 
 					item.postEID = PostEID;
 					item.folderID = FolderID;
@@ -618,7 +619,8 @@ namespace SelreLix.Aggregator
 					item.lastModified = LastModified;
 					item.state = State;
 
-					htEid[PostEID] = PostID;
+					if (PostEID != null)
+						htEid[PostEID] = PostID;
 
 					// When the post was in folder "0", the count drops only if it moved away;
 					// otherwise it rises only if it moved into "0". Example: moving from "5" to
