@@ -120,6 +120,7 @@ namespace SelreLix.Aggregator
         {
             _pidMap.Clear();
             _eidMap.Clear();
+            _xmlUrlMap.Clear();
         }
 
         public int RowCount
@@ -1258,10 +1259,9 @@ namespace SelreLix.Aggregator
             {
                 lock (this)
                 {
-                    // An unknown entry id gives a null postId, and indexing a Hashtable with a
-                    // null key throws ArgumentNullException.
+                    // An unknown entry id gives a null postId, which is skipped without a lookup.
                     postId = _eidMap[postIdOrEid];
-                    psr = (PostSyncRecord)_pidMap[postId];
+                    if (postId != null) psr = (PostSyncRecord)_pidMap[postId];
                 }
             }
             if (psr!=null) UpdateUserActions(psr, userAction, value);
