@@ -1597,7 +1597,9 @@ namespace SelreLix.Aggregator
 					IPHostEntry addresses = Dns.GetHostEntry(uri.Host);
 					foreach(var ipAddress in addresses.AddressList)
 					{
-						result = ipAddress.IsIPv6LinkLocal;
+						result = ipAddress.AddressFamily == AddressFamily.InterNetwork
+							? IsPrivateNetwork(ipAddress.GetAddressBytes()[0], ipAddress.GetAddressBytes()[1])
+							: ipAddress.IsIPv6LinkLocal;
 					}
 				}
 			}
