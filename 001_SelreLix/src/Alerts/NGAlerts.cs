@@ -350,9 +350,10 @@ namespace SelreLix.Alerts
 			if (x is NGAlertInfo)
 			{
 				NGAlertInfo ai = (NGAlertInfo)x;
-				// Newer timestamps sort first; equal timestamps never return 0, so alerts with the
-				// same time have no fixed order.
-				return (timeStamp < ai.timeStamp) ? 1 : -1;
+				// Newer timestamps sort first; alerts with the same time are ordered by id, higher
+				// first.
+				int c = ai.timeStamp.CompareTo(timeStamp);
+				return (c != 0) ? c : ai.id.CompareTo(id);
 			}
 			else return 1;
 		}
