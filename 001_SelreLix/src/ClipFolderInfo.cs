@@ -161,6 +161,10 @@ namespace SelreLix
 											oldPost.Delete();
 										}
 									}
+									catch (System.Exception e)
+									{
+										Logger.Warn("ClipFolderInfo.LookForNewPosts - Could not remove old copy of post {0}: {1}", postID, e.Message);
+									}
 									finally
 									{
 										if(oldPost!=null)
