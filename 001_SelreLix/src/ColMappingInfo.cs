@@ -159,7 +159,8 @@ namespace SelreLix
                     XmlAttributeCollection attributes = nsNode.Attributes;
                     if (attributes != null)
                     {
-                        string prefix = attributes["prefix"].Value;
+                        XmlAttribute prefixAttr = attributes["prefix"];
+                        string prefix = prefixAttr != null ? prefixAttr.Value : null;
                         if (prefix != null && prefix.Length > 0)
                         {
                             string nsURI = nsNode.InnerText;
