@@ -184,12 +184,12 @@ namespace SelreLix
 				// The default is DateTime.MinValue in the same format, so an unset date parses to
 				// DateTime.MinValue instead of throwing. A stored string in any other format makes
 				// ParseExact throw.
-				string dateStr = ReadCurrentUserString("FirstRunDate", DateTime.MinValue.ToString(DATE_TIME_FORMAT_FULL));
+				string dateStr = ReadCurrentUserString("FirstRunDate", DateTime.MinValue.ToString(DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo));
 				return DateTime.ParseExact(dateStr, DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo);
 			}
 			// Writing and reading must both use DATE_TIME_FORMAT_FULL. Note that the seconds and
 			// fractions are joined by ':' rather than '.'.
-			set { WriteCurrentUser("FirstRunDate", value.ToString(DATE_TIME_FORMAT_FULL)); }
+			set { WriteCurrentUser("FirstRunDate", value.ToString(DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo)); }
 		}
 
 		public static bool ShowFeedbackMessage
@@ -386,10 +386,10 @@ namespace SelreLix
 			get
 			{
 				// Same round trip as FirstRunDate: an unset value gives DateTime.MinValue.
-				string dateStr = ReadCurrentUserString("LastSubOverloadWarning", DateTime.MinValue.ToString(DATE_TIME_FORMAT_FULL));
+				string dateStr = ReadCurrentUserString("LastSubOverloadWarning", DateTime.MinValue.ToString(DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo));
 				return DateTime.ParseExact(dateStr, DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo);
 			}
-			set { WriteCurrentUser("LastSubOverloadWarning", value.ToString(DATE_TIME_FORMAT_FULL)); }
+			set { WriteCurrentUser("LastSubOverloadWarning", value.ToString(DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo)); }
 		}
 
 		public static DateTime LastCleanupRun
@@ -397,10 +397,10 @@ namespace SelreLix
 			get
 			{
 				// Same round trip as FirstRunDate: an unset value gives DateTime.MinValue.
-				string dateStr = ReadCurrentUserString("LastCleanupRun", DateTime.MinValue.ToString(DATE_TIME_FORMAT_FULL));
+				string dateStr = ReadCurrentUserString("LastCleanupRun", DateTime.MinValue.ToString(DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo));
 				return DateTime.ParseExact(dateStr, DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo);
 			}
-			set { WriteCurrentUser("LastCleanupRun", value.ToString(DATE_TIME_FORMAT_FULL)); }
+			set { WriteCurrentUser("LastCleanupRun", value.ToString(DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo)); }
 		}
 
 

@@ -74,7 +74,7 @@ namespace SelreLix.Alerts
 							xtw.WriteAttributeString(MESSAGE, alert.Message);
 							// Must use the same format string that ReadAlertsFromFile passes to
 							// ParseExact, or every alert fails to load.
-							xtw.WriteAttributeString(TIMESTAMP, alert.TimeStamp.ToString(ConfigInfo.DATE_TIME_FORMAT_FULL));
+							xtw.WriteAttributeString(TIMESTAMP, alert.TimeStamp.ToString(ConfigInfo.DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo));
 							xtw.WriteAttributeString(AUX_DATA_1, alert.AuxData1);
 							xtw.WriteAttributeString(AUX_DATA_2, alert.AuxData2);
 							xtw.WriteAttributeString(AUX_DATA_3, alert.AuxData3);
