@@ -255,9 +255,9 @@ namespace SelreLix.Dialogs.Alerts
         }
 
         /// <summary>
-        /// Links start hidden in the designer, and the setup methods below only ever make them
-        /// visible. This method also replaces the shown alert, so ai must be set before the switch
-        /// runs.
+        /// Links and the check box are cleared for each alert, and the setup methods below make the
+        /// links they use visible. This method also replaces the shown alert, so ai must be set
+        /// before the switch runs.
         /// </summary>
         public void LoadAlertInfo(NGAlertInfo ai)
         {
@@ -266,6 +266,9 @@ namespace SelreLix.Dialogs.Alerts
             // Formatted with the user's current culture, so the text differs between locales.
             lblTimeStamp.Text = ai.TimeStamp.ToString(System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat);
             txtDescription.Text = ai.Description;
+            lnkAction1.Visible = false;
+            lnkAction2.Visible = false;
+            chkDisableAlertType.Checked = false;
 
             switch (ai.AlertType)
             {
