@@ -314,10 +314,13 @@ namespace SelreLix.Dialogs
                 SelreLix.Util.Logger.Error("Error saving Progress dialog sizes: ", ex);
             }
 
-            // Every close is cancelled and turned into a hide, so the form and its list survive
+            // Unless AllowClose is set, a close is cancelled and turned into a hide, so the form and its list survive
             // for the next update.
-            e.Cancel = true;
-            this.Hide();
+            if (!this.AllowClose)
+            {
+                e.Cancel = true;
+                this.Hide();
+            }
         }
 
         private void chkHideProgress_CheckedChanged(object sender, EventArgs e)
