@@ -71,7 +71,7 @@ namespace SelreLix.Dialogs
         {
             // With no args, params supplies an empty array rather than null, so the formatting
             // branch is used.
-            SetStatus(status, status);
+            SetStatus(null, status);
         }
 
         /// <summary>
