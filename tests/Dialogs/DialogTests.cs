@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
@@ -73,6 +74,20 @@ namespace SelreLix.Tests.Dialogs
 				modal.ShowDialog();
 			}
 			Assert.False(status.Visible);
+		}
+
+		/// <summary>Settings of two feeds with logins of their own: OK keeps each feed's login.</summary>
+		[Fact]
+		public void SubscriptionSettings_OkKeepsEachFeedsOwnLogin()
+		{
+			Subscription a = Subscription.CreateSubscription("http://127.0.0.1:1/a.xml", Subscription.CredentialMode.Custom, "ann", "pa", "");
+			Subscription b = Subscription.CreateSubscription("http://127.0.0.1:1/b.xml", Subscription.CredentialMode.Custom, "bob", "pb", "");
+			using (DialogSubscriptionSettings dlg = new DialogSubscriptionSettings(new ArrayList { a, b }))
+			{
+				dlg.Show();
+				Find<Button>(dlg, "btnOk").PerformClick();
+			}
+			Assert.Equal(new[] { "ann", "pa", "bob", "pb" }, new[] { a.UserName, a.Password, b.UserName, b.Password });
 		}
 
 		static Subscription Feed(SubscriptionManager subs, string name, string folderEID, bool ownFolder)

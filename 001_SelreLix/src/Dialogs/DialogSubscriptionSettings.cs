@@ -921,7 +921,9 @@ namespace SelreLix.Dialogs
 					bool commonChecked = true;
 					foreach (Subscription sub in editSubsList)
 					{
-						if (otherCredMode != sub.SubscriptionCredentialMode)
+						if (otherCredMode != sub.SubscriptionCredentialMode ||
+							(otherCredMode == Subscription.CredentialMode.Custom &&
+							 (first.UserName != sub.UserName || first.Password != sub.Password || first.Domain != sub.Domain)))
 						{
 							rbNoCreds.Checked = false;
 							rbUseNGLogin.Checked = false;
@@ -951,7 +953,7 @@ namespace SelreLix.Dialogs
 						}
 					
 						// Credentials are copied from the first subscription only when every
-						// selected one uses the same mode.
+						// selected one uses the same mode and, for custom logins, the same login.
 						txtUsername.Text = first.UserName;
 						txtPassword.Text = first.Password;
 						txtDomain.Text = first.Domain;
@@ -1512,9 +1514,10 @@ namespace SelreLix.Dialogs
 			// An indeterminate checkbox also reports Checked as true, so both tests are needed to
 			// enable the box only for a real tick.
 			numUpdateInterval.Enabled = ((chkOverrideInterval.Checked == true) && (chkOverrideInterval.CheckState != CheckState.Indeterminate));
-			if (numUpdateInterval.Text.Length == 0)
+			if ((numUpdateInterval.Text.Length == 0) && (chkOverrideInterval.CheckState != CheckState.Indeterminate))
 			{
 				numUpdateInterval.Value = numUpdateInterval.Minimum;
+				numUpdateInterval.Text = numUpdateInterval.Minimum.ToString();
 			}
 		}
 
