@@ -325,6 +325,8 @@ namespace SelreLix.Dialogs
 				return;
 			}
 
+			if (hideTimer != null)
+				hideTimer.Dispose();
 			hideTimer = new System.Windows.Forms.Timer();
 			// The icon is hidden or the balloon cleared after 5 seconds, whatever timeout was
 			// passed in.
@@ -342,6 +344,8 @@ namespace SelreLix.Dialogs
 				return;
 			}
 
+			if (hideTimer != null)
+				hideTimer.Dispose();
 			hideTimer = new System.Windows.Forms.Timer();
 			hideTimer.Interval = 5000;
 			hideTimer.Tick += new System.EventHandler(this.OnTimerTick); // Hide icon when timer elapses
