@@ -305,19 +305,25 @@ namespace SelreLix.Dialogs.SubscriptionSettings {
 		}
 
 		private void LoadSubscriptions() {
-			foreach(Subscription sub in inboxSubs.GetCompleteSubscriptionList()) {
-				ListViewItem item = new ListViewItem(sub.title);
-				// Index 0 is the only image in ilMain, the feed icon.
-				item.ImageIndex = 0;
-				item.StateImageIndex = 0;
-				// btnOk_Click casts Tag back to Subscription, so every item in either list must
-				// carry one.
-				item.Tag = sub;
-				// ListView items may only be added on the UI thread. Invoke marshals each add
-				// there and blocks this worker until the add is done.
-				this.Invoke(new AddListViewItemDelegate(AddListViewItem),new object[] { lstAllSubs,item });
+			try {
+				foreach(Subscription sub in inboxSubs.GetCompleteSubscriptionList()) {
+					ListViewItem item = new ListViewItem(sub.title);
+					// Index 0 is the only image in ilMain, the feed icon.
+					item.ImageIndex = 0;
+					item.StateImageIndex = 0;
+					// btnOk_Click casts Tag back to Subscription, so every item in either list must
+					// carry one.
+					item.Tag = sub;
+					// ListView items may only be added on the UI thread. Invoke marshals each add
+					// there and blocks this worker until the add is done.
+					this.Invoke(new AddListViewItemDelegate(AddListViewItem),new object[] { lstAllSubs,item });
+				}
+				this.Invoke(new LoadSubscriptionsCompleteDelegate(LoadSubscriptionsComplete));
+			} catch (ObjectDisposedException) {
+				// The dialog was closed while loading; nothing is left to fill.
+			} catch (InvalidOperationException) {
+				// The dialog's window is gone; nothing is left to fill.
 			}
-			this.Invoke(new LoadSubscriptionsCompleteDelegate(LoadSubscriptionsComplete));
 		}
 
 		private void LoadSubscriptionsComplete() {
@@ -408,6 +414,7 @@ namespace SelreLix.Dialogs.SubscriptionSettings {
 
 		private void listView_GiveFeedback(object sender, GiveFeedbackEventArgs e) {
 			ListView lv = (System.Windows.Forms.ListView) sender;
+			if (lv.SelectedItems.Count == 0) return;
 			// Without this, Windows replaces the Cursor.Current set here with its own drag
 			// cursors.
 			e.UseDefaultCursors = false;
@@ -428,6 +435,8 @@ namespace SelreLix.Dialogs.SubscriptionSettings {
 		private void listView_DragDrop(object sender, DragEventArgs e) {
 			if (bLVAllSubsLeftMouseDown || bLVApplySubsLeftMouseDown) {
 				Logger.Debug("listView_DragDrop");
+				ListView.SelectedListViewItemCollection dragged = (ListView.SelectedListViewItemCollection) e.Data.GetData(typeof(ListView.SelectedListViewItemCollection));
+				if (dragged != null && dragged.Count > 0 && dragged[0].ListView == (System.Windows.Forms.ListView)sender) return;
 				// A drop on lstAllSubs pulls the selected items out of lstApply. A drop on
 				// lstApply pulls the selected items out of lstAllSubs.
 				if (((System.Windows.Forms.ListView)sender) == lstAllSubs) {
