@@ -1299,9 +1299,9 @@ namespace SelreLix.Dialogs
 				{
 					if (numUpdateInterval.Enabled)
 					{
-						// Value is a decimal with no decimal places, so its string parses as an
-						// integer within the 5–500 range set on the control.
-						sub.Interval = Int32.Parse(numUpdateInterval.Value.ToString());
+						// The control shows whole numbers only, so the value is rounded to whole
+						// minutes, within the 5–500 range set on the control.
+						sub.Interval = (int)Math.Round(numUpdateInterval.Value);
 					}
 					else
 					{
@@ -1375,7 +1375,7 @@ namespace SelreLix.Dialogs
 				{
 					if (numUnsubscribeDays.Enabled)
 					{
-						sub.UnsubscribeDays = Int32.Parse(numUnsubscribeDays.Value.ToString());
+						sub.UnsubscribeDays = (int)Math.Round(numUnsubscribeDays.Value);
 					}
 					else
 					{
@@ -1387,7 +1387,7 @@ namespace SelreLix.Dialogs
 				{
 					if (numTestDriveDays.Enabled)
 					{
-						sub.TestDriveDays = Int32.Parse(numTestDriveDays.Value.ToString());
+						sub.TestDriveDays = (int)Math.Round(numTestDriveDays.Value);
 					}
 					else
 					{

@@ -286,10 +286,10 @@ namespace SelreLix.WizardCleanUp
             CleanupOptions.IgnoreFlaggedPosts = chkDontCleanupFlaggedPosts.Checked;
             CleanupOptions.IgnoreUnreadPosts = chkDontCleanupUnreadPosts.Checked;
             CleanupOptions.KeepTotalPosts = chkKeepTotalPosts.Checked;
-            // Neither spinner sets decimal places, so ToString gives whole-number text such as
-            // "60" or "200", which Int32.Parse accepts. Days range 1..999 and kept posts 0..999.
-            CleanupOptions.KeepTotalPostsNum = Int32.Parse(numKeepItems.Value.ToString());
-            CleanupOptions.OlderPostsDays = Int32.Parse(numDaysOld.Value.ToString());
+            // Neither spinner sets decimal places, so the values are rounded to whole numbers.
+            // Days range 1..999 and kept posts 0..999.
+            CleanupOptions.KeepTotalPostsNum = (int)Math.Round(numKeepItems.Value);
+            CleanupOptions.OlderPostsDays = (int)Math.Round(numDaysOld.Value);
             CleanupOptions.RemoveOlderPosts = chkCleanupOldPosts.Checked;
             CleanupOptions.ArchiveFile = txtArchivePath.Text;
             

@@ -304,7 +304,7 @@ namespace SelreLix.Dialogs.Options
 		{
 			ConfigInfo.AutoRefreshNewsPage = chkAutoRefresh.Checked;
 			ConfigInfo.NewsPageShowSidebar = chkShowSideBar.Checked;
-			ConfigInfo.NewsPagePosts = int.Parse(numPosts.Value.ToString());
+			ConfigInfo.NewsPagePosts = (int)Math.Round(numPosts.Value);
 
 			// Uses the same 0, 1 and 2 codes the load handler reads back. If no button is checked,
 			// the stored value stays as it was.

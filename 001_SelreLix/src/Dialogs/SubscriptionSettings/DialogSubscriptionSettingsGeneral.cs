@@ -88,8 +88,8 @@ namespace SelreLix.Dialogs.SubscriptionSettings {
                 ConfigInfo.GlobalSubNGOSSync            = this.chkSynchronize.Checked;
                 // A checked but disabled box, which happens while syncing, is saved as false.
                 ConfigInfo.GlobalSubTreatModAsNew       = this.chkTreatModifiedAsNew.Checked && this.chkTreatModifiedAsNew.Enabled;
-                // The control shows whole numbers only, so 15 becomes "15", which parses as 15.
-                ConfigInfo.GlobalSubOverridInterval     = int.Parse(this.numUpdateInterval.Value.ToString());
+                // The control shows whole numbers only, so the value is rounded to whole minutes.
+                ConfigInfo.GlobalSubOverridInterval     = (int)Math.Round(this.numUpdateInterval.Value);
                 ConfigInfo.GlobalSubCollectAttention    = this.chkCollectAttentionData.Checked;
             }
         }
