@@ -157,6 +157,7 @@ namespace GarbeBex.ComDefinitions
     /// COM calls these by position, so the order of the methods must not change.
     /// </summary>
     [ComImport, Guid("00000118-0000-0000-C000-000000000046")]
+    [System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
     public interface IOleClientSite
     {
         int SaveObject();
@@ -215,7 +216,7 @@ namespace GarbeBex.ComDefinitions
       public int       cx;
       public int       y;
       public int       x;
-      public Int64     style;
+      public int       style;
       public IntPtr lpszName;
       public IntPtr lpszClass;
       public int    dwExStyle;
@@ -256,11 +257,11 @@ namespace GarbeBex.ComDefinitions
     public struct tagMSG
     {
         public IntPtr hwnd;
-        public Int32 lParam;
         public UInt32 message;
-        public mshtml.tagPOINT pt;
-        public UInt32 time;
         public UInt32 wParam;
+        public Int32 lParam;
+        public UInt32 time;
+        public mshtml.tagPOINT pt;
     }
 
 
