@@ -116,7 +116,19 @@ namespace SelreLix
 				// When UpdateRequest has set AllowAutoRedirect to false, a 3xx reply comes back
 				// here as a response rather than being followed. The loop then issues the next
 				// request itself.
-				res = req.GetResponse();
+				try
+				{
+					res = req.GetResponse();
+				}
+				catch( WebException ex )
+				{
+					HttpWebResponse notModified = ex.Response as HttpWebResponse;
+					if( notModified == null || notModified.StatusCode != HttpStatusCode.NotModified )
+					{
+						throw;
+					}
+					res = notModified;
+				}
 
 				// A non-empty return is the absolute redirect target. A 301 also fills newPermUrl
 				// and redirectingServer, and a later 302 does not clear them. So the caller still

@@ -72,11 +72,6 @@ namespace SelreLix.Aggregator
 			catch (WebException e)
 			{
 				HttpWebResponse res = e.Response as HttpWebResponse;
-				if (res != null && res.StatusCode == HttpStatusCode.NotModified)
-				{
-					SetStatus(State.Succeeded);
-					return null;
-				}
 				SetErrorMessage(e.Message);
 				if (res != null && res.StatusCode == HttpStatusCode.Gone)
 				{
