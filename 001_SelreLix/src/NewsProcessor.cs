@@ -213,6 +213,8 @@ namespace SelreLix
             }
             finally
             {
+                forceDownload = false;
+                forceDownloadOldItems = false;
                 lock (typeof(NewsProcessor))
                 {
                     retrieving = false;
@@ -771,7 +773,7 @@ namespace SelreLix
                                     if (newDir.Length > 0)
                                     {
                                         tempDirs.Add(newDir);
-                                        PostItemAttachment newAttachment = new PostItemAttachment(newDir + attachmentFilename, attachmentFilename);
+                                        PostItemAttachment newAttachment = new PostItemAttachment(newDir + StripDirectory(attachmentFilename), attachmentFilename);
                                         postAttachments.Add(newAttachment);
                                     }
                                 }
@@ -990,6 +992,12 @@ namespace SelreLix
             return dirname;
         }
 
+        private static String StripDirectory(String filename)
+        {
+            int i = filename.LastIndexOfAny(new char[] { '\\', '/', ':' });
+            return filename.Substring(i + 1);
+        }
+
         private String WriteAttachmentToTempFile(String base64Data, ref String filename)
         {
             if (filename == null || filename.Length == 0)
@@ -1005,6 +1013,7 @@ namespace SelreLix
                 String s4 = s3;
                 Directory.CreateDirectory(s3);
 
+                filename = StripDirectory(filename);
                 s3 += filename;
                 Stream s1 = null;
 
@@ -1471,7 +1480,7 @@ namespace SelreLix
             String attachmentDir = GetTempDirName();
             Directory.CreateDirectory(attachmentDir);
 
-            String attachmentPath = attachmentDir + filename;
+            String attachmentPath = attachmentDir + StripDirectory(filename);
 
             bool OK = news.DownloadUrlToFile(s, url, attachmentPath);
 
