@@ -252,15 +252,16 @@ namespace SelreLix
             string dataString = "";
             try
             {
-                if (gmtString.DayOfYear == DateTime.Now.DayOfYear)
+                int daysAgo = (DateTime.Now.Date - gmtString.Date).Days;
+                if (daysAgo == 0)
                 {
                     dataString += "Today ";
                 }
-                else if (gmtString.DayOfYear == DateTime.Now.DayOfYear - 1)
+                else if (daysAgo == 1)
                 {
                     dataString += "Yesterday ";
                 }
-                else if (gmtString.DayOfYear >= DateTime.Now.DayOfYear - 7)
+                else if (daysAgo <= 7)
                 {
                     switch (gmtString.DayOfWeek)
                     {
