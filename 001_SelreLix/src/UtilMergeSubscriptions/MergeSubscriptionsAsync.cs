@@ -77,6 +77,10 @@ namespace SelreLix.UtilMergeSubscriptions {
                         }
                     }
                 }
+                else if (status.ToUpper().Equals("FAIL"))
+                {
+                    failedXmlUrls.AddRange(newXmlUrls);
+                }
                 if (inboxSubs != null)
                 {
                     inboxSubs.GlobalSyncToken = globalSyncToken;
