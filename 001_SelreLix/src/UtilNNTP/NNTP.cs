@@ -231,6 +231,11 @@ namespace SelreLix.UtilNNTP
                     // method returns null rather than a partial list.
                     if (abortDownloadGroups)
                     {
+                        // The rest of the listing is read and discarded so the next command gets
+                        // its own reply.
+                        while ((res = sr.ReadLine()) != null && res.Trim() != ".")
+                        {
+                        }
                         return null;
                     }
                     res = sr.ReadLine();
