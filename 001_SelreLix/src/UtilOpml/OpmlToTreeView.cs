@@ -158,8 +158,8 @@ namespace SelreLix.UtilOpml
 			foreach(XmlNode outline in innerOutlines)
 			{
 				// tvNode stays null for an outline with a URL when foldersOnly is set, or one with
-				// a type other than rss, so any child outline here throws NullReferenceException.
-				this.ProcessOutlineElement(outline, tvNode.Nodes);
+				// a type other than rss, so its child outlines go into the parent collection.
+				this.ProcessOutlineElement(outline, tvNode != null ? tvNode.Nodes : tvNodeCollection);
 			}
 		}
 
