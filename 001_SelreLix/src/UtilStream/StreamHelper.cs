@@ -61,7 +61,7 @@ namespace SelreLix.UtilStream
 					memStream.Write(data,0,size);
 	                 // Each chunk is decoded separately with the system code page, so a multibyte
 	                 // character split across two reads may decode wrongly.
-	                 sb.Append(System.Text.Encoding.Default.GetString(data),0,size);
+	                 sb.Append(System.Text.Encoding.Default.GetString(data,0,size));
 				}
 	
 	        } while (size > 0);
