@@ -48,6 +48,10 @@ namespace SelreLix.WizardAddSubscriptions
 
         private bool firstNextClick = true;
 
+        private string keywordText;
+
+        private string urlText;
+
         private delegate void OnAddSmartFeedCompleteDelegate();
 
         public wpAddSubscriptionNGSmartFeed()
@@ -114,6 +118,8 @@ namespace SelreLix.WizardAddSubscriptions
                     return null;
                 }
 
+                keywordText = txtKeyword.Text;
+                urlText = txtUrl.Text;
                 dlgStatus = new DialogStatus(null, "AddingNewSubs", "AddingNewSubs", new object[0]);
                 Thread worker = new Thread(new ThreadStart(AddSmartFeed));
                 dlgStatus.Show();
@@ -159,7 +165,7 @@ namespace SelreLix.WizardAddSubscriptions
 
         private void AddKeywordSearchFeed()
         {
-            int feedId = WebServiceManager.CreateKeywordSearchFeed(txtKeyword.Text);
+            int feedId = WebServiceManager.CreateKeywordSearchFeed(keywordText);
             // A feed id of zero or less is treated as the smart feed limit being reached, and the
             // method throws.
             if (feedId > 0)
@@ -183,7 +189,7 @@ namespace SelreLix.WizardAddSubscriptions
                 // The service is notified before the title is set, so it sees the subscription
                 // without the display title.
                 WebServiceManager.SubscriptionAdded(subscription);
-                subscription.title = "Feedhub: Keyword search for " + txtKeyword.Text;
+                subscription.title = "Feedhub: Keyword search for " + keywordText;
                 NewSubscriptions.Add(subscription);
                 return;
             }
@@ -193,14 +199,14 @@ namespace SelreLix.WizardAddSubscriptions
 
         private void AddRelatedSearchFeed()
         {
-            int feedId = WebServiceManager.CreateRelatedSearchFeed(txtUrl.Text);
+            int feedId = WebServiceManager.CreateRelatedSearchFeed(urlText);
             if (feedId > 0)
             {
                 Subscription subscription = new RSSSubscription();
                 subscription.url = RelatedFeedUrl(feedId);
                 subscription.SubscriptionCredentialMode = Subscription.CredentialMode.NGOS;
                 WebServiceManager.SubscriptionAdded(subscription);
-                subscription.title = "Feedhub: Related to " + txtUrl.Text;
+                subscription.title = "Feedhub: Related to " + urlText;
                 NewSubscriptions.Add(subscription);
                 return;
             }
