@@ -93,6 +93,7 @@ namespace SelreLix.WizardAddSubscriptions
             NewFeedInfos.Clear();
 
             this.txtFilter.Text = "";
+            cklbNewsGroups.Items.Clear();
 
             foreach (string ngName in NntpGroups)
             {
