@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using SelreLix.Aggregator;
+using SelreLix.Dialogs;
 using SelreLix.Tests.Aggregator;
 using SelreLix.Tests.Services;
 using SelreLix.UtilOpml;
@@ -115,6 +117,43 @@ namespace SelreLix.Tests.Wizard
 				Find<RadioButton>(wizard, "rbNGSmartFeed").Checked = true;
 				Assert.Equal("wpAddSubscriptionNGSmartFeed", Click(wizard, "Next"));
 				Assert.Equal("", Find<TextBox>(wizard, "txtKeyword").Text);
+			}
+		}
+
+		/// <summary>Clicks Next on a page that downloads first, and waits until its status window is gone.</summary>
+		static string NextAfterDownload(WizardForm w)
+		{
+			Click(w, "Next");
+			for (int i = 0; i < 3000 && Application.OpenForms.OfType<DialogStatus>().Any(); i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(10);
+			}
+			return w.CurrentPage.Name;
+		}
+
+		/// <summary>The NNTP pages against the news server: a server that can't be reached keeps its page; Back, then Next with a filter typed, lists each group once.</summary>
+		[Fact]
+		public void AddSubscriptions_NntpUnreachableServerKeepsItsPage_GroupsListedOnceAfterBack()
+		{
+			SubscriptionManager subs = SubscriptionManager.CreateFromInitFile();
+			using (WizardFormAddSubscriptions wizard = new WizardFormAddSubscriptions(new FolderMonitor(subs, new SyncData(subs)), subs))
+			{
+				wizard.Show();
+				Find<RadioButton>(wizard, "rbAdvanced").Checked = true;
+				Click(wizard, "Next");
+				Find<RadioButton>(wizard, "rbNNTPFeed").Checked = true;
+				Assert.Equal("wpAddSubscriptionNNTPServer", Click(wizard, "Next"));
+				Find<TextBox>(wizard, "txtNNTPServer").Text = "no.such.host.invalid";
+				Assert.Equal(1, AnsweringMessages(() => Assert.Equal("wpAddSubscriptionNNTPServer", NextAfterDownload(wizard))));
+
+				Find<TextBox>(wizard, "txtNNTPServer").Text = "127.0.0.1";
+				Assert.Equal("wpAddSubscriptionNNTPChooseGroups", NextAfterDownload(wizard));
+				int groups = Find<CheckedListBox>(wizard, "cklbNewsGroups").Items.Count;
+				Find<TextBox>(wizard, "txtFilter").Text = "local";
+				Click(wizard, "Back");
+				Assert.Equal("wpAddSubscriptionNNTPChooseGroups", NextAfterDownload(wizard));
+				Assert.Equal(groups, Find<CheckedListBox>(wizard, "cklbNewsGroups").Items.Count);
 			}
 		}
 

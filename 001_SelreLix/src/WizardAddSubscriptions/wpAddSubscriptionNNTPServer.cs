@@ -135,6 +135,7 @@ namespace SelreLix.WizardAddSubscriptions
                 if (txtUsername.Text.Length > 0 || txtPassword.Text.Length > 0)
                     nntpServer.AuthenticateUser(txtUsername.Text, txtPassword.Text);
                 NntpGroups = nntpServer.GetNewsgroups();
+                bNewsGroupDownloadComplete = true;
             }
             catch (Exception ex)
             {
@@ -145,10 +146,9 @@ namespace SelreLix.WizardAddSubscriptions
             }
             finally
             {
-                // Runs even when Connect threw. The flag is set in finally, so the automatic Next
-                // also follows a failed download.
+                // Runs even when Connect threw. The flag is only set after a successful download,
+                // so the automatic Next does not follow a failed one.
                 nntpServer.Disconnect();
-                bNewsGroupDownloadComplete = true;
                 this.Invoke(new OnDownloadNntpServerCompleteDelegate(this.OnNntpDownloadComplete));
             }
         }
@@ -169,7 +169,7 @@ namespace SelreLix.WizardAddSubscriptions
         {
             dlgStatus.Invoke(new CloseStatusDialogDelegate(dlgStatus.CloseStatusDialog));
             // Re-enters OnWizardNext with bNewsGroupDownloadComplete set.
-            Wizard.OnClickNext(this, null);
+            if (bNewsGroupDownloadComplete) Wizard.OnClickNext(this, null);
         }
 
 		protected override void Dispose( bool disposing )
