@@ -123,6 +123,8 @@ namespace SelreLix.WizardWelcome
 									yahooCookieAuthIEHelper.OnIEStateChange += new CookieAuthViaIEHelper.IEStateChangeEvent(cookieAuth_OnIEStateChange);
 									yahooCookieAuthIEHelper.RetrieveResource();
 								}
+								else
+									Wizard.SetWizardButtons(WizardButton.Back | WizardButton.Next);
 								return null;
 							}
 							break;
@@ -139,6 +141,8 @@ namespace SelreLix.WizardWelcome
 									googleCookieAuthIEHelper.OnIEStateChange += new CookieAuthViaIEHelper.IEStateChangeEvent(cookieAuth_OnIEStateChange);
 									googleCookieAuthIEHelper.RetrieveResource();
 								}
+								else
+									Wizard.SetWizardButtons(WizardButton.Back | WizardButton.Next);
 								return null;
 							}
 							break;
@@ -260,9 +264,8 @@ namespace SelreLix.WizardWelcome
 				this.Invoke(new OnClickNextDelegate(Wizard.OnClickNext), new object[] { this, null });
 			}
 
-			// Both branches end here, so the wizard buttons are restored after either success or
-			// failure.
-			this.Invoke(new SetWizardButtonsDelegate(Wizard.SetWizardButtons), new object[] { WizardButton.Back | WizardButton.Next });
+			// A failure restores the wizard buttons at once. After a success they stay off: the
+			// Next click starts the sync, which restores them when it completes.
 		}
 
 		private void cookieAuth_OnResourceRetrievalFailed()
