@@ -738,7 +738,8 @@ namespace ZenveVia
         {
             // The fields are joined as form data in title, excerpt, url, blog_name order, e.g.
             // title=A&excerpt=B&url=C&blog_name=D.
-            string postData = "title=" + entryTitle + "&excerpt=" + entryExcerpt + "&url=" + blogUrl + "&blog_name=" + blogName;
+            string postData = "title=" + Uri.EscapeDataString(entryTitle ?? "") + "&excerpt=" + Uri.EscapeDataString(entryExcerpt ?? "")
+                + "&url=" + Uri.EscapeDataString(blogUrl ?? "") + "&blog_name=" + Uri.EscapeDataString(blogName ?? "");
             string ret = XmlRpcToolkit.SendXmlRpcRequest(url, postData, null, null);
             XmlDocument retDoc = new XmlDocument();
             retDoc.LoadXml(ret);
@@ -770,12 +771,21 @@ namespace ZenveVia
 			string ret = XmlRpcToolkit.SendXmlRpcRequest(url, xmlText, swInput, swOutput);
 			XmlDocument retDoc = new XmlDocument();
 			retDoc.LoadXml(ret);
-			// Unlike the REST variant, any error element at all raises a fault, whatever its text.
+			// Unlike the REST variant, any error element at all raises a fault, whatever its text;
+			// so does a true flerror member. A fault reply already throws in the toolkit.
 			XmlNode errorNode = retDoc.SelectSingleNode("//error");
+			if (errorNode == null)
+			{
+				XmlNode flerrorNode = retDoc.SelectSingleNode("//member[normalize-space(name)='flerror']/value");
+				if (flerrorNode != null && (flerrorNode.InnerText.Trim().Equals("1") || flerrorNode.InnerText.Trim().ToLower().Equals("true")))
+					errorNode = flerrorNode;
+			}
 			if (errorNode != null)
 			{
 				string mesg = "Unknown Error";
 				XmlNode messageNode = retDoc.SelectSingleNode("//message");
+				if (messageNode == null)
+					messageNode = retDoc.SelectSingleNode("//member[normalize-space(name)='message']/value");
 				if (messageNode != null)
 					mesg = messageNode.InnerText;
 				// The fault code is always "1" here; the message text comes from the reply when a
@@ -802,10 +812,8 @@ namespace ZenveVia
 		private static XmlNode CreatePingParams(string blogName, string blogUrl, XmlDocument doc)
 		{
 			XmlNode xnParams = doc.CreateElement("params");
-			XmlNode xnBlogName = doc.CreateElement("param");
-			xnBlogName.InnerText = blogName;
-			XmlNode xnBlogUrl = doc.CreateElement("param");
-			xnBlogUrl.InnerText = blogUrl;
+			XmlNode xnBlogName = XmlRpcToolkit.CreateParam(new XmlRpcParam(blogName, XmlRpcValueType.xrv_string), doc);
+			XmlNode xnBlogUrl = XmlRpcToolkit.CreateParam(new XmlRpcParam(blogUrl, XmlRpcValueType.xrv_string), doc);
 			xnParams.AppendChild(xnBlogName);
 			xnParams.AppendChild(xnBlogUrl);
 			return xnParams;
