@@ -234,13 +234,17 @@ namespace QuabeRex.NewBlogWizard
 					default:
 						throw new Exception("NGWLogging.OnWizardNext(): Switch statement does not contain all possible cases (" + NBWBlogConfigInfo.BlogType.ToString() + ")");
 				}
-				// The settings are stored only when logging is on, so turning it off here does not
-				// clear values set earlier.
+				// The settings are stored when logging is on, and cleared when it is turned off.
 				if(chkEnableLogging.Checked)
 				{
 					NBWBlogConfigInfo.EnableLogging = chkEnableLogging.Checked;
 					NBWBlogConfigInfo.LogFile = txtLogFile.Text;
 					NBWBlogConfigInfo.AlwaysAppendLog = rbAlwaysAppend.Checked;
+				}
+				else
+				{
+					NBWBlogConfigInfo.EnableLogging = false;
+					NBWBlogConfigInfo.LogFile = "";
 				}
 			}
 			catch
