@@ -219,9 +219,13 @@ namespace LORLEVEL.HtmlTidy
         /// </summary>
         public virtual unsafe void Dispose()
         {
-            CheckDisposed();
-            // The flag is set before any native memory is freed. A second Dispose, or any member
-            // called afterwards, throws ObjectDisposedException instead of touching freed memory.
+            if (m_disposed)
+            {
+                return;
+            }
+            // The flag is set before any native memory is freed. A second Dispose does nothing,
+            // and any other member called afterwards throws ObjectDisposedException instead of
+            // touching freed memory.
             m_disposed = true;
             // Three steps run in this order: free the buffer's contents, release the document,
             // then delete the buffer block itself. The block is deleted last because the released

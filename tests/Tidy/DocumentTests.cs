@@ -49,7 +49,8 @@ namespace SelreLix.Tests.Tidy
 			Document doc = new Document();
 			doc.Dispose();
 			Assert.Throws<ObjectDisposedException>(() => doc.GetOptionInt(OptionId.WrapLen));
-			Assert.Throws<ObjectDisposedException>(() => doc.Dispose());
+			// A second Dispose does nothing.
+			doc.Dispose();
 			using (Document other = new Document())
 			{
 				Assert.Throws<ObjectDisposedException>(() => other.CopyOptions(doc));
