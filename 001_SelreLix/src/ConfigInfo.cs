@@ -104,11 +104,11 @@ namespace SelreLix
 		{
 			get 
 			{
-				string end = Assembly.GetExecutingAssembly().CodeBase;
-				end = new Uri(end).LocalPath; // the file path of the "file:///" URI
-				end = end.Replace('/', '\\');
-				end = Path.GetDirectoryName(end);
-				return end;
+				string path = Assembly.GetExecutingAssembly().CodeBase;
+				path = new Uri(path).LocalPath; // the file path of the "file:///" URI
+				path = path.Replace('/', '\\');
+				path = Path.GetDirectoryName(path);
+				return path;
 			}
 		}
 
@@ -1694,9 +1694,9 @@ namespace SelreLix
 		/// <summary>
 		/// A bool is written as the int 1 or 0, matching what ReadCurrentUserBool expects.
 		/// </summary>
-		private static void WriteCurrentUser(string valueName, bool defValue)
+		private static void WriteCurrentUser(string valueName, bool newVal)
 		{
-			WriteCurrentUser(valueName, defValue ? 1 : 0);
+			WriteCurrentUser(valueName, newVal ? 1 : 0);
 		}
 
 		/// <summary>

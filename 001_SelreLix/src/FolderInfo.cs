@@ -228,16 +228,16 @@ namespace SelreLix
 			string folderPath = "";
 			while (folder != null)
 			{
-				MAPIFolder parentFolder = null;
+				MAPIFolder currentFolder = null;
 				try
 				{
 					string currentName = folder.Name;
 					string entryID = folder.EntryID;
 					// Keeps a handle on the current folder so its Parent can still be read after
 					// the monitor is asked to release it.
-					parentFolder = folder;
+					currentFolder = folder;
 					folderMonitor.ReleaseComFolder(folder);
-					folder = (MAPIFolder)parentFolder.Parent;
+					folder = (MAPIFolder)currentFolder.Parent;
 					if ((folder != null) && (!(folderMonitor.newsFolder.EntryID.Equals(entryID))))
 					{
 						if (folderPath != "")
@@ -256,7 +256,7 @@ namespace SelreLix
 				}
 				finally
 				{
-					folderMonitor.ReleaseComFolder(parentFolder);
+					folderMonitor.ReleaseComFolder(currentFolder);
 					folderMonitor.ReleaseComFolder(folder);
 				}
 			}
@@ -372,7 +372,7 @@ namespace SelreLix
 			}
 
 			// get the folder type from the EID
-			int folderType = folderMonitor._folderSyncData.GetFolderTypeFromEid(folder.EntryID);
+			int dbFolderType = folderMonitor._folderSyncData.GetFolderTypeFromEid(folder.EntryID);
 
 			// folder added must be handled in some way
 			// if the id == -1 then the folder does not exist in the database
@@ -393,13 +393,13 @@ namespace SelreLix
 				// call an interface if it's a brand new folder
 				if (!(folder.EntryID.Equals(ConfigInfo.NewsFolderEntryID))
 				    && !(folder.EntryID.Equals(ConfigInfo.ClippingsFolderEntryID))
-				    && !folderMonitor._folderSyncData.IsFolderLockedByEid(folder.EntryID, folderType)
+				    && !folderMonitor._folderSyncData.IsFolderLockedByEid(folder.EntryID, dbFolderType)
 				    && !(folder.EntryID.Equals(folderMonitor.CurrentSyncFolderEID)))
 				{
 					folderMonitor.OnCreateFolder(folder, EntryId, this.folderType);
 				}
 
-				if (!folderMonitor._folderSyncData.Locked && folderType == -1)
+				if (!folderMonitor._folderSyncData.Locked && dbFolderType == -1)
 				{
 					// determine the new folder type
 					int isSubFolder = 0;
@@ -421,12 +421,12 @@ namespace SelreLix
 						parentID = "0";
 
 					// The database type is 0 under a news folder and 5 otherwise.
-					folderType = (this.Foldertype == FolderInfo.FolderType.NewsFolder) ? 0 : 5;
+					dbFolderType = (this.Foldertype == FolderInfo.FolderType.NewsFolder) ? 0 : 5;
 
 					// Skips the insert when a folder of the same name already exists under that
 					// parent, which stops duplicate rows.
 					if (folderMonitor._folderSyncData.FolderNameExistsForParent
-					    (folder.Name, parentID, folderType) == false)
+					    (folder.Name, parentID, dbFolderType) == false)
 					{
 						folderMonitor._folderSyncData.AddNewFolder(folder.EntryID, folder.Name, folder.EntryID, this.Foldertype == FolderInfo.FolderType.NewsFolder ? isSubFolder : 5, parentID, "", false);
 					}
@@ -438,7 +438,7 @@ namespace SelreLix
 				// A clip folder (type 5) dropped under news, or any non-clip folder dropped under
 				// clippings, is moved back to the matching base parent and not recorded as moved.
 				if (this.Foldertype == FolderInfo.FolderType.NewsFolder
-				    && folderType == 5)
+				    && dbFolderType == 5)
 				{
 					MsgBox(MessageBoxButtons.OK, MessageBoxIcon.Stop, "ClipFolderCannotBeUnderBaseNews" );
 					MoveFolderBack(folder, folderMonitor.BaseNewsParentEID, FolderInfo.FolderType.NewsFolder);
@@ -447,7 +447,7 @@ namespace SelreLix
 				else if (this.Foldertype == FolderInfo.FolderType.ClipFolder ||
 				         this.Foldertype == FolderInfo.FolderType.PodcastsFolder)
 				{
-					if (folderType != 5)
+					if (dbFolderType != 5)
 					{
 						MsgBox(MessageBoxButtons.OK, MessageBoxIcon.Stop, "NewsFolderCannotBeUnderClippings" );
 						MoveFolderBack(folder, folderMonitor.BaseClipParentEID, FolderInfo.FolderType.ClipFolder);
@@ -457,7 +457,7 @@ namespace SelreLix
 				// Set the folder to moved 
 
 				folderMonitor._folderSyncData.SetFolderMovedByEid
-					(addedFolderInfo.EntryId, folderType, true);
+					(addedFolderInfo.EntryId, dbFolderType, true);
 
 				// get the new folder type and parentid
 				int newFolderType = folderMonitor._folderSyncData.GetFolderTypeFromEid(this.EntryId);
@@ -510,7 +510,7 @@ namespace SelreLix
 						else
 						{
 							//update folder
-							folderMonitor._folderSyncData.UpdateFolderByEid(addedFolderInfo.EntryId, folderType,
+							folderMonitor._folderSyncData.UpdateFolderByEid(addedFolderInfo.EntryId, dbFolderType,
 							                                                addedFolderInfo.Name, parentID);
 						}
 					}

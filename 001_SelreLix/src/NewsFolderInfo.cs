@@ -50,7 +50,7 @@ namespace SelreLix
 				Outlook.Application app = folder.Application;
 				Explorer exp = app.ActiveExplorer();
 
-				bool debugging = false;
+				bool needFullScan = false;
 
 				// If the active explorer has no readable selection, the code falls back to a full
 				// UpdateFolderItems scan further down.
@@ -62,7 +62,7 @@ namespace SelreLix
 				catch
 				{
 					// do this in case the structure changes
-					debugging = true;
+					needFullScan = true;
 					Logger.Log(Logger.Level.DEBUG, "OnFolderChange() - Getting the selection from folder.Application.ActiveExplorer().Selection failed - Trying with newsFolder");
 				}
 
@@ -94,7 +94,7 @@ namespace SelreLix
 							folderMonitor.OnItemChanged(subItem);
 						}
 						else
-							debugging = true;
+							needFullScan = true;
 
 						NGUtils.ReleaseComObject(tmp);
 					}
@@ -102,8 +102,8 @@ namespace SelreLix
 					selection = null;
 				}
 
-				// update if not using the above if block
-				if (debugging && folder != null)
+				// A full scan when the selection could not be read or held items other than posts
+				if (needFullScan && folder != null)
 				{
 					folderMonitor.UpdateFolderItems(folder);
 				}

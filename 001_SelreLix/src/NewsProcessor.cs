@@ -927,9 +927,9 @@ namespace SelreLix
 
             try
             {
-                foreach (string s3 in tempDirs)
+                foreach (string tempDir in tempDirs)
                 {
-                    Directory.Delete(s3, true);
+                    Directory.Delete(tempDir, true);
                 }
             }
             catch (Exception ex)
@@ -1009,17 +1009,17 @@ namespace SelreLix
             {
                 byte[] data = Convert.FromBase64String(base64Data);
 
-                String s3 = GetTempDirName();
-                String s4 = s3;
-                Directory.CreateDirectory(s3);
+                String filePath = GetTempDirName();
+                String tempDir = filePath;
+                Directory.CreateDirectory(filePath);
 
                 filename = StripDirectory(filename);
-                s3 += filename;
-                Stream s1 = null;
+                filePath += filename;
+                Stream fileStream = null;
 
                 try
                 {
-                    s1 = new FileStream(s3, FileMode.Create);
+                    fileStream = new FileStream(filePath, FileMode.Create);
                 }
                 catch (ArgumentException)
                 {
@@ -1030,15 +1030,15 @@ namespace SelreLix
                         ext = filename.Substring(j);
                     }
                     filename = "temp" + ext;
-                    s3 = s4 + filename;
-                    s1 = new FileStream(s3, FileMode.Create);
+                    filePath = tempDir + filename;
+                    fileStream = new FileStream(filePath, FileMode.Create);
                 }
 
-                s1.Write(data, 0, data.Length);
-                s1.Flush();
-                s1.Close();
+                fileStream.Write(data, 0, data.Length);
+                fileStream.Flush();
+                fileStream.Close();
 
-                return s4;
+                return tempDir;
             }
             catch (Exception ex)
             {
@@ -1256,7 +1256,7 @@ namespace SelreLix
             }
 
             bool showPost = true;
-            int param_Flags = 0;
+            int extensionMsgId = 0;
 
             NGExtension.PostInfo postInfo = new NGExtension.PostInfo();
             postInfo.Title = title;
@@ -1271,11 +1271,11 @@ namespace SelreLix
             if (extManager != null)
             {
                 XmlNode originalItemNode = itemNode.SelectSingleNode("originalItem");
-                param_Flags = extManager.PreProcessItem(postInfo, originalItemNode, out showPost);
+                extensionMsgId = extManager.PreProcessItem(postInfo, originalItemNode, out showPost);
             }
 
             PostItemInfo itemInfo = new PostItemInfo(postInfo.Title, postInfo.Description, postInfo.FeedName, postInfo.pubDate,
-                postInfo.Author, postInfo.Categories, postInfo.FromAddr, conversation, param_Flags, postInfo.PostLink, id, showPost, isRead, attachmentArr, customFieldsArr, hasPodcast, downloadPodcast, clipPodcast, podcastLink, postGuid, xmlUrlHash, flagState, isHtml);
+                postInfo.Author, postInfo.Categories, postInfo.FromAddr, conversation, extensionMsgId, postInfo.PostLink, id, showPost, isRead, attachmentArr, customFieldsArr, hasPodcast, downloadPodcast, clipPodcast, podcastLink, postGuid, xmlUrlHash, flagState, isHtml);
 
             itemInfo.EntryID = news.GetEntryIdForPostId(id);
 

@@ -51,22 +51,22 @@ namespace SelreLix
 					nntp.AuthenticateUser(username,password);
 				}
 				
-				int groupSize;
+				int firstMessage;
 				int firstIndex;
 				int lastIndex;
 
-				nntp.SelectGroup(groupName,out groupSize,out lastIndex);
+				nntp.SelectGroup(groupName,out firstMessage,out lastIndex);
 				if(maxMessages >= 0)
 				{
 					firstIndex = lastIndex - maxMessages;
-					if (firstIndex < groupSize)
+					if (firstIndex < firstMessage)
 					{
-						firstIndex = groupSize - 1;
+						firstIndex = firstMessage - 1;
 					}
 				}
 				else
 				{
-					firstIndex = groupSize - 1;
+					firstIndex = firstMessage - 1;
 				}
 
 				if( (mostRecentId >= 0) && (firstIndex < mostRecentId))

@@ -217,12 +217,12 @@ namespace SelreLix
    
                 Microsoft.Office.Interop.Outlook.NameSpace outlookNamespace = outlookApp.GetNamespace("MAPI");
 
-                Microsoft.Office.Interop.Outlook.MAPIFolder temp_folder = null;
+                Microsoft.Office.Interop.Outlook.MAPIFolder pickedFolder = null;
       
                 try
                 {
                     // PickFolder returns null when the user cancels, and then nothing is changed.
-                    temp_folder = outlookNamespace.PickFolder();
+                    pickedFolder = outlookNamespace.PickFolder();
 		        }
                 catch( System.Exception ex )
                 {
@@ -235,9 +235,9 @@ namespace SelreLix
                     outlookNamespace = null;
                 }
 
-                if (temp_folder != null)
+                if (pickedFolder != null)
                 {
-                    FolderInfo selectedFolderInfo = folderMonitor.FindFolderInfo(temp_folder.StoreID, temp_folder.EntryID);
+                    FolderInfo selectedFolderInfo = folderMonitor.FindFolderInfo(pickedFolder.StoreID, pickedFolder.EntryID);
 
                     if (selectedFolderInfo != null && selectedFolderInfo.Foldertype != folderType)
                     {
@@ -255,51 +255,51 @@ namespace SelreLix
                     else
                     {
                         //we found a folder.  Make sure it's a post folder and not a mail folder before setting it
-                        switch (temp_folder.DefaultItemType)
+                        switch (pickedFolder.DefaultItemType)
                         {
                             case OlItemType.olMailItem:
                             case OlItemType.olPostItem:
                                 //do nothing - this is our proper path
                                 break;
                             default:
-                                NGUtils.ReleaseComObject(temp_folder);
+                                NGUtils.ReleaseComObject(pickedFolder);
                                 MsgBox(MessageBoxIcon.Warning, "MailOrPost");
                                 return;
                         }
 
                         if (folderType == FolderInfo.FolderType.NewsFolder)
                         {
-                            string tmpWebViewURL = temp_folder.WebViewURL;
-                            if (tmpWebViewURL == null)
-                                tmpWebViewURL = "";
+                            string currentWebViewUrl = pickedFolder.WebViewURL;
+                            if (currentWebViewUrl == null)
+                                currentWebViewUrl = "";
 
                             // Either way, the chosen news folder ends up showing the news page web
                             // view.
                             string desiredWebViewUrl = ConfigInfo.GetNewsPageUrl(this);
 
-                            if (tmpWebViewURL.Length > 0 && tmpWebViewURL != desiredWebViewUrl)
+                            if (currentWebViewUrl.Length > 0 && currentWebViewUrl != desiredWebViewUrl)
                             {
-                                temp_folder.WebViewURL = desiredWebViewUrl;
-                                temp_folder.WebViewOn = true;
+                                pickedFolder.WebViewURL = desiredWebViewUrl;
+                                pickedFolder.WebViewOn = true;
                             }
                             else
                             {
-                                temp_folder.WebViewURL = desiredWebViewUrl;
-                                temp_folder.WebViewOn = true;
+                                pickedFolder.WebViewURL = desiredWebViewUrl;
+                                pickedFolder.WebViewOn = true;
                             }
 
-                            ConfigInfo.NewsFolderStoreID = temp_folder.StoreID;
-                            ConfigInfo.NewsFolderEntryID = temp_folder.EntryID;
-                            folderMonitor.InitNewsFolder(temp_folder);
+                            ConfigInfo.NewsFolderStoreID = pickedFolder.StoreID;
+                            ConfigInfo.NewsFolderEntryID = pickedFolder.EntryID;
+                            folderMonitor.InitNewsFolder(pickedFolder);
                             // Stored folder mappings refer to the old tree, so they are dropped
                             // when the news root changes.
                             folderSyncData.ClearFolderData();
                         }
                         else
                         {
-                            ConfigInfo.ClippingsFolderStoreID = temp_folder.StoreID;
-                            ConfigInfo.ClippingsFolderEntryID = temp_folder.EntryID;
-                            folderMonitor.InitClipFolder(temp_folder);
+                            ConfigInfo.ClippingsFolderStoreID = pickedFolder.StoreID;
+                            ConfigInfo.ClippingsFolderEntryID = pickedFolder.EntryID;
+                            folderMonitor.InitClipFolder(pickedFolder);
                         }
                     }
                 }
@@ -619,9 +619,9 @@ namespace SelreLix
                                 // in the title are removed instead. The property name must be the
                                 // same localized "PostLink" string used for the user property
                                 // written below, or the search never matches.
-                                string findHack = "[" + this._S("PostLink") + "] = '" + (postItem.Link ?? "").Replace("'", "''") + "' and [Subject] = '" + postItem.Title.Replace("'", "") + "'";
+                                string findFilter = "[" + this._S("PostLink") + "] = '" + (postItem.Link ?? "").Replace("'", "''") + "' and [Subject] = '" + postItem.Title.Replace("'", "") + "'";
                                 DateTime startTime = DateTime.Now;
-                                post = (PostItem)items.Find(findHack);
+                                post = (PostItem)items.Find(findFilter);
                                 TimeSpan retrieveduration = DateTime.Now - startTime;
 
                                 Logger.Debug("DURATION: " + retrieveduration.TotalMilliseconds);
@@ -767,9 +767,9 @@ namespace SelreLix
                                         // Each attachment is added by file path with type 1 (by
                                         // value) at position 1, and saved at once. A failing
                                         // attachment is logged and the others are still tried.
-                                        Attachment istatt = attachments.Add(pia.Filename, 1, 1, pia.DisplayName);
+                                        Attachment addedAttachment = attachments.Add(pia.Filename, 1, 1, pia.DisplayName);
                                         post.Save();
-                                        NGUtils.ReleaseComObject(istatt);
+                                        NGUtils.ReleaseComObject(addedAttachment);
                                     }
                                     catch (System.Exception ex)
                                     {
@@ -1810,7 +1810,7 @@ namespace SelreLix
             bool isWebFolder = ibFolderInfo.FolderType == 0 || ibFolderInfo.FolderType == 2;
             bool isClipFolder = ibFolderInfo.FolderType == 5;
 
-            bool eidIsNotEmpty = (childFolder != null);
+            bool childFolderExists = (childFolder != null);
             bool hasChildren = folderSyncData.HasChildren(ibFolderInfo.FolderID, ibFolderInfo.FolderType);
 
             bool isFolderMoved = false;
@@ -1823,11 +1823,11 @@ namespace SelreLix
 
                 try
                 {
-                    MAPIFolder gpc = (MAPIFolder)childFolder.Parent;
-                    isFolderMoved = gpc.EntryID.Equals(parentFolder.EntryID) == false;
+                    MAPIFolder currentParent = (MAPIFolder)childFolder.Parent;
+                    isFolderMoved = currentParent.EntryID.Equals(parentFolder.EntryID) == false;
 
                     if (isFolderMoved)
-                        Logger.Debug("ChildFolder.Parent.EntryID: " + gpc.EntryID + " | parentFolder.EntryID: " + parentFolder.EntryID);
+                        Logger.Debug("ChildFolder.Parent.EntryID: " + currentParent.EntryID + " | parentFolder.EntryID: " + parentFolder.EntryID);
 
                     ibFolderInfo.Moved = true;
                 }
@@ -1840,11 +1840,11 @@ namespace SelreLix
             {
                 reason = 0;
             }
-            else if ((folderRenamed || isFolderMoved) && eidIsNotEmpty)
+            else if ((folderRenamed || isFolderMoved) && childFolderExists)
             {
                 reason = 1;
             }
-            else if (!eidIsNotEmpty)
+            else if (!childFolderExists)
             {      
                 if (((isWebFolder) && (hasChildren == true)) || (isClipFolder == true))    
                 {
@@ -1929,9 +1929,9 @@ namespace SelreLix
                     //1 -> Folder renamed or moved - we need to update the name and location locally
                     //2 -> merge the folder with a local folder of the same name, or create it
 
-                    int symptom = UpdateFolder(subFolderInfos[i], child, parent);
-                    Logger.Debug("SyncFolders - current folder = '{0}' | Update reason {1}", currentFolderName, symptom);
-                    switch (symptom)
+                    int updateReason = UpdateFolder(subFolderInfos[i], child, parent);
+                    Logger.Debug("SyncFolders - current folder = '{0}' | Update reason {1}", currentFolderName, updateReason);
+                    switch (updateReason)
                     {
                         case 1:
                             Logger.Debug("SyncFolders - FOLDER RENAMED OR MOVED - current folder = '{0}'", currentFolderName);
@@ -3133,16 +3133,16 @@ namespace SelreLix
         {
             XmlDocument xdoc = new XmlDocument();
 
-            XmlNode errorNode = xdoc.CreateElement("item");
+            XmlNode itemNode = xdoc.CreateElement("item");
 
             XmlNode linkNode = xdoc.CreateElement("link");
             XmlNode linkTextNode = xdoc.CreateTextNode(channelItem.link.ToString());
             linkNode.AppendChild(linkTextNode);
-            errorNode.AppendChild(linkNode);
+            itemNode.AppendChild(linkNode);
 
 
 
-            return errorNode;
+            return itemNode;
         }
 
         private bool isOutlookXP;

@@ -115,7 +115,7 @@ namespace SelreLix
             if (!ConfigInfo.PostAlwaysEdit && pluginHasEditingGUI)
             {
                 string title = "";          // the subject of the post
-                string body = "";       // the body of the post
+                string quoteFeedName = "";
                 string categories = ""; // supplied categories
                 string feedname = "";   // the name of the feed
                 string link = "";       // a link to the original item post
@@ -134,11 +134,11 @@ namespace SelreLix
                     customData = GetCustomDataFromPost(quotedPost);
                     quotedPostEid = quotedPost.EntryID;
 
-                    // Body holds only the feed name at this point; it is not the post text but a
-                    // marker that AdjustQuoteLink should add the source link.
+                    // Set only when the feed name is quoted: AdjustQuoteLink then adds the source
+                    // link.
                     if (ConfigInfo.QuoteWithFeedName)
                     {
-                        body = feedname;
+                        quoteFeedName = feedname;
                     }
                 }
                 else
@@ -155,9 +155,9 @@ namespace SelreLix
                 // Removed before the body is wrapped into RSS, since only a link tag at the very
                 // start of the string is matched.
                 quotedPostBody = RemoveStylesheetLink(quotedPostBody);
-                if (body.Length > 0)
+                if (quoteFeedName.Length > 0)
                 {
-                    quotedPostBody = AdjustQuoteLink(quotedPostBody, body, link);
+                    quotedPostBody = AdjustQuoteLink(quotedPostBody, quoteFeedName, link);
                 }
 
                 PostingStatus psForm = null;

@@ -469,7 +469,7 @@ namespace SelreLix.Aggregator
 		}
 		
 
-		public void GetNewClippedPosts(ArrayList postIDs)
+		public void GetNewClippedPosts(ArrayList newPosts)
 		{
 			foreach(ClipPostInfo postInfo in htPid.Values)
 			{
@@ -477,7 +477,7 @@ namespace SelreLix.Aggregator
 				// and Load keep lastUpdate, so the comparison holds across restarts.
 				if (postInfo.lastModified > this.lastUpdate && postInfo.state != 2) //2 = STATE_DELETED
 				{
-					postIDs.Add(postInfo);
+					newPosts.Add(postInfo);
 				}
 			}
 		}

@@ -1100,20 +1100,20 @@ namespace SelreLix.Aggregator
         /// </summary>
         public string FindPostEntryID(string postId, string guidHash, string titleHash, string linkHash, string descriptionHash, string xmlUrlHash)
         {
-            ArrayList eidsOfPosts = (ArrayList)_xmlUrlMap[xmlUrlHash];
+            ArrayList postsInFeed = (ArrayList)_xmlUrlMap[xmlUrlHash];
 
             string entryId = "";
-            bool postFound = true;
+            bool noMatch = true;
 
-            if (eidsOfPosts != null)
+            if (postsInFeed != null)
             {
-                foreach (PostSyncRecord storedRecord in eidsOfPosts)
+                foreach (PostSyncRecord storedRecord in postsInFeed)
                 {                    
                     if (PostsAreEqual(postId, guidHash, titleHash, linkHash, descriptionHash, storedRecord))
                     {
                         lock (this)
                         {
-                            postFound = false;
+                            noMatch = false;
                             entryId = storedRecord.entryId;
                             // The stored record takes the incoming id, but _pidMap stays keyed by
                             // the old id, so lookups by the new id go through the fallback below.
@@ -1140,9 +1140,9 @@ namespace SelreLix.Aggregator
                 }
             }
 
-            // postFound is true when nothing matched (the name reads inverted). In that case the
-            // entry id comes from the direct postId lookup, and a missing one becomes "".
-            if (postFound) 
+            // When nothing matched, the entry id comes from the direct postId lookup, and a
+            // missing one becomes "".
+            if (noMatch) 
             {
                 entryId = GetEntryId(postId);
                 if (entryId == null) entryId = "";

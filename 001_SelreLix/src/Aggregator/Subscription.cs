@@ -887,7 +887,7 @@ namespace SelreLix.Aggregator
 		/// </summary>
 		public void ReadFromOPML( XmlReader reader, bool readLastReadInfo )
 		{
-			for( bool firstAtt=reader.MoveToFirstAttribute(); firstAtt; firstAtt=reader.MoveToNextAttribute() ) 
+			for( bool hasAttribute=reader.MoveToFirstAttribute(); hasAttribute; hasAttribute=reader.MoveToNextAttribute() ) 
 			{
 				if( reader.Name == "xmlurl" || reader.Name == "xmlUrl" ) 
 				{
@@ -977,12 +977,12 @@ namespace SelreLix.Aggregator
 						}
 						else if( reader.LocalName == "passwordenc" )
 						{
-							String trimmed = reader.Value;
-							if( trimmed.Length > 0 )
+							String encryptedPassword = reader.Value;
+							if( encryptedPassword.Length > 0 )
 							{
 								try
 								{
-									this.password_ = NGUtils.DecryptString(trimmed);
+									this.password_ = NGUtils.DecryptString(encryptedPassword);
 								}
 								catch (Exception e)
 								{
@@ -1441,7 +1441,7 @@ namespace SelreLix.Aggregator
 
 			// final form
 			RssItemInfo[] items = channel.Items;
-			bool first = false;
+			bool docCreated = false;
 			XmlDocument aggregateDoc = null;
 			try 
 			{
@@ -1463,13 +1463,13 @@ namespace SelreLix.Aggregator
 							currentIndex++;
 							// The output document is created lazily on the first new item, so a
 							// feed with no new items yields null rather than an empty channel.
-							if( !first ) 
+							if( !docCreated ) 
 							{
 								aggregateDoc = new XmlDocument();
 								XmlNode rootNode = channel.GetChannelNode(aggregateDoc);
 
 								aggregateDoc.AppendChild( rootNode );
-								first = true;
+								docCreated = true;
 							}
 							
 							XmlNode itemNode = rssItem.GetItemNode(aggregateDoc);

@@ -1868,14 +1868,14 @@ namespace SelreLix.Aggregator
 				}
 			}
             
-			InboxFolderInfo[] rtInfo = ibFolderInfo.GetAllChildFolders();
-			for(int j = 0; j < rtInfo.Length; j++)
+			InboxFolderInfo[] childFolders = ibFolderInfo.GetAllChildFolders();
+			for(int j = 0; j < childFolders.Length; j++)
 			{
 				// Subscription folders are never descended into.
-				if (!writtenFolderInfos.Contains(rtInfo[j]) && //If we already go the folder then skip
-					(rtInfo[j].FolderType != 1))	// const for a subscription folder
+				if (!writtenFolderInfos.Contains(childFolders[j]) && //If we already go the folder then skip
+					(childFolders[j].FolderType != 1))	// const for a subscription folder
 				{
-					OPMLSubFoldersAndSubscriptionWriter(writer, rtInfo[j], removePrivateSubscriptions, tempSubs, writeNGTags, writtenFolderInfos);
+					OPMLSubFoldersAndSubscriptionWriter(writer, childFolders[j], removePrivateSubscriptions, tempSubs, writeNGTags, writtenFolderInfos);
 				}
 			}
 
@@ -1970,42 +1970,42 @@ namespace SelreLix.Aggregator
 				WebRequest request = AggregatorRequest.CreateRequest(url, credentials, false);
 				
 				WebResponse response = request.GetResponse();
-				System.IO.Stream s1 = response.GetResponseStream();
+				System.IO.Stream responseStream = response.GetResponseStream();
 				
-				System.IO.FileStream f1 = new System.IO.FileStream(filepath, System.IO.FileMode.Create);
+				System.IO.FileStream fileStream = new System.IO.FileStream(filepath, System.IO.FileMode.Create);
 
 				int n = 0;
 				int buffersize = 8192 ; 
-				byte[] b = new byte[buffersize];
+				byte[] buffer = new byte[buffersize];
 
 				do
 				{
 					// The read blocks, so must make the read async so don't hold up app
-					IAsyncResult asyncWait = s1.BeginRead(b, 0, buffersize, null, null);
+					IAsyncResult asyncWait = responseStream.BeginRead(buffer, 0, buffersize, null, null);
   
 					// Each 8192-byte read has its own 60-second limit, not the download as a
 					// whole. A stall returns false.
 					bool ret = asyncWait.AsyncWaitHandle.WaitOne(60000, true);
 					if(ret)
 					{
-						n = s1.EndRead(asyncWait);
+						n = responseStream.EndRead(asyncWait);
 					}
 					else
 					{
 						// We timed out
-						s1.Close(); 
+						responseStream.Close(); 
 						return false;
 					}
 
 					if(n > 0)
 					{
-						f1.Write(b, 0, n);
+						fileStream.Write(buffer, 0, n);
 					}                    
 				}while(n > 0 && !cancelDownloads);
                 
-				f1.Flush();
-				f1.Close();
-				s1.Close();
+				fileStream.Flush();
+				fileStream.Close();
+				responseStream.Close();
 				
 				response.Close();
 				
@@ -2285,11 +2285,11 @@ namespace SelreLix.Aggregator
 
 		public void MarkAllItemsReadInFolder(string entryId)
 		{
-			string[] rt = syncData.postSyncData.GetItemsInFolder(entryId);
+			string[] itemEntryIds = syncData.postSyncData.GetItemsInFolder(entryId);
 
-			foreach (string i in rt)
+			foreach (string itemEntryId in itemEntryIds)
 			{
-				MarkEntryIDRead(i, true);
+				MarkEntryIDRead(itemEntryId, true);
                                                            
 			}                                        
 		}
@@ -2301,11 +2301,11 @@ namespace SelreLix.Aggregator
 			// The folder's type decides which store, posts or clips, the items come from.
 			FolderInfo.FolderType fTypeEnum = (ftype == EFolderType.ClippedFolderType) ? FolderInfo.FolderType.ClipFolder : FolderInfo.FolderType.NewsFolder;
 
-			string[] rt = GetItemsInFolder(entryId, fTypeEnum);
+			string[] itemEntryIds = GetItemsInFolder(entryId, fTypeEnum);
 
-			foreach (string i in rt)
+			foreach (string itemEntryId in itemEntryIds)
 			{
-				MarkEntryIDDeleted(i, true, fTypeEnum);
+				MarkEntryIDDeleted(itemEntryId, true, fTypeEnum);
 			}
 		}
 
@@ -2335,9 +2335,9 @@ namespace SelreLix.Aggregator
 				// If the parent has no online ID, nothing is sent and FolderId is unchanged.
 				if (parentFolderId != "")
 				{
-					int rootFolderId = int.Parse(parentFolderId);
-					WebServiceManager.SubscriptionMoved(sub, rootFolderId);
-					sub.FolderId = rootFolderId;
+					int parentId = int.Parse(parentFolderId);
+					WebServiceManager.SubscriptionMoved(sub, parentId);
+					sub.FolderId = parentId;
 				}
 			}
 			catch
@@ -2538,14 +2538,14 @@ namespace SelreLix.Aggregator
 					SelreLix.Util.Logger.Error("OnFolderCreated - {0}", e);
 					return;
 				}
-				int newPassedID = -1;
+				int newFolderId = -1;
 				try
 				{					
-					newPassedID = WebServiceManager.GetOrCreateFolder(args.FolderName, folderIDParent, ftype);
+					newFolderId = WebServiceManager.GetOrCreateFolder(args.FolderName, folderIDParent, ftype);
 
 					// The online ID of this folder is remembered in the configuration.
 					if(args.FolderName == "My Podcasts")
-						ConfigInfo.MyPodcastNGFolderID = newPassedID.ToString();
+						ConfigInfo.MyPodcastNGFolderID = newFolderId.ToString();
 				}
 				catch
 				{
@@ -2554,11 +2554,11 @@ namespace SelreLix.Aggregator
 					return;
 				}
 
-				if (newPassedID != -1)
+				if (newFolderId != -1)
 				{
 					// The local record is added only when the service returned an ID.
 					int folderType = (ftype == FolderInfo.FolderType.NewsFolder) ? EFolderType.NewsFolderType : EFolderType.ClippedFolderType;
-					syncData.folderSyncData.AddNewFolder(newPassedID.ToString(), args.FolderName, args.FolderEID, folderType, folderIDParent.ToString(), "", false);
+					syncData.folderSyncData.AddNewFolder(newFolderId.ToString(), args.FolderName, args.FolderEID, folderType, folderIDParent.ToString(), "", false);
 				}
 			}
 		}
@@ -2651,7 +2651,7 @@ namespace SelreLix.Aggregator
 
                 bool subFound = false;
 
-				int feedID = 0;				
+				int folderId = 0;				
 				lock(siteList_)
 				{
 					for (int i=0; i < siteList_.Count; i++)
@@ -2698,13 +2698,13 @@ namespace SelreLix.Aggregator
 					// the renamed folder take on the new name.
 					if (folder != null && folder.FolderType != EFolderType.SubscriptionFolderType) // Pushing folder rename to online
 					{
-						feedID = System.Int32.Parse(folder.FolderID);
+						folderId = System.Int32.Parse(folder.FolderID);
 						// The folder rename is sent only when no subscription rename was sent.
-						if (!subFound && !feedID.Equals(""))  // may push if it did change subscription name but didn't find sub at ng-web
+						if (!subFound && !folderId.Equals(""))  // may push if it did change subscription name but didn't find sub at ng-web
 						{
 							try
 							{
-								WebServiceManager.FolderRenamed(feedID, args.FolderName);
+								WebServiceManager.FolderRenamed(folderId, args.FolderName);
 								subFound = true;
 							}
 							catch
@@ -2805,14 +2805,14 @@ namespace SelreLix.Aggregator
 				System.Collections.ArrayList processedLocal = new System.Collections.ArrayList(); 
 				System.Collections.ArrayList processedRemote = new System.Collections.ArrayList();
 
-				// localHash maps an online ID to a local folder EID, and remoteHash maps an online
-				// ID to a folder ID, both for children of ngosParentID.
+				// Both are keyed by folder name, for children of ngosParentID: localHash maps a
+				// local-only folder to its EID, and remoteHash an online folder to its ID.
 				syncData.folderSyncData.GetChildrenForNGOSID(ngosParentID, localHash, remoteHash); 
 
 				foreach(System.Collections.DictionaryEntry de in localHash)
 				{
-					string ngosId   = (string)de.Key;
-					string folderID = (string)remoteHash[ngosId];
+					string folderName   = (string)de.Key;
+					string folderID = (string)remoteHash[folderName];
 
 					if (folderID != null)
 					{
@@ -2820,18 +2820,18 @@ namespace SelreLix.Aggregator
 						int fType = syncData.folderSyncData.GetFolderTypeFromEid((string)de.Value);
 						syncData.folderSyncData.SetFolderId(folderID, fType, (string)de.Value);
 
-						processedLocal.Add(ngosId); 
-						remoteHash.Remove(ngosId); 
+						processedLocal.Add(folderName); 
+						remoteHash.Remove(folderName); 
 						processedRemote.Add(folderID); 
-						Logger.Log(Logger.Level.DEBUG, "Folder exists in both places: {0}", ngosId);
+						Logger.Log(Logger.Level.DEBUG, "Folder exists in both places: {0}", folderName);
 					}					
 				}
 
 				// Matched entries are removed afterwards, because a Hashtable cannot be changed
 				// while it is being enumerated.
-				foreach(string ngosId in processedLocal)
+				foreach(string folderName in processedLocal)
 				{
-					localHash.Remove(ngosId); 
+					localHash.Remove(folderName); 
 				}
 
 				// Local folders with no online match are created under the same online parent. A
@@ -2983,18 +2983,18 @@ namespace SelreLix.Aggregator
 
 		public String GetSubscriptionNameByID(int feedId)
 		{
-			String ttitle = null;
+			String title = null;
 
 			foreach(Subscription sub in siteList_)
 			{
 				if(sub.Id == feedId)
 				{
-					ttitle = sub.title;
+					title = sub.title;
 					break;					
 				}
 			}
 
-			return ttitle;
+			return title;
 		}
 	#endregion FOLDER_SYNC
 	#endregion FOLDER_HANDLING

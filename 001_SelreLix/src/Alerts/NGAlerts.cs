@@ -179,23 +179,23 @@ namespace SelreLix.Alerts
 
 							if (xtr.IsStartElement(ALERT))
 							{
-								NGAlertInfo lorlevel = new NGAlertInfo();
+								NGAlertInfo alert = new NGAlertInfo();
 								bool moreAttributes = true;
 								while (moreAttributes)
 								{
 									// Attributes may come in any order; unknown names are skipped,
 									// and missing ones leave the field at its default.
-									if (xtr.Name == ALERT_ID) lorlevel.ID = int.Parse(xtr.Value);
-									else if (xtr.Name == TYPE) lorlevel.AlertType = (NGAlertType)int.Parse(xtr.Value);
-									else if (xtr.Name == ICON) lorlevel.Icon = (NGAlertIcon)int.Parse(xtr.Value);
-									else if (xtr.Name == DESCRIPTION) lorlevel.Description = xtr.Value;
-									else if (xtr.Name == MESSAGE) lorlevel.Message = xtr.Value;
-									else if (xtr.Name == TIMESTAMP ) lorlevel.TimeStamp = DateTime.ParseExact(xtr.Value, ConfigInfo.DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo);
-									else if (xtr.Name == AUX_DATA_1 ) lorlevel.AuxData1 = xtr.Value;
-									else if (xtr.Name == AUX_DATA_2 ) lorlevel.AuxData2 = xtr.Value;
-									else if (xtr.Name == AUX_DATA_3 ) lorlevel.AuxData3 = xtr.Value;
-									else if (xtr.Name == AUX_DATA_4 ) lorlevel.AuxData4 = xtr.Value;
-									else if (xtr.Name == READ ) lorlevel.Read = bool.Parse(xtr.Value);
+									if (xtr.Name == ALERT_ID) alert.ID = int.Parse(xtr.Value);
+									else if (xtr.Name == TYPE) alert.AlertType = (NGAlertType)int.Parse(xtr.Value);
+									else if (xtr.Name == ICON) alert.Icon = (NGAlertIcon)int.Parse(xtr.Value);
+									else if (xtr.Name == DESCRIPTION) alert.Description = xtr.Value;
+									else if (xtr.Name == MESSAGE) alert.Message = xtr.Value;
+									else if (xtr.Name == TIMESTAMP ) alert.TimeStamp = DateTime.ParseExact(xtr.Value, ConfigInfo.DATE_TIME_FORMAT_FULL, DateTimeFormatInfo.InvariantInfo);
+									else if (xtr.Name == AUX_DATA_1 ) alert.AuxData1 = xtr.Value;
+									else if (xtr.Name == AUX_DATA_2 ) alert.AuxData2 = xtr.Value;
+									else if (xtr.Name == AUX_DATA_3 ) alert.AuxData3 = xtr.Value;
+									else if (xtr.Name == AUX_DATA_4 ) alert.AuxData4 = xtr.Value;
+									else if (xtr.Name == READ ) alert.Read = bool.Parse(xtr.Value);
 									
 									// Reads attributes of the current element until none remain;
 									// the reader then stays on the last attribute.
@@ -205,7 +205,7 @@ namespace SelreLix.Alerts
 								{
 									// A repeated id in the file keeps the first alert and logs the
 									// rest.
-									allAlerts.Add(lorlevel.ID, lorlevel);
+									allAlerts.Add(alert.ID, alert);
 								}
 								catch (Exception ex)
 								{

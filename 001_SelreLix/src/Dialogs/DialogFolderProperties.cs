@@ -340,7 +340,7 @@ namespace SelreLix.Dialogs
                 {
                     // A multiple selection has no single feed URL, so the links are always
                     // disabled.
-                    this.HideClippingLinks();
+                    this.DisableClippingLinks();
 
                     int iPublic = 0;
                     int iPrivate = 0;
@@ -452,7 +452,7 @@ namespace SelreLix.Dialogs
                             // A private folder has no feed link to view, copy or email.
                             if (!this.inboxFolderInfo.ClippingsPublic)
                             {
-                                this.HideClippingLinks();
+                                this.DisableClippingLinks();
                             }
                         }
                         break;
@@ -625,7 +625,7 @@ namespace SelreLix.Dialogs
 			Clipboard.SetText(this.inboxFolderInfo.ClippingsRssUrl);
 		}
 
-		private void HideClippingLinks()
+		private void DisableClippingLinks()
 		{
 			lnkView.Enabled = false;
 			lnkEmail.Enabled = false;

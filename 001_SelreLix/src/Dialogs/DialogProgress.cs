@@ -22,7 +22,7 @@ namespace SelreLix.Dialogs
         protected int completedFeeds;
 
         private int highestIndexUpdated;
-        private int initializing;
+        private int activationCount;
 
         /// <summary>
         /// Same signature as SetFeedDisposition, so that method fits wherever this delegate is
@@ -330,13 +330,13 @@ namespace SelreLix.Dialogs
 
 
         /// <summary>
-        /// Activation number three onward checks the position; the first two are skipped because
+        /// Activation number four onward checks the position; the first three are skipped because
         /// the form starts at -10000,-10000, off every screen, and would otherwise be pulled to
         /// 100,100. The counter stops at 3, so it never overflows.
         /// </summary>
         private void DialogProgress_Activated(object sender, EventArgs e)
         {
-            if (this.initializing > 2)
+            if (this.activationCount > 2)
             {
                 if (!SystemInformation.VirtualScreen.Contains(this.Location))
                 {
@@ -344,9 +344,9 @@ namespace SelreLix.Dialogs
                     this.Left = 100;
                 }//end if !VirtualScreen.Contains()
             }//end if after 2nd
-            if (this.initializing < 3)
+            if (this.activationCount < 3)
             {
-                this.initializing++;
+                this.activationCount++;
             }
         }//end DialogProgress_Activated()
 

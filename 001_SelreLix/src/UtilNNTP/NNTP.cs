@@ -23,11 +23,11 @@ namespace SelreLix.UtilNNTP
         bool connected;
 
         public delegate void GroupProgressDelegate(int numGroups);
-        private GroupProgressDelegate df;
+        private GroupProgressDelegate progressHandler;
         public event GroupProgressDelegate OnProgress
         {
-            add { df += value; }
-            remove { df -= value; }
+            add { progressHandler += value; }
+            remove { progressHandler -= value; }
         }
         /// <summary>
         /// -1 marks the range and count as unknown, and the empty group name blocks article
@@ -253,8 +253,8 @@ namespace SelreLix.UtilNNTP
                         newsGroups.Add(groupname);
                         // Progress is reported only at every 100th group and only if a handler is
                         // attached, so lists shorter than 100 groups give no report.
-                        if (groupcounter % 100 == 0 && df != null)
-                            df(groupcounter);
+                        if (groupcounter % 100 == 0 && progressHandler != null)
+                            progressHandler(groupcounter);
                     }
                 }
                 return newsGroups;
@@ -343,39 +343,39 @@ namespace SelreLix.UtilNNTP
             lineStart = pos;
             lineEnd = -1;
 
-            bool notfoundbreak = false;
+            bool foundCrLf = false;
 
             // We start at position pos while looking
             // for the trailing CRLF.
 
-            int yy = 0;
-            yy = pos;
-            for (; yy < len; yy++)
+            int crIndex = 0;
+            crIndex = pos;
+            for (; crIndex < len; crIndex++)
             {
-                byte b = buf[yy];
+                byte b = buf[crIndex];
 
                 // Found the CR in the CRLF combination.
 
-                if ((b == 13) && ((yy + 1) < len))
+                if ((b == 13) && ((crIndex + 1) < len))
                 {
                     // Only consume the CRLF if there is a CRLF
                     // present in the buffer.
 
-                    if (buf[yy + 1] == 10)
+                    if (buf[crIndex + 1] == 10)
                     {
-                        notfoundbreak = true;
+                        foundCrLf = true;
                         break;
                     }
                 }
             }
 
-            if (notfoundbreak)
+            if (foundCrLf)
             {
-                string s = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(buf, pos, yy - pos);
+                string s = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(buf, pos, crIndex - pos);
                 // Out params
 
-                lineEnd = yy + 1;
-                pos = yy + 2;
+                lineEnd = crIndex + 1;
+                pos = crIndex + 2;
                 return s;
             }
             else

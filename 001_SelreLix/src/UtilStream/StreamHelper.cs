@@ -20,10 +20,9 @@ namespace SelreLix.UtilStream
 	        do 
 	        {
 	            IAsyncResult r = input.BeginRead(data,0, 8192, null, null);
-	            // True means the read finished within 60000 ms, so the name is inverted: false is
-	            // the timeout.
-	            bool bTimeout = r.AsyncWaitHandle.WaitOne(60000, true);
-	            if (bTimeout)
+	            // True means the read finished within 60000 ms; false is the timeout.
+	            bool readCompleted = r.AsyncWaitHandle.WaitOne(60000, true);
+	            if (readCompleted)
 	                size = input.EndRead(r);
 	            else
 	            {
@@ -48,8 +47,8 @@ namespace SelreLix.UtilStream
 	        do 
 	        {
 				IAsyncResult r = input.BeginRead(data,0, 8192, null, null);
-				bool bTimeout = r.AsyncWaitHandle.WaitOne(60000, true);
-				if (bTimeout)
+				bool readCompleted = r.AsyncWaitHandle.WaitOne(60000, true);
+				if (readCompleted)
 					size = input.EndRead(r);
 				else
 				{

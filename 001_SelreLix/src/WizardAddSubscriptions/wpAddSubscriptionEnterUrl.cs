@@ -170,7 +170,7 @@ namespace SelreLix.WizardAddSubscriptions {
 		/// warning.
 		/// </summary>
 		protected internal override string OnWizardNext() {
-			string retObject = "wpAddSubscriptionSelectFolders";
+			string nextPage = "wpAddSubscriptionSelectFolders";
 
 			System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 			try {
@@ -213,7 +213,7 @@ namespace SelreLix.WizardAddSubscriptions {
 							MessageBoxButtons.OK,
 							MessageBoxIcon.Warning,
 							this.txtUrl.Text);
-						retObject = null;
+						nextPage = null;
 					}
 				} else {
 					// bypass validating the feed
@@ -225,7 +225,7 @@ namespace SelreLix.WizardAddSubscriptions {
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Warning,
 					this.txtUrl.Text);
-				retObject = null;
+				nextPage = null;
 
 				SelreLix.Util.Logger.Error("wpAddSubscriptionEnterUrl.OnWizardNext: ", ex);
 			} finally {
@@ -233,7 +233,7 @@ namespace SelreLix.WizardAddSubscriptions {
 				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 			}
 
-			return retObject;
+			return nextPage;
 		}
 
 		private void btnPreview_Click(object sender, System.EventArgs e) {
@@ -242,8 +242,8 @@ namespace SelreLix.WizardAddSubscriptions {
 			// -1 is set for SubscriberCount before the preview, as no count is known for a typed
 			// address.
 			feedInfo.SubscriberCount = -1;
-			SelreLix.Dialogs.DialogFeedPreview prev = new SelreLix.Dialogs.DialogFeedPreview(feedInfo, false);
-			prev.ShowDialog();
+			SelreLix.Dialogs.DialogFeedPreview preview = new SelreLix.Dialogs.DialogFeedPreview(feedInfo, false);
+			preview.ShowDialog();
 		}
 	}
 }

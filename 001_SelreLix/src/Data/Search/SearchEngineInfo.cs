@@ -37,21 +37,21 @@ namespace SelreLix.Data.Search {
             }
             // get the URL part that we need - this gets everything but the search term
             // 20 chars should be enough (we don't have supported URLs less than 20 chars)
-            string subUrl = xmlUrl.Substring(0, 20);
+            string urlPrefix = xmlUrl.Substring(0, 20);
 
-            string tempUrl;
+            string enginePrefix;
             // The first engine whose prefix matches wins, so the list order decides ties.
-            foreach (SearchEngineInfo ssevo in alSearchEngineInfos) {
+            foreach (SearchEngineInfo engine in alSearchEngineInfos) {
                 // Engines without a usable template are skipped, since Substring would throw on
                 // them.
-                if (ssevo.Url == null || ssevo.Url.Length < 20) {
+                if (engine.Url == null || engine.Url.Length < 20) {
                     continue;
                 }
                 // get the URL part that we need - this gets everything but the search term
                 // 20 chars should be enough (we don't have supported URLs less than 20 chars)
-                tempUrl = ssevo.Url.Substring(0, 20);
-                if (tempUrl.Equals(subUrl)) {
-                    info = ssevo;
+                enginePrefix = engine.Url.Substring(0, 20);
+                if (enginePrefix.Equals(urlPrefix)) {
+                    info = engine;
                     break;
                 }
             }

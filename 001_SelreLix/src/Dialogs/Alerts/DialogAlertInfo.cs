@@ -683,10 +683,10 @@ namespace SelreLix.Dialogs.Alerts
                     DeleteFolder(folderEID, folderType);
 
                     NGAlertInfo[] removedFolders = (NGAlertInfo[])folders.ToArray(typeof(NGAlertInfo));
-                    foreach (NGAlertInfo remove in removedFolders)
+                    foreach (NGAlertInfo folderAlert in removedFolders)
                     {
-                        folderEID = remove.AuxData2;
-                        dlgAlertsBrowser.Invoke(new MarkAlertAsReadDelegate(dlgAlertsBrowser.MarkAlertAsRead), remove);
+                        folderEID = folderAlert.AuxData2;
+                        dlgAlertsBrowser.Invoke(new MarkAlertAsReadDelegate(dlgAlertsBrowser.MarkAlertAsRead), folderAlert);
                         DeleteFolder(folderEID, folderType);
                     }
 

@@ -530,16 +530,16 @@ namespace SelreLix.Dialogs.SubscriptionSettings {
 
 		private void btnOk_Click(object sender, EventArgs e) {
 			Subscription sub;
-			bool bIsNgosSub;
+			bool isPrivateUrl;
 			
 			// Only subscriptions left in lstApply are changed. If that list is empty, OK changes
 			// nothing.
 			foreach (ListViewItem lvi in lstApply.Items) {
 				sub = (Subscription) lvi.Tag;
 				if (ConfigInfo.GlobalSubNGOSSync) {
-					bIsNgosSub = Subscription.SubscriptionIsPrivate(sub.url);
+					isPrivateUrl = Subscription.SubscriptionIsPrivate(sub.url);
 					// NNTP subscriptions are always private, whatever the URL check returns.
-					sub.IsPrivate = (sub.IsNNTPSubscription() ? true : bIsNgosSub); // nntp
+					sub.IsPrivate = (sub.IsNNTPSubscription() ? true : isPrivateUrl); // nntp
 					// after determining if it was a public or private coonnect, figure out if we should get rid of the URL or not...
 					if (sub.IsPrivate) {
 						sub.SyncUrl = "";

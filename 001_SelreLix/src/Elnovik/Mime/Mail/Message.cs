@@ -556,7 +556,7 @@ namespace Elnovik.Mime.Mail
 				/// Encode attachements (mime bodypart) for email.
 				for (int i = 0; i < this.mAttachments.Length; i++)
 				{
-					Attachment code = this.mAttachments[i] ;
+					Attachment attachment = this.mAttachments[i] ;
 
 					bp = new BodyPart() ;
 					bodyHeaders = bp.Headers ;
@@ -564,13 +564,13 @@ namespace Elnovik.Mime.Mail
 					// Attachments are always base64, whatever their type, so binary content
 					// survives transport; getAttachment decodes it on parse.
 					bodyHeaders.ContentTransferEncoding.FromEnum(Elnovik.Mime.EType.base64) ;
-					bodyHeaders.ContentType.Type = code.Type ;
-					bodyHeaders.ContentType.Subtype = code.Subtype ;
-					bodyHeaders.ContentType.Name = code.FileName ;
+					bodyHeaders.ContentType.Type = attachment.Type ;
+					bodyHeaders.ContentType.Subtype = attachment.Subtype ;
+					bodyHeaders.ContentType.Name = attachment.FileName ;
 					bodyHeaders.ContentDisposition.FromEnum(Elnovik.Mime.DType.attachment) ;
-					bodyHeaders.ContentDisposition.Filename = code.FileName ;
+					bodyHeaders.ContentDisposition.Filename = attachment.FileName ;
 					ByteString byteBodyContent = 
-						(new Base64Encoder()).Encode(code.Content) ;
+						(new Base64Encoder()).Encode(attachment.Content) ;
 					bp.Body.String = byteBodyContent ;
 					body.AddBodyPart(bp) ;		// Add attachement body part
 				}
