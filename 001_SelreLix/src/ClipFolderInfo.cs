@@ -152,12 +152,12 @@ namespace SelreLix
 									try
 									{
 										ns = folder.Session;
-										string tmp = folderMonitor._clipSyncData.GetPostEID(postID);
+										string oldPostEID = folderMonitor._clipSyncData.GetPostEID(postID);
 										// The copy left behind in the old folder is deleted only
 										// when its entry ID differs from the item just found.
-										if (!tmp.Equals(subItem.EntryID))
+										if (!oldPostEID.Equals(subItem.EntryID))
 										{
-											oldPost = (PostItem)ns.GetItemFromID(tmp, ConfigInfo.ClippingsFolderStoreID);
+											oldPost = (PostItem)ns.GetItemFromID(oldPostEID, ConfigInfo.ClippingsFolderStoreID);
 											oldPost.Delete();
 										}
 									}

@@ -366,10 +366,10 @@ namespace SelreLix
         /// <summary>
         /// Returns one list, never both: true gives only shared entries, false only private ones.
         /// </summary>
-        public ParsingNamespace[] GetNamespaces(bool includePublic)
+        public ParsingNamespace[] GetNamespaces(bool sharedOnly)
         {
             var allNamespaces = new ArrayList();
-            if (includePublic)
+            if (sharedOnly)
             {
                 allNamespaces.AddRange(sharedNamespaces);
             }
@@ -387,10 +387,10 @@ namespace SelreLix
             allColumns.AddRange(privateColumns);
             return (PostItemCustomFieldInternal[])allColumns.ToArray(typeof(PostItemCustomFieldInternal));
         }
-        public PostItemCustomFieldInternal[] GetCustomFields(bool includePublic)
+        public PostItemCustomFieldInternal[] GetCustomFields(bool sharedOnly)
         {
             var allColumns = new ArrayList();
-            if (includePublic)
+            if (sharedOnly)
             {
                 allColumns.AddRange(sharedColumns);
             }

@@ -542,13 +542,13 @@ namespace SelreLix
 					folder.MoveTo(newParentFolder);
 				}
 			}
-			catch(System.Exception ncx)
+			catch(System.Exception ex)
 			{
 				if (ConfigInfo.DebugMode)
 				{
-					MessageBox.Show(ncx.Message);
+					MessageBox.Show(ex.Message);
 				}
-				Logger.Error("MoveFolderBack: ", ncx);
+				Logger.Error("MoveFolderBack: ", ex);
 			}
 		}
 	}

@@ -122,12 +122,12 @@ namespace SelreLix
 				}
 				catch( WebException ex )
 				{
-					HttpWebResponse notModified = ex.Response as HttpWebResponse;
-					if( notModified == null || notModified.StatusCode != HttpStatusCode.NotModified )
+					HttpWebResponse errorResponse = ex.Response as HttpWebResponse;
+					if( errorResponse == null || errorResponse.StatusCode != HttpStatusCode.NotModified )
 					{
 						throw;
 					}
-					res = notModified;
+					res = errorResponse;
 				}
 
 				// A non-empty return is the absolute redirect target. A 301 also fills newPermUrl

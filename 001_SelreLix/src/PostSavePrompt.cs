@@ -117,10 +117,10 @@ namespace SelreLix
         {
             if (ConfigInfo.MsgShowSavePostInfo)
             {
-                ShowAgainDialog showAgainX = new ShowAgainDialog();
-                showAgainX.Message = _S("SaveInfo");
-                showAgainX.ShowDialog(this);
-                if (showAgainX.DoNotShowAgain)
+                ShowAgainDialog showAgainDialog = new ShowAgainDialog();
+                showAgainDialog.Message = _S("SaveInfo");
+                showAgainDialog.ShowDialog(this);
+                if (showAgainDialog.DoNotShowAgain)
                 {
                     ConfigInfo.MsgShowSavePostInfo = false;
                 }

@@ -105,8 +105,8 @@ namespace SelreLix
 			{
 				Logger.Debug("GetTransform: ", e);
 				//fall back to default
-				String transformPath2 = RenderUtil.GetTransformPathForSubscription(null);
-				XslTransform renderTransform2 = SelreLix.Util.TransformCache.GetTransform(transformPath2);
+				String defaultTransformPath = RenderUtil.GetTransformPathForSubscription(null);
+				XslTransform renderTransform2 = SelreLix.Util.TransformCache.GetTransform(defaultTransformPath);
 				return renderTransform2;
 			}
 		}

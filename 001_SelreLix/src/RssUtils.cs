@@ -247,59 +247,59 @@ namespace SelreLix
 			}
 		}
 
-        public static string GetDateTimeString(DateTime gmtString)
+        public static string GetDateTimeString(DateTime dateTime)
         {
-            string dataString = "";
+            string dateString = "";
             try
             {
-                int daysAgo = (DateTime.Now.Date - gmtString.Date).Days;
+                int daysAgo = (DateTime.Now.Date - dateTime.Date).Days;
                 if (daysAgo == 0)
                 {
-                    dataString += "Today ";
+                    dateString += "Today ";
                 }
                 else if (daysAgo == 1)
                 {
-                    dataString += "Yesterday ";
+                    dateString += "Yesterday ";
                 }
                 else if (daysAgo <= 7)
                 {
-                    switch (gmtString.DayOfWeek)
+                    switch (dateTime.DayOfWeek)
                     {
                         case DayOfWeek.Monday:
-                            dataString += DayOfWeek.Monday + " ";
+                            dateString += DayOfWeek.Monday + " ";
                             break;
                         case DayOfWeek.Tuesday:
-                            dataString += DayOfWeek.Tuesday + " ";
+                            dateString += DayOfWeek.Tuesday + " ";
                             break;
                         case DayOfWeek.Wednesday:
-                            dataString += DayOfWeek.Wednesday + " ";
+                            dateString += DayOfWeek.Wednesday + " ";
                             break;
                         case DayOfWeek.Thursday:
-                            dataString += DayOfWeek.Thursday + " ";
+                            dateString += DayOfWeek.Thursday + " ";
                             break;
                         case DayOfWeek.Friday:
-                            dataString += DayOfWeek.Friday + " ";
+                            dateString += DayOfWeek.Friday + " ";
                             break;
                         case DayOfWeek.Saturday:
-                            dataString += DayOfWeek.Saturday + " ";
+                            dateString += DayOfWeek.Saturday + " ";
                             break;
                         case DayOfWeek.Sunday:
-                            dataString += DayOfWeek.Sunday + " ";
+                            dateString += DayOfWeek.Sunday + " ";
                             break;
                     }
                 }
                 else
                 {
-                    dataString += gmtString.ToString("MM/dd/yyyy ");
+                    dateString += dateTime.ToString("MM/dd/yyyy ");
                 }
 
-                dataString += gmtString.ToString("h:mm tt");
+                dateString += dateTime.ToString("h:mm tt");
             }
             catch
             {
-                dataString = gmtString.ToShortDateString() + " " + gmtString.ToShortTimeString();
+                dateString = dateTime.ToShortDateString() + " " + dateTime.ToShortTimeString();
             }
-            return dataString;
+            return dateString;
         }
 
 

@@ -226,7 +226,7 @@ namespace ZenveVia
             XmlNode xnIdParam = XmlRpcToolkit.CreateParam(new XmlRpcParam(id, XmlRpcValueType.xrv_string), doc);
 			XmlNode xnUsername = XmlRpcToolkit.CreateParam(new XmlRpcParam(username, XmlRpcValueType.xrv_string), doc);
 			XmlNode xnPassword = XmlRpcToolkit.CreateParam(new XmlRpcParam(password, XmlRpcValueType.xrv_string), doc);
-			XmlNode xnPostMember = CreatePostStructParams(mwlPost, doc);
+			XmlNode xnPostParam = CreatePostStructParam(mwlPost, doc);
             XmlNode xnPublish = null;
             // boolAsWord sends publish.ToString(), which gives "True" or "False"; otherwise the
             // boolean goes as "1" or "0". Both forms exist so a caller can match what a given
@@ -242,7 +242,7 @@ namespace ZenveVia
 			xnParams.AppendChild(xnIdParam);
 			xnParams.AppendChild(xnUsername);
 			xnParams.AppendChild(xnPassword);
-			xnParams.AppendChild(xnPostMember);
+			xnParams.AppendChild(xnPostParam);
 			xnParams.AppendChild(xnPublish);
 			return xnParams;
 		}
@@ -251,7 +251,7 @@ namespace ZenveVia
 		/// Builds one param holding a value struct; only members that carry data are added, so the
 		/// server sees absent members rather than empty ones.
 		/// </summary>
-		private static XmlNode CreatePostStructParams(MetaWeblogPost mwlPost, XmlDocument doc)
+		private static XmlNode CreatePostStructParam(MetaWeblogPost mwlPost, XmlDocument doc)
 		{
 			XmlNode xnParam = doc.CreateElement("param");
 			XmlNode xnValue = doc.CreateElement("value");
@@ -287,7 +287,7 @@ namespace ZenveVia
 			XmlNode xnEnclosure;
 			if (mwlPost.Enclosure != null)
 			{
-				xnEnclosure = CreateEnclosureParam(mwlPost.Enclosure, doc);
+				xnEnclosure = CreateEnclosureMember(mwlPost.Enclosure, doc);
 				xnStruct.AppendChild(xnEnclosure);
 			}
 			XmlNode xnLink;
@@ -348,7 +348,7 @@ namespace ZenveVia
 			return xnParams;
 		}
 
-		private static XmlNode CreateEnclosureParam(MetaWeblogEnclosure mwlEnclosure, XmlDocument doc)
+		private static XmlNode CreateEnclosureMember(MetaWeblogEnclosure mwlEnclosure, XmlDocument doc)
 		{
 			if (mwlEnclosure != null)
 			{

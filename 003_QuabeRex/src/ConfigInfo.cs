@@ -27,10 +27,10 @@ namespace QuabeRex
                         new Microsoft.Office.Interop.Outlook.Application();
                     string sVer = oApp.Version;
 
-                    string[] _Ver = sVer.Split('.');
+                    string[] versionParts = sVer.Split('.');
                     // Only the part before the first period is returned, e.g. "16.0.0.1234" gives
                     // "16".
-                    return _Ver[0];
+                    return versionParts[0];
                 }
                 catch {
                     return "";

@@ -1098,7 +1098,7 @@ namespace QuabeRex
 		{
 			try
 			{
-				StringWriter debug = new StringWriter();
+				StringWriter request = new StringWriter();
 				StringWriter response = new StringWriter();
 				string[] newCategories = null;
 				ArrayList deletedCategories = new ArrayList();
@@ -1116,12 +1116,12 @@ namespace QuabeRex
 						case BlogTypeEnum.CommunityServer:
 						case BlogTypeEnum.MetaWeblogAPI:
 						case BlogTypeEnum.MetaWeblogAPIIntBool:
-							ZenveVia.MetaWeblogCategory[] dotNetCats = ZenveVia.MetaWeblogAPI.GetCategories(currentBlogConfig.PostingUrl,
+							ZenveVia.MetaWeblogCategory[] mwCategories = ZenveVia.MetaWeblogAPI.GetCategories(currentBlogConfig.PostingUrl,
 																								currentBlogConfig.BlogID,
 																								currentBlogConfig.Username, 
 																								currentBlogConfig.Password, 
-																								debug, response);
-							foreach (ZenveVia.MetaWeblogCategory cat in dotNetCats)
+																								request, response);
+							foreach (ZenveVia.MetaWeblogCategory cat in mwCategories)
 								updatedCategories.Add(cat.Name);
 
 							break;
@@ -1207,14 +1207,14 @@ namespace QuabeRex
 				// The stored list becomes the old categories, minus those the server no longer
 				// reports, plus new server names with InMasterList false.
 				ArrayList displayCategories = currentBlogConfig.Categories != null ? new ArrayList(currentBlogConfig.Categories) : new ArrayList();
-				foreach (BlogConfigInfo.CategoryInfo foo in deletedCategories)
-					displayCategories.Remove(foo);
+				foreach (BlogConfigInfo.CategoryInfo deletedCategory in deletedCategories)
+					displayCategories.Remove(deletedCategory);
 
-				foreach (string foo in updatedCategories)
+				foreach (string categoryName in updatedCategories)
 				{
-					if (!currentBlogConfig.CategoryExists(foo))
+					if (!currentBlogConfig.CategoryExists(categoryName))
 					{
-						BlogConfigInfo.CategoryInfo categoryInfo = new BlogConfigInfo.CategoryInfo(foo, false);
+						BlogConfigInfo.CategoryInfo categoryInfo = new BlogConfigInfo.CategoryInfo(categoryName, false);
 						displayCategories.Add(categoryInfo);
 					}
 				}

@@ -293,16 +293,16 @@ namespace QuabeRex.NewBlogWizard
 							break;
 
 						// Get the categories, if available
-						string[] oCategories3Names;
+						string[] oWsseCategoryNames;
 						// Only oLogIn is passed here, so oLogOut stays empty in the logged entry.
 						// The entry is keyed by PostingUrl, not the CategoryUrl actually called.
-						oCategories3Names = ZenveVia.AtomAPI.GetCategories(NBWBlogConfigInfo.CategoryUrl, NBWBlogConfigInfo.Username, NBWBlogConfigInfo.Password, true, oLogIn);
+						oWsseCategoryNames = ZenveVia.AtomAPI.GetCategories(NBWBlogConfigInfo.CategoryUrl, NBWBlogConfigInfo.Username, NBWBlogConfigInfo.Password, true, oLogIn);
 						if(this.WSLogger != null)
 							WSLogger.AddWSCallToLog(NBWBlogConfigInfo.PostingUrl, oLogOut.ToString(), oLogIn.ToString());
 						
-						if(oCategories3Names.Length > 0)
+						if(oWsseCategoryNames.Length > 0)
 						{
-							this.CategoriesNames = oCategories3Names;
+							this.CategoriesNames = oWsseCategoryNames;
 							sNextPage = "NGWSelectCategories";
 						}
 
@@ -312,15 +312,15 @@ namespace QuabeRex.NewBlogWizard
 							break;
 
 						// Get the categories, if available
-						string[] oCategories2Names;
+						string[] oAtomCategoryNames;
 						// Same call as the WSSE branch. The fourth argument is true here as well.
-						oCategories2Names = ZenveVia.AtomAPI.GetCategories(NBWBlogConfigInfo.CategoryUrl, NBWBlogConfigInfo.Username, NBWBlogConfigInfo.Password, true, oLogIn);
+						oAtomCategoryNames = ZenveVia.AtomAPI.GetCategories(NBWBlogConfigInfo.CategoryUrl, NBWBlogConfigInfo.Username, NBWBlogConfigInfo.Password, true, oLogIn);
 						if(this.WSLogger != null)
 							WSLogger.AddWSCallToLog(NBWBlogConfigInfo.PostingUrl, oLogOut.ToString(), oLogIn.ToString());
 						
-						if(oCategories2Names.Length > 0)
+						if(oAtomCategoryNames.Length > 0)
 						{
-							this.CategoriesNames = oCategories2Names;
+							this.CategoriesNames = oAtomCategoryNames;
 							sNextPage = "NGWSelectCategories";
 						}
 						

@@ -191,15 +191,15 @@ namespace QuabeRex.NewBlogWizard
 					case BlogTypeEnum.MoveableType:
 					case BlogTypeEnum.AtomApi:
 					case BlogTypeEnum.AtomApiWsse:
-						ZenveVia.BlogInfo lvi = (ZenveVia.BlogInfo) lstBlogs.Items[lstBlogs.SelectedIndices[0]].Tag;
-						NBWBlogConfigInfo.BlogName = lvi.Name;
+						ZenveVia.BlogInfo blogInfo = (ZenveVia.BlogInfo) lstBlogs.Items[lstBlogs.SelectedIndices[0]].Tag;
+						NBWBlogConfigInfo.BlogName = blogInfo.Name;
 						// Atom entries have no separate site URL, so the post URL fills both Url
 						// and PostingUrl.
-						NBWBlogConfigInfo.Url = lvi.PostUrl;
-						NBWBlogConfigInfo.PostingUrl = lvi.PostUrl;
-						NBWBlogConfigInfo.FeedUrl = lvi.FeedUrl;
-						NBWBlogConfigInfo.UploadUrl = lvi.UploadUrl;
-                        NBWBlogConfigInfo.CategoryUrl = lvi.CategoryUrl;
+						NBWBlogConfigInfo.Url = blogInfo.PostUrl;
+						NBWBlogConfigInfo.PostingUrl = blogInfo.PostUrl;
+						NBWBlogConfigInfo.FeedUrl = blogInfo.FeedUrl;
+						NBWBlogConfigInfo.UploadUrl = blogInfo.UploadUrl;
+                        NBWBlogConfigInfo.CategoryUrl = blogInfo.CategoryUrl;
 
 						wizPage = "NGWConfirmBlogInfo";
 						break;
