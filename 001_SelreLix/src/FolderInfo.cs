@@ -9,6 +9,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 
 
 using SelreLix.Util;
+using SelreLix.Aggregator;
 
 namespace SelreLix 
 {
@@ -402,9 +403,9 @@ namespace SelreLix
 				if (!folderMonitor._folderSyncData.Locked && dbFolderType == -1)
 				{
 					// determine the new folder type
-					int isSubFolder = 0;
+					int addedFolderType = EFolderType.NewsFolderType;
 					if (folderMonitor.news.IsSubscriptionFolder(folder.EntryID))
-						isSubFolder = 1;
+						addedFolderType = EFolderType.SubscriptionFolderType;
 
 
 					// parentID is always empty here, so it always becomes this folder's entry ID
@@ -421,14 +422,14 @@ namespace SelreLix
 						parentID = "0";
 
 					// The database type is 0 under a news folder and 5 otherwise.
-					dbFolderType = (this.Foldertype == FolderInfo.FolderType.NewsFolder) ? 0 : 5;
+					dbFolderType = (this.Foldertype == FolderInfo.FolderType.NewsFolder) ? EFolderType.NewsFolderType : EFolderType.ClippedFolderType;
 
 					// Skips the insert when a folder of the same name already exists under that
 					// parent, which stops duplicate rows.
 					if (folderMonitor._folderSyncData.FolderNameExistsForParent
 					    (folder.Name, parentID, dbFolderType) == false)
 					{
-						folderMonitor._folderSyncData.AddNewFolder(folder.EntryID, folder.Name, folder.EntryID, this.Foldertype == FolderInfo.FolderType.NewsFolder ? isSubFolder : 5, parentID, "", false);
+						folderMonitor._folderSyncData.AddNewFolder(folder.EntryID, folder.Name, folder.EntryID, this.Foldertype == FolderInfo.FolderType.NewsFolder ? addedFolderType : EFolderType.ClippedFolderType, parentID, "", false);
 					}
 					folderMonitor.OnFolderInfoChanged();
 				}
@@ -438,7 +439,7 @@ namespace SelreLix
 				// A clip folder (type 5) dropped under news, or any non-clip folder dropped under
 				// clippings, is moved back to the matching base parent and not recorded as moved.
 				if (this.Foldertype == FolderInfo.FolderType.NewsFolder
-				    && dbFolderType == 5)
+				    && dbFolderType == EFolderType.ClippedFolderType)
 				{
 					MsgBox(MessageBoxButtons.OK, MessageBoxIcon.Stop, "ClipFolderCannotBeUnderBaseNews" );
 					MoveFolderBack(folder, folderMonitor.BaseNewsParentEID, FolderInfo.FolderType.NewsFolder);
@@ -447,7 +448,7 @@ namespace SelreLix
 				else if (this.Foldertype == FolderInfo.FolderType.ClipFolder ||
 				         this.Foldertype == FolderInfo.FolderType.PodcastsFolder)
 				{
-					if (dbFolderType != 5)
+					if (dbFolderType != EFolderType.ClippedFolderType)
 					{
 						MsgBox(MessageBoxButtons.OK, MessageBoxIcon.Stop, "NewsFolderCannotBeUnderClippings" );
 						MoveFolderBack(folder, folderMonitor.BaseClipParentEID, FolderInfo.FolderType.ClipFolder);
@@ -463,7 +464,7 @@ namespace SelreLix
 				int newFolderType = folderMonitor._folderSyncData.GetFolderTypeFromEid(this.EntryId);
 
 				// Nothing about the move is recorded when the new parent's database type is 1.
-				if (newFolderType != 1)
+				if (newFolderType != EFolderType.SubscriptionFolderType)
 				{
 					//get old parent
 					FolderInfo oldParent = addedFolderInfo.ParentFolderInfo;
@@ -500,12 +501,12 @@ namespace SelreLix
 						if (folderMonitor._folderSyncData.GetFolderTypeFromEid(addedFolderInfo.EntryId) == -1)
 						{
 							// determine the new folder type
-							int isSubFolder = 0;
+							int addedFolderType = EFolderType.NewsFolderType;
 							if (folderMonitor.news.IsSubscriptionFolder(addedFolderInfo.EntryId))
-								isSubFolder = 1;
+								addedFolderType = EFolderType.SubscriptionFolderType;
 
 							Logger.Debug("!!!!!!!!!!!!!!  HERE !!!!!!!!!!!!!!!!!!");
-							folderMonitor._folderSyncData.AddNewFolder(addedFolderInfo.EntryId, addedFolderInfo.Name, addedFolderInfo.EntryId, this.Foldertype == FolderInfo.FolderType.NewsFolder ? isSubFolder : 5, parentID, "", false);
+							folderMonitor._folderSyncData.AddNewFolder(addedFolderInfo.EntryId, addedFolderInfo.Name, addedFolderInfo.EntryId, this.Foldertype == FolderInfo.FolderType.NewsFolder ? addedFolderType : EFolderType.ClippedFolderType, parentID, "", false);
 						}
 						else
 						{

@@ -276,9 +276,9 @@ namespace SelreLix
 				if (fi == newsRoot || _folderSyncData.GetFolderTypeFromEid(fi.EntryId) != -1)
 					continue;
 				string parentId = fi.ParentFolderInfo == newsRoot ? "0" : fi.ParentFolderInfo.EntryId;
-				if (!_folderSyncData.FolderNameExistsForParent(fi.Name, parentId, 0))
+				if (!_folderSyncData.FolderNameExistsForParent(fi.Name, parentId, EFolderType.NewsFolderType))
 				{
-					_folderSyncData.AddNewFolder(fi.EntryId, fi.Name, fi.EntryId, news.IsSubscriptionFolder(fi.EntryId) ? 1 : 0, parentId, "", false);
+					_folderSyncData.AddNewFolder(fi.EntryId, fi.Name, fi.EntryId, news.IsSubscriptionFolder(fi.EntryId) ? EFolderType.SubscriptionFolderType : EFolderType.NewsFolderType, parentId, "", false);
 					changed = true;
 				}
 			}

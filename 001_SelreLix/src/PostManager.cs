@@ -1401,7 +1401,7 @@ namespace SelreLix
                         updateReason = 1;
                     }
 
-                    int type = (updateReason == 1) ? 1 : 0;
+                    int type = (updateReason == 1) ? EFolderType.SubscriptionFolderType : EFolderType.NewsFolderType;
                     if (!currentFolder.EntryID.Equals(newsFolderEID))
                         folderSyncData.AddNewFolder(currentFolder.EntryID, currentFolder.Name, currentFolder.EntryID, type, parentEID, "", false);
 
@@ -1481,7 +1481,7 @@ namespace SelreLix
             try
             {
                 if (IsClipFolderValid())
-                    SyncFolders("0", 5, syncedFolderIDs, FolderInfo.FolderType.ClipFolder);
+                    SyncFolders("0", EFolderType.ClippedFolderType, syncedFolderIDs, FolderInfo.FolderType.ClipFolder);
             }
             finally
             {
@@ -1571,7 +1571,7 @@ namespace SelreLix
                             if (folderSyncData.WebFolderIdExists(folderId))                            
                                 folderSyncData.UpdateWebFolderById(folderId, title, (string)idStack.Peek());
                             else
-                                folderSyncData.AddNewFolder(folderId, title, "", 0, (string)idStack.Peek(), "", false);
+                                folderSyncData.AddNewFolder(folderId, title, "", EFolderType.NewsFolderType, (string)idStack.Peek(), "", false);
 
                             folderSyncData.SetFolderFoundOnlineById(folderId, true);
                         }
@@ -1580,7 +1580,7 @@ namespace SelreLix
                             if (folderSyncData.ClipFolderIdExists(folderId))
                                 folderSyncData.UpdateClipFolderById(folderId, title, (string)idStack.Peek(), clippingUrl, isPublic);
                             else
-                                folderSyncData.AddNewFolder(folderId, title, "", 5, (string)idStack.Peek(), clippingUrl, isPublic);
+                                folderSyncData.AddNewFolder(folderId, title, "", EFolderType.ClippedFolderType, (string)idStack.Peek(), clippingUrl, isPublic);
                         }
                       
                         if (!isEmptyElem)
@@ -1640,21 +1640,21 @@ namespace SelreLix
 
                     // Bit 2 of AlertOptions enables deleted-folder alerts. They are raised before
                     // RemoveDeletedFolders so the deleted entries are still available to report.
-                    if ((ConfigInfo.AlertOptions & 2) > 0)
+                    if ((ConfigInfo.AlertOptions & ConfigInfo.ALERT_FOLDER_REMOVED) > 0)
                         CreateDeletedFolderAlerts();
 
                     //note we're sychronizing web folders and clip folders separately - they have separate EID's but they are
                     //stored in the same data structure (folderSyncData) with seperate indexes
-                    folderSyncData.SetFolderDeletedById("0", 0, false);
-                    folderSyncData.SetFolderDeletedById("0", 5, false);
+                    folderSyncData.SetFolderDeletedById("0", EFolderType.NewsFolderType, false);
+                    folderSyncData.SetFolderDeletedById("0", EFolderType.ClippedFolderType, false);
 
                     folderSyncData.RemoveDeletedFolders();
 
                     if (IsNewsFolderValid())
-                        SyncFolders("0", 0, syncedFolderIDs, FolderInfo.FolderType.NewsFolder);
+                        SyncFolders("0", EFolderType.NewsFolderType, syncedFolderIDs, FolderInfo.FolderType.NewsFolder);
 
                     if (IsClipFolderValid())
-                        SyncFolders("0", 5, syncedFolderIDs, FolderInfo.FolderType.ClipFolder);
+                        SyncFolders("0", EFolderType.ClippedFolderType, syncedFolderIDs, FolderInfo.FolderType.ClipFolder);
 
                     folderSyncData.Save();
                 }
@@ -1697,14 +1697,14 @@ namespace SelreLix
                     if (noNgId == false)
                     {
                         if( folderInfo.FolderType == 2 ||
-                            folderInfo.FolderType == 0 )
+                            folderInfo.FolderType == EFolderType.NewsFolderType )
                         {
                             ngAlerts.CreateNewAlert(NGAlertType.OnlineFolderRemoved, NGAlertIcon.warnIcon,
                                 this._S("OnlineFolderDeletedDescription", folderInfo.FolderName),
                                 this._S("OnlineFolderDeletedDescription", folderInfo.FolderName),
                                 DateTime.Now, folderInfo.FolderName, folderInfo.FolderEID, "0", "", false);
                         }
-                        else if (folderInfo.FolderType == 5 )
+                        else if (folderInfo.FolderType == EFolderType.ClippedFolderType )
                         {
                             ngAlerts.CreateNewAlert(NGAlertType.OnlineFolderRemoved, NGAlertIcon.warnIcon,
                                 this._S("ClipFolderDeletedDescription", folderInfo.FolderName),
@@ -1807,8 +1807,8 @@ namespace SelreLix
         private int UpdateFolder(InboxFolderInfo ibFolderInfo, MAPIFolder childFolder, MAPIFolder parentFolder)
         {
             bool folderRenamed = ibFolderInfo.Renamed;
-            bool isWebFolder = ibFolderInfo.FolderType == 0 || ibFolderInfo.FolderType == 2;
-            bool isClipFolder = ibFolderInfo.FolderType == 5;
+            bool isWebFolder = ibFolderInfo.FolderType == EFolderType.NewsFolderType || ibFolderInfo.FolderType == 2;
+            bool isClipFolder = ibFolderInfo.FolderType == EFolderType.ClippedFolderType;
 
             bool childFolderExists = (childFolder != null);
             bool hasChildren = folderSyncData.HasChildren(ibFolderInfo.FolderID, ibFolderInfo.FolderType);
@@ -2169,7 +2169,7 @@ namespace SelreLix
         /// </summary>
         public void MoveFolder(MAPIFolder currentFolder, int syncFolderType)
         {
-            FolderInfo.FolderType ftype = syncFolderType == 5 ? FolderInfo.FolderType.ClipFolder : FolderInfo.FolderType.NewsFolder;
+            FolderInfo.FolderType ftype = syncFolderType == EFolderType.ClippedFolderType ? FolderInfo.FolderType.ClipFolder : FolderInfo.FolderType.NewsFolder;
 
             MAPIFolder newParent = null;
             try
@@ -2187,7 +2187,7 @@ namespace SelreLix
                 }
                 else
                 {
-                    int fType = (syncFolderType == 5) ? 5 : 0;
+                    int fType = (syncFolderType == EFolderType.ClippedFolderType) ? EFolderType.ClippedFolderType : EFolderType.NewsFolderType;
                     string parentEid = folderSyncData.GetFolderEid(parentId, fType);
                     newParent = GetFolderFromEID(parentEid, false, ftype);
                 }
@@ -2403,7 +2403,7 @@ namespace SelreLix
                         ngFolderID = "-1";
 
                     if (!folderSyncData.SubFolderIdExists(ngFolderID))
-                        folderSyncData.AddNewFolder(ngFolderID, folderName, "", 1, "0", "", false);
+                        folderSyncData.AddNewFolder(ngFolderID, folderName, "", EFolderType.SubscriptionFolderType, "0", "", false);
 
                     folder = CreateFolder(parentFolder, folderName);
 
@@ -2709,7 +2709,7 @@ namespace SelreLix
             Logger.Debug("Moving post {0} to folder {1}", postID, folderID);
 
             string entryID = clipSyncData.GetPostEID(postID);
-            string destFolderEID = (folderID == "0") ? ConfigInfo.ClippingsFolderEntryID : folderSyncData.GetFolderEid(folderID, 5);
+            string destFolderEID = (folderID == "0") ? ConfigInfo.ClippingsFolderEntryID : folderSyncData.GetFolderEid(folderID, EFolderType.ClippedFolderType);
 
             try
             {
@@ -2912,7 +2912,7 @@ namespace SelreLix
                             }
                             else
                             {
-                                mapiFolderEID = folderSyncData.GetFolderEid(channelItem.folderId, 5);
+                                mapiFolderEID = folderSyncData.GetFolderEid(channelItem.folderId, EFolderType.ClippedFolderType);
 
                             }
 

@@ -129,8 +129,8 @@ namespace SelreLix.Aggregator
 		/// </summary>
 		private void AddClipRoot()
 		{
-			if (ById("0", 5) == null)
-				AddNewFolder("0", "", "", 5, "0", "", false);
+			if (ById("0", EFolderType.ClippedFolderType) == null)
+				AddNewFolder("0", "", "", EFolderType.ClippedFolderType, "0", "", false);
 		}
 		#endregion
 
@@ -169,16 +169,16 @@ namespace SelreLix.Aggregator
 
 		public InboxFolderInfo GetFolderById(string id, int type) { return ById(id, type); }
 		public InboxFolderInfo GetFolderByEid(string eid, int type) { return ByEid(eid, type); }
-		public InboxFolderInfo GetWebFolderById(string id) { return ById(id, 0); }
-		public InboxFolderInfo GetWebFolderByEid(string eid) { return ByEid(eid, 0); }
-		public InboxFolderInfo GetSubFolderById(string id) { return ById(id, 1); }
-		public InboxFolderInfo GetClipFolderById(string id) { return ById(id, 5); }
-		public InboxFolderInfo GetClipFolderByEid(string eid) { return ByEid(eid, 5); }
+		public InboxFolderInfo GetWebFolderById(string id) { return ById(id, EFolderType.NewsFolderType); }
+		public InboxFolderInfo GetWebFolderByEid(string eid) { return ByEid(eid, EFolderType.NewsFolderType); }
+		public InboxFolderInfo GetSubFolderById(string id) { return ById(id, EFolderType.SubscriptionFolderType); }
+		public InboxFolderInfo GetClipFolderById(string id) { return ById(id, EFolderType.ClippedFolderType); }
+		public InboxFolderInfo GetClipFolderByEid(string eid) { return ByEid(eid, EFolderType.ClippedFolderType); }
 
-		public bool WebFolderIdExists(string id) { return ById(id, 0) != null; }
-		public bool SubFolderIdExists(string id) { return ById(id, 1) != null; }
-		public bool ClipFolderIdExists(string id) { return ById(id, 5) != null; }
-		public bool WebFolderEidExists(string eid) { return ByEid(eid, 0) != null; }
+		public bool WebFolderIdExists(string id) { return ById(id, EFolderType.NewsFolderType) != null; }
+		public bool SubFolderIdExists(string id) { return ById(id, EFolderType.SubscriptionFolderType) != null; }
+		public bool ClipFolderIdExists(string id) { return ById(id, EFolderType.ClippedFolderType) != null; }
+		public bool WebFolderEidExists(string eid) { return ByEid(eid, EFolderType.NewsFolderType) != null; }
 		public bool FolderEidExists(string eid, int type) { return ByEid(eid, type) != null; }
 
 		public int GetFolderTypeFromEid(string eid)
@@ -188,22 +188,22 @@ namespace SelreLix.Aggregator
 		}
 
 		public string GetFolderId(string eid, int type) { return Id(ByEid(eid, type)); }
-		public string GetWebFolderIdFromEid(string eid) { return Id(ByEid(eid, 0)); }
-		public string GetClipFolderIdFromEid(string eid) { return Id(ByEid(eid, 5)); }
+		public string GetWebFolderIdFromEid(string eid) { return Id(ByEid(eid, EFolderType.NewsFolderType)); }
+		public string GetClipFolderIdFromEid(string eid) { return Id(ByEid(eid, EFolderType.ClippedFolderType)); }
 		public string GetFolderEid(string id, int type) { return Eid(ById(id, type)); }
-		public string GetWebFolderEidFromId(string id) { return Eid(ById(id, 0)); }
-		public string GetClipFolderEidFromId(string id) { return Eid(ById(id, 5)); }
+		public string GetWebFolderEidFromId(string id) { return Eid(ById(id, EFolderType.NewsFolderType)); }
+		public string GetClipFolderEidFromId(string id) { return Eid(ById(id, EFolderType.ClippedFolderType)); }
 		public string GetFolderNameById(string id, int type) { return Name(ById(id, type)); }
-		public string GetWebFolderNameFromId(string id) { return Name(ById(id, 0)); }
-		public string GetClipFolderNameFromId(string id) { return Name(ById(id, 5)); }
+		public string GetWebFolderNameFromId(string id) { return Name(ById(id, EFolderType.NewsFolderType)); }
+		public string GetClipFolderNameFromId(string id) { return Name(ById(id, EFolderType.ClippedFolderType)); }
 		public string GetFolderNameFromEid(string eid, int type) { return Name(ByEid(eid, type)); }
 		public string GetFolderParentIdFromEid(string eid, int type) { return Parent(ByEid(eid, type)); }
-		public string GetSubFolderParentIdFromEid(string eid) { return Parent(ByEid(eid, 1)); }
+		public string GetSubFolderParentIdFromEid(string eid) { return Parent(ByEid(eid, EFolderType.SubscriptionFolderType)); }
 
 		public string GetWebFolderIdByName(string name)
 		{
 			foreach (InboxFolderInfo f in All())
-				if (f.FolderType == 0 && f.FolderName == name)
+				if (f.FolderType == EFolderType.NewsFolderType && f.FolderName == name)
 					return f.FolderID;
 			return "";
 		}
@@ -211,7 +211,7 @@ namespace SelreLix.Aggregator
 		public string GetSubFolderIdByName(string name)
 		{
 			foreach (InboxFolderInfo f in All())
-				if (f.FolderType == 1 && f.FolderName == name)
+				if (f.FolderType == EFolderType.SubscriptionFolderType && f.FolderName == name)
 					return f.FolderID;
 			return "";
 		}
@@ -253,7 +253,7 @@ namespace SelreLix.Aggregator
 		{
 			ArrayList children = new ArrayList();
 			foreach (InboxFolderInfo f in All())
-				if (f.ParentFolderID == id && f.FolderID != id && (f.FolderType == 5) == (type == 5))
+				if (f.ParentFolderID == id && f.FolderID != id && (f.FolderType == EFolderType.ClippedFolderType) == (type == EFolderType.ClippedFolderType))
 					children.Add(f);
 			return (InboxFolderInfo[])children.ToArray(typeof(InboxFolderInfo));
 		}
@@ -281,7 +281,7 @@ namespace SelreLix.Aggregator
 			string parentEid = GetWebFolderEidFromId(parentId);
 			foreach (InboxFolderInfo f in All())
 			{
-				if (f.FolderType == 5 || f.FolderID == parentId)
+				if (f.FolderType == EFolderType.ClippedFolderType || f.FolderID == parentId)
 					continue;
 				if (f.FolderID == f.FolderEID && (f.ParentFolderID == parentId || (parentEid.Length > 0 && f.ParentFolderID == parentEid)))
 					localHash[f.FolderName] = f.FolderEID;
@@ -349,8 +349,8 @@ namespace SelreLix.Aggregator
 		}
 
 		public void UpdateFolderById(string id, int type, string name, string parentId) { Update(ById(id, type), name, parentId); }
-		public void UpdateWebFolderById(string id, string name, string parentId) { Update(ById(id, 0), name, parentId); }
-		public void UpdateSubFolderById(string id, string name, string parentId) { Update(ById(id, 1), name, parentId); }
+		public void UpdateWebFolderById(string id, string name, string parentId) { Update(ById(id, EFolderType.NewsFolderType), name, parentId); }
+		public void UpdateSubFolderById(string id, string name, string parentId) { Update(ById(id, EFolderType.SubscriptionFolderType), name, parentId); }
 
 		public void UpdateFolderByEid(string eid, int type, string name, string parentId)
 		{
@@ -364,10 +364,10 @@ namespace SelreLix.Aggregator
 
 		public void UpdateClipFolderById(string id, string name, string parentId, string clippingsRssUrl, bool clippingsPublic)
 		{
-			InboxFolderInfo f = ById(id, 5);
+			InboxFolderInfo f = ById(id, EFolderType.ClippedFolderType);
 			if (f == null)
 			{
-				AddNewFolder(id, name, "", 5, parentId, clippingsRssUrl, clippingsPublic);
+				AddNewFolder(id, name, "", EFolderType.ClippedFolderType, parentId, clippingsRssUrl, clippingsPublic);
 				return;
 			}
 			Update(f, name, parentId);
@@ -382,9 +382,9 @@ namespace SelreLix.Aggregator
 				f.FolderEID = eid;
 		}
 
-		public void SetWebFolderEid(string id, string eid) { SetFolderEid(id, 0, eid); }
-		public void SetSubFolderEid(string id, string eid) { SetFolderEid(id, 1, eid); }
-		public void SetClipFolderEid(string id, string eid) { SetFolderEid(id, 5, eid); }
+		public void SetWebFolderEid(string id, string eid) { SetFolderEid(id, EFolderType.NewsFolderType, eid); }
+		public void SetSubFolderEid(string id, string eid) { SetFolderEid(id, EFolderType.SubscriptionFolderType, eid); }
+		public void SetClipFolderEid(string id, string eid) { SetFolderEid(id, EFolderType.ClippedFolderType, eid); }
 
 		/// <summary>
 		/// Gives the folder with this EID a new id.
@@ -396,7 +396,7 @@ namespace SelreLix.Aggregator
 				f.FolderID = id;
 		}
 
-		public void SetSubFolderId(string eid, string id) { SetFolderId(id, 1, eid); }
+		public void SetSubFolderId(string eid, string id) { SetFolderId(id, EFolderType.SubscriptionFolderType, eid); }
 
 		/// <summary>
 		/// Children recorded under the parent's EID take its new id.

@@ -591,7 +591,7 @@ namespace SelreLix.Aggregator
                     if (row.state == 0)
                     {
                         row.lastUpdated = DateTime.Now;
-                        row.state = 1;
+                        row.state = (int)MaskStates.Read;
                     }
                 }
             }
@@ -1128,8 +1128,8 @@ namespace SelreLix.Aggregator
                                 // MaskStates.Read and MaskStates.Deleted, so a read, deleted post
                                 // is queued in both lists.
                                 if (storedRecord.state == 0) alForceUnreadPosts.Add(postId);
-                                if ((storedRecord.state & 1) != 0) alForceReadPosts.Add(postId);
-                                if ((storedRecord.state & 2) != 0) alForceDeletedPosts.Add(postId);
+                                if ((storedRecord.state & (int)MaskStates.Read) != 0) alForceReadPosts.Add(postId);
+                                if ((storedRecord.state & (int)MaskStates.Deleted) != 0) alForceDeletedPosts.Add(postId);
                             }
                             catch
                             { }

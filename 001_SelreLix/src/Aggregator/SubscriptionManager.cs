@@ -914,11 +914,11 @@ namespace SelreLix.Aggregator
 							{
 								syncData.postSyncData.MarkRead(pm.PostID, false); 
 							}
-							if ((pm.State & 0x00000001) != 0)
+							if ((pm.State & (int)PostSyncData.MaskStates.Read) != 0)
 							{
 								syncData.postSyncData.MarkRead(pm.PostID, true); 
 							}
-							if ((pm.State & 0x00000002) != 0)
+							if ((pm.State & (int)PostSyncData.MaskStates.Deleted) != 0)
 							{
 								syncData.postSyncData.MarkDeleted(pm.PostID, true); 
 							}
@@ -1517,7 +1517,7 @@ namespace SelreLix.Aggregator
 				{
 					if (!syncData.folderSyncData.SubFolderIdExists(folder_ID))
 					{
-						syncData.folderSyncData.AddNewFolder(folder_ID, nodeName, localFeedFolderEID, 1, folderEID, "", false); 
+						syncData.folderSyncData.AddNewFolder(folder_ID, nodeName, localFeedFolderEID, EFolderType.SubscriptionFolderType, folderEID, "", false); 
 					}
 					else
 					{
@@ -1598,7 +1598,7 @@ namespace SelreLix.Aggregator
 				}
 				else
 				{
-					syncData.folderSyncData.AddNewFolder(folder_ID, currentNode, "", 0, parentFolder_ID, "", false); 
+					syncData.folderSyncData.AddNewFolder(folder_ID, currentNode, "", EFolderType.NewsFolderType, parentFolder_ID, "", false); 
 				}
 				// Only non-empty folders are pushed. An empty element has no EndElement, so a
 				// pushed ID would never be popped.
@@ -1811,7 +1811,7 @@ namespace SelreLix.Aggregator
             // The root, subscription folders (type 1) and the news folder get no outline element
             // of their own. Their matching subscriptions are still written at this depth.
             if (!ibFolderInfo.FolderID.Equals("0") && 
-				(ibFolderInfo.FolderType != 1) &&		// Don't write out subscription folders
+				(ibFolderInfo.FolderType != EFolderType.SubscriptionFolderType) &&		// Don't write out subscription folders
 				!ibFolderInfo.FolderEID.Equals(ConfigInfo.NewsFolderEntryID) && 
                 !ibFolderInfo.FolderID.Equals(ConfigInfo.NewsFolderEntryID))
 			{
@@ -1873,7 +1873,7 @@ namespace SelreLix.Aggregator
 			{
 				// Subscription folders are never descended into.
 				if (!writtenFolderInfos.Contains(childFolders[j]) && //If we already go the folder then skip
-					(childFolders[j].FolderType != 1))	// const for a subscription folder
+					(childFolders[j].FolderType != EFolderType.SubscriptionFolderType))
 				{
 					OPMLSubFoldersAndSubscriptionWriter(writer, childFolders[j], removePrivateSubscriptions, tempSubs, writeNGTags, writtenFolderInfos);
 				}

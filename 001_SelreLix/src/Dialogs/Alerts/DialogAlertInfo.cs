@@ -283,19 +283,19 @@ namespace SelreLix.Dialogs.Alerts
                     break;
                 case NGAlertType.OnlineFeedRemoved:
                     SetUpFeedRemovedActions();
-                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & 1) == 0;
+                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & ConfigInfo.ALERT_FEED_REMOVED) == 0;
                     break;
                 case NGAlertType.DinoFeedRemoved:
                     SetUpFeedRemovedActions();
-                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & 16) == 0;
+                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & ConfigInfo.ALERT_FEED_REMOVED_NO_UPDATES) == 0;
                     break;
                 case NGAlertType.OnlineFolderRemoved:
                     SetUpFolderRemovedActions();
-                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & 2) == 0;
+                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & ConfigInfo.ALERT_FOLDER_REMOVED) == 0;
                     break;
                 case NGAlertType.FeedRedirect:
                     SetUpFeedRedirectActions();
-                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & 4) == 0;
+                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & ConfigInfo.ALERT_FEED_REDIRECTED) == 0;
                     break;
                 case NGAlertType.TestDriveWarning:
                     SetUpTestDriveWarning();
@@ -303,7 +303,7 @@ namespace SelreLix.Dialogs.Alerts
                     break;
                 case NGAlertType.UpdateAvailable:
                     SetUpUpdateAvailable();
-                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & 256) == 0;
+                    chkDisableAlertType.Checked = (ConfigInfo.AlertOptions & ConfigInfo.ALERT_UPDATE_AVAILABLE) == 0;
                     break;
             }
         }
@@ -869,22 +869,22 @@ namespace SelreLix.Dialogs.Alerts
                     // The guard keeps the subtraction from borrowing into other bits. With
                     // AlertOptions = 5 (1|4), clearing 4 gives 1, but subtracting 2 unguarded
                     // would give 3 and switch on OnlineFolderRemoved.
-                    if ((ConfigInfo.AlertOptions & 16) != 0) ConfigInfo.AlertOptions -= 16;
+                    if ((ConfigInfo.AlertOptions & ConfigInfo.ALERT_FEED_REMOVED_NO_UPDATES) != 0) ConfigInfo.AlertOptions -= ConfigInfo.ALERT_FEED_REMOVED_NO_UPDATES;
                     break;
                 case NGAlertType.FailedInternetConnection:
-                    if ((ConfigInfo.AlertOptions & 128) != 0) ConfigInfo.AlertOptions -= 128;
+                    if ((ConfigInfo.AlertOptions & ConfigInfo.ALERT_INTERNET_CONN_FAILED) != 0) ConfigInfo.AlertOptions -= ConfigInfo.ALERT_INTERNET_CONN_FAILED;
                     break;
                 case NGAlertType.FeedRedirect:
-                    if ((ConfigInfo.AlertOptions & 4) != 0) ConfigInfo.AlertOptions -= 4;
+                    if ((ConfigInfo.AlertOptions & ConfigInfo.ALERT_FEED_REDIRECTED) != 0) ConfigInfo.AlertOptions -= ConfigInfo.ALERT_FEED_REDIRECTED;
                     break;
                 case NGAlertType.OnlineFeedRemoved:
-                    if ((ConfigInfo.AlertOptions & 1) != 0) ConfigInfo.AlertOptions -= 1;
+                    if ((ConfigInfo.AlertOptions & ConfigInfo.ALERT_FEED_REMOVED) != 0) ConfigInfo.AlertOptions -= ConfigInfo.ALERT_FEED_REMOVED;
                     break;
                 case NGAlertType.OnlineFolderRemoved:
-                    if ((ConfigInfo.AlertOptions & 2) != 0) ConfigInfo.AlertOptions -= 2;
+                    if ((ConfigInfo.AlertOptions & ConfigInfo.ALERT_FOLDER_REMOVED) != 0) ConfigInfo.AlertOptions -= ConfigInfo.ALERT_FOLDER_REMOVED;
                     break;
                 case NGAlertType.SyncFailed:
-                    if ((ConfigInfo.AlertOptions & 8) != 0) ConfigInfo.AlertOptions -= 8;
+                    if ((ConfigInfo.AlertOptions & ConfigInfo.ALERT_FEED_RETRIEVAL_FAILED) != 0) ConfigInfo.AlertOptions -= ConfigInfo.ALERT_FEED_RETRIEVAL_FAILED;
                     break;
                 case NGAlertType.TestDriveRemoved:
                     if ((ConfigInfo.AlertOptions & 64) != 0) ConfigInfo.AlertOptions -= 64;
@@ -893,7 +893,7 @@ namespace SelreLix.Dialogs.Alerts
                     if ((ConfigInfo.AlertOptions & 32) != 0) ConfigInfo.AlertOptions -= 32;
                     break;
                 case NGAlertType.UpdateAvailable:
-                    if ((ConfigInfo.AlertOptions & 256) != 0) ConfigInfo.AlertOptions -= 256;
+                    if ((ConfigInfo.AlertOptions & ConfigInfo.ALERT_UPDATE_AVAILABLE) != 0) ConfigInfo.AlertOptions -= ConfigInfo.ALERT_UPDATE_AVAILABLE;
                     break;
             }
         }
