@@ -261,8 +261,7 @@ namespace SelreLix
         /// </summary>
         public string[] GetColumnTypeStrings()
         {
-            var val = new[] { _S("PropTypeText"), _S("PropTypeNumber"), _S("PropTypeDateTime") };
-            return val;
+            return new[] { _S("PropTypeText"), _S("PropTypeNumber"), _S("PropTypeDateTime") };
         }
 
         /// <summary>
@@ -444,8 +443,7 @@ namespace SelreLix
 
         public PostItemCustomField GetNewCustomField(object data)
         {
-            var field = new PostItemCustomField(FieldName, PropType, data);
-            return field;
+            return new PostItemCustomField(FieldName, PropType, data);
         }
 
         /// <summary>

@@ -413,7 +413,7 @@ namespace SelreLix
 				// absent, maps to NGOS.
 				return val.ToUpper().Equals("NGES") ? InstallType.NGES : InstallType.NGOS;
 			} 
-			set { WriteCurrentUser("InstallationType", ((object)value).ToString()); } 
+			set { WriteCurrentUser("InstallationType", value.ToString()); } 
 		}
 
 		public static string DefaultDomainName 

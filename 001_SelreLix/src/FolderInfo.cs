@@ -329,12 +329,12 @@ namespace SelreLix
 
 				// Collects the entry IDs Outlook still lists as children, then finds the first
 				// known child that is missing from that list.
-				tmpChildFolder = (MAPIFolder) ChildFolders.GetFirst();
+				tmpChildFolder = ChildFolders.GetFirst();
 				while (tmpChildFolder != null)
 				{
 					allChildren.Add(tmpChildFolder.EntryID);
 					folderMonitor.ReleaseComFolder(tmpChildFolder);
-					tmpChildFolder = (MAPIFolder) ChildFolders.GetNext();
+					tmpChildFolder = ChildFolders.GetNext();
 				}
 				foreach (FolderInfo childFolderInfo in ChildFolderInfos)
 				{

@@ -126,7 +126,7 @@ namespace SelreLix
 			fi.AddMonitors(children, folder.Items, folder);
 
 			string otherRoot = (ftype == FolderInfo.FolderType.NewsFolder) ? BaseClipParentEID : BaseNewsParentEID;
-			for (MAPIFolder child = (MAPIFolder)children.GetFirst(); child != null; child = (MAPIFolder)children.GetNext())
+			for (MAPIFolder child = children.GetFirst(); child != null; child = children.GetNext())
 			{
 				if (!child.EntryID.Equals(otherRoot))
 					SetupFolderInfo(child, fi, ftype);

@@ -1135,8 +1135,7 @@ namespace SelreLix
                                     "d MMM yyyy HH:mm:ss zzz",
                                     "ddd, d MMM yyyy HH:mm zzz",
                                     "d MMM yyyy HH:mm zzz"};
-                DateTime retDateTime = DateTime.ParseExact(str.Trim(), dateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None);
-                return retDateTime;
+                return DateTime.ParseExact(str.Trim(), dateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None);
             }
         }
 
@@ -1213,7 +1212,7 @@ namespace SelreLix
                     {
                         Logger.Error("Using FrameTransform for post '{0}' from '{1}'", postTitle, feedName);
                         string transform = RenderUtil.GetRootedTransformPath(ConfigInfo.GetFullContentErrorStylesheet);
-                        description = RenderUtil.GetDescriptionFromXslTransform(itemNode, RenderUtil.GetRootedTransformPath(ConfigInfo.GetFullContentErrorStylesheet), postLink);
+                        description = RenderUtil.GetDescriptionFromXslTransform(itemNode, transform, postLink);
                         description = description.Replace("$ng:getfullcontenterror$", this._S("RetrieveFullContentFrames"));
                         description = description.Replace("$ng:servererror$", "");
                     }
@@ -1223,7 +1222,7 @@ namespace SelreLix
                     Logger.Error("NewsProcessor.GetFullContent", ex);
                     Logger.Error("Using ErrorTransform for post '{0}' from '{1}'", postTitle, feedName);
                     string transform = RenderUtil.GetRootedTransformPath(ConfigInfo.GetFullContentErrorStylesheet);
-                    description = RenderUtil.GetDescriptionFromXslTransform(itemNode, RenderUtil.GetRootedTransformPath(ConfigInfo.GetFullContentErrorStylesheet), postLink);
+                    description = RenderUtil.GetDescriptionFromXslTransform(itemNode, transform, postLink);
                     description = description.Replace("$ng:servererror$", ex.Message);
                     description = description.Replace("$ng:getfullcontenterror$", this._S("RetrieveFullContentError"));
                 }
@@ -1451,8 +1450,7 @@ namespace SelreLix
             memStream.Seek(0, SeekOrigin.Begin);
             StreamReader resultReader = new StreamReader(memStream, encoding);
 
-            String result = resultReader.ReadToEnd();
-            return result;
+            return resultReader.ReadToEnd();
         }
 
         private void CheckIsHTMLContent(String contentType, ref bool isHtml)

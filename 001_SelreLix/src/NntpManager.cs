@@ -294,7 +294,7 @@ namespace SelreLix
 			{
 				ms.Close();
 				if (ms != null)
-					((IDisposable)ms).Dispose();
+					ms.Dispose();
 				throw;
 			}
 			finally

@@ -2890,7 +2890,7 @@ namespace SelreLix
                                 channelItem.author,
                                 "",
                                 0,
-                                (string)channelItem.link,
+                                channelItem.link,
                                 channelItem.postId,
                                 true,
                                 false,
@@ -3094,9 +3094,7 @@ namespace SelreLix
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(strToHash);
             System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
             byte[] hash = md5.ComputeHash(bytes);
-            string base64HashedPass = Convert.ToBase64String(hash);
-
-            return base64HashedPass;
+            return Convert.ToBase64String(hash);
         }
 
         /// <summary>

@@ -271,9 +271,7 @@ namespace SelreLix
         protected string RemoveStylesheetLink(string body)
         {
             System.Text.RegularExpressions.Regex rePost = new System.Text.RegularExpressions.Regex("^<link[^>]*>");
-            string newBody = rePost.Replace(body, "");
-
-            return newBody;
+            return rePost.Replace(body, "");
         }
 
         /// <summary>
@@ -384,8 +382,7 @@ namespace SelreLix
             {
                 if (interfaceType.IsAssignableFrom(assemblyType))
                 {
-                    IBlogExtension ext = (IBlogExtension)System.Activator.CreateInstance(assemblyType);
-                    return ext;
+                    return (IBlogExtension)System.Activator.CreateInstance(assemblyType);
                 }
             }
 
@@ -400,8 +397,7 @@ namespace SelreLix
             {
                 directory += "\\";
             }
-            string plugInsDirectory = directory + @"plugins\";
-            return plugInsDirectory;
+            return directory + @"plugins\";
         }
 
         /// <summary>

@@ -98,16 +98,14 @@ namespace SelreLix
 		{
 			try
 			{
-				XslTransform renderTransform = SelreLix.Util.TransformCache.GetTransform(transformPath);
-				return renderTransform;
+				return SelreLix.Util.TransformCache.GetTransform(transformPath);
 			}
 			catch(Exception e)
 			{
 				Logger.Debug("GetTransform: ", e);
 				//fall back to default
 				String defaultTransformPath = RenderUtil.GetTransformPathForSubscription(null);
-				XslTransform renderTransform2 = SelreLix.Util.TransformCache.GetTransform(defaultTransformPath);
-				return renderTransform2;
+				return SelreLix.Util.TransformCache.GetTransform(defaultTransformPath);
 			}
 		}
 

@@ -431,8 +431,7 @@ namespace SelreLix.Aggregator
 		public ClipPostInfo GetClipPostInfo(string postID)
 		{
 			// Returns null for an unknown ID.
-			ClipPostInfo item = (ClipPostInfo) htPid[postID];			
-			return item;
+			return (ClipPostInfo) htPid[postID];
 		}
 
 		public ClipPostInfo GetClipPostInfoByEID(string postEID)

@@ -941,7 +941,7 @@ namespace SelreLix.Aggregator
                             try
                             {
                                 long.Parse(row.postId);
-                                sc.Add(System.Convert.ToString(row.postId));
+                                sc.Add(row.postId);
                             }
                             catch
                             {}
@@ -969,7 +969,7 @@ namespace SelreLix.Aggregator
                             try
                             {
                                 long.Parse(row.postId);
-                                sc.Add(System.Convert.ToString(row.postId));
+                                sc.Add(row.postId);
                             }
                             catch
                             {}
@@ -1068,8 +1068,7 @@ namespace SelreLix.Aggregator
 
         private PostSyncRecord GetPostDataRow(string postId)
         {
-            PostSyncRecord row = (PostSyncRecord)_pidMap[postId];
-			return row;
+            return (PostSyncRecord)_pidMap[postId];
         }
 
         /// <summary>
@@ -1081,9 +1080,8 @@ namespace SelreLix.Aggregator
                 string guidHash, string titleHash, string linkHash, string descriptionHash, string xmlUrlHash, string userActions)
         {
             if (postId == null || postId == "") throw new ArgumentException("postID not specified", "postId");
-            PostSyncRecord row = new PostSyncRecord(postId, state, flagState, pubDate, when, entryId, false, folderEID, 
+            return new PostSyncRecord(postId, state, flagState, pubDate, when, entryId, false, folderEID, 
                                         guidHash, titleHash, linkHash, descriptionHash, xmlUrlHash, userActions);
-            return row;
         }
 
         private PostSyncRecord NewPostDataRow(string postId, int state, int flagState, string entryId, DateTime pubDate, string folderEID,

@@ -454,9 +454,7 @@ namespace SelreLix.Aggregator
 
 		public ArrayList GetSubsUsingEid(string eid)
 		{
-			ArrayList subsWithEid = (ArrayList) htEidTable[eid];
-
-			return subsWithEid;
+			return (ArrayList) htEidTable[eid];
 		}
 
 		public void UpdateNumVisitsByEid(string eid)
@@ -1049,8 +1047,7 @@ namespace SelreLix.Aggregator
 		public static SubscriptionManager CreateFromInitFile()
 		{
 			AggregatorConfig config = AggregatorConfig.Create();
-			SubscriptionManager x = CreateFromInitFileImpl(config);
-			return x;
+			return CreateFromInitFileImpl(config);
 		}
 		
 		/// <summary>
@@ -1449,10 +1446,10 @@ namespace SelreLix.Aggregator
 			if((subscription != null) && !HasSubscription(subscription))
 			{                
 				// An outline with an empty URL is skipped without being added.
-				if(subscription.url == (string)"")
+				if(subscription.url == "")
 					return bRtVal;
 
-				if(subscription.title == (string)"")
+				if(subscription.title == "")
 				{
 					subscription.title = _S("UnknownFeedTitle", subscription.Id);
 				}

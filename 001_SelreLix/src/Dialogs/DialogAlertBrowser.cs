@@ -170,7 +170,7 @@ namespace SelreLix.Dialogs
 
             for (int i = 0; i < aiArray.Length; i++)
             {
-                NGAlertInfo ai = (NGAlertInfo)aiArray[i];
+                NGAlertInfo ai = aiArray[i];
 
                 this.lvAlerts.Items.Add(this.CreateNewItem(ai));
             }
@@ -242,9 +242,9 @@ namespace SelreLix.Dialogs
                 /* Write sizes to registry */
                 RegistryKey r = Registry.CurrentUser.CreateSubKey(DIALOG_ALERT_BROWSER_REG_KEY);
                 r.SetValue("WindowState", WindowState);
-                r.SetValue("colType", (int)this.colType.Width);
-                r.SetValue("colAlert", (int)this.colAlert.Width);
-                r.SetValue("colTime", (int)this.colTime.Width);
+                r.SetValue("colType", this.colType.Width);
+                r.SetValue("colAlert", this.colAlert.Width);
+                r.SetValue("colTime", this.colTime.Width);
 
                 // Zero is FormWindowState.Normal. Bounds are saved only in that state, so a
                 // maximized or minimized window doesn't overwrite the restore size.
@@ -285,7 +285,7 @@ namespace SelreLix.Dialogs
             int nextIndex = 0;
             while (this.lvAlerts.SelectedIndices.Count > 0)
             {
-                nextIndex = (int)this.lvAlerts.SelectedIndices[0];
+                nextIndex = this.lvAlerts.SelectedIndices[0];
                 ListViewItem lvi = this.lvAlerts.Items[nextIndex];
                 
                 NGAlertInfo ngAlertInfo = (NGAlertInfo)lvi.Tag;
@@ -385,7 +385,7 @@ namespace SelreLix.Dialogs
             {
                 if (this.lvAlerts.SelectedIndices.Count == 1)
                 {
-                    int oldIndex = (int)this.lvAlerts.SelectedIndices[0];
+                    int oldIndex = this.lvAlerts.SelectedIndices[0];
                     ListViewItem lvi = this.lvAlerts.Items[oldIndex];
 
                     int newIndex = lvi.Index + direction;

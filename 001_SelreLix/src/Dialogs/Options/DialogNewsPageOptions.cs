@@ -282,7 +282,7 @@ namespace SelreLix.Dialogs.Options
 			numPosts.Value = ConfigInfo.NewsPagePosts;
 
 			// Any value other than 1 or 2, including 0, selects headlines.
-			switch ((int) ConfigInfo.NewsPageExcerpts)
+			switch (ConfigInfo.NewsPageExcerpts)
 			{
 				default:
 					rbHeadlines.Checked = true;

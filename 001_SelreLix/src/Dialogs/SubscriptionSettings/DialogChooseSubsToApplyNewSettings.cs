@@ -337,7 +337,7 @@ namespace SelreLix.Dialogs.SubscriptionSettings {
 		private void listView_MouseDown(object sender, MouseEventArgs e) {
 			// Clearing the cache here makes a drag started by this press build a cursor for the
 			// current selection.
-			dragBitmapCursor = (BitmapCursor)null;
+			dragBitmapCursor = null;
 
 			if (e.Button == MouseButtons.Left) {
 				Logger.Debug("listView_MouseDown");
@@ -360,7 +360,7 @@ namespace SelreLix.Dialogs.SubscriptionSettings {
 		private void listView_MouseUp(object sender, MouseEventArgs e) {
 			if (e.Button == MouseButtons.Left) {
 				Logger.Debug("listView_MouseUp");
-				dragBitmapCursor = (BitmapCursor)null;
+				dragBitmapCursor = null;
 				if (((System.Windows.Forms.ListView)sender) == lstAllSubs) {
 					bLVAllSubsLeftMouseDown = false;
 				} else {
@@ -373,7 +373,7 @@ namespace SelreLix.Dialogs.SubscriptionSettings {
 
 			// GiveFeedback fires repeatedly during a drag, so the cursor image is built once and
 			// cached. Mouse down and mouse up clear the cache so the next drag redraws it.
-			if (dragBitmapCursor == (BitmapCursor) null) {
+			if (dragBitmapCursor == null) {
 				ListViewItem item0 = selectedItems[0];
 				int cxLVI = 175;
 				// Each row is 18 px tall. With three items selected the band is 54 px high and the

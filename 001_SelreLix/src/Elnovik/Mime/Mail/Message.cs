@@ -577,9 +577,7 @@ namespace Elnovik.Mime.Mail
 			}
 
 			rfc822.Assemble() ;
-			ByteString ret = rfc822.String ;
-
-			return ret ;
+			return rfc822.String;
 		}
 
 		// -----------------------------------------------------
@@ -621,9 +619,7 @@ namespace Elnovik.Mime.Mail
 				}
 			}
 	
-			Address ret = new Address(address, name, charset) ;
-
-			return ret ;
+			return new Address(address, name, charset);
 		}
 
 		/// <summary>
