@@ -21,7 +21,6 @@ namespace SelreLix
 	/// </summary>
 	public class ClipFolderInfo: FolderInfo
 	{
-		// Added this constructor for the clipping podcasts folder
 		public ClipFolderInfo(FolderMonitor fm, FolderInfo parent) 
 			: base(fm, parent, FolderInfo.FolderType.ClipFolder)
 		{
@@ -29,7 +28,7 @@ namespace SelreLix
 
 		protected override void OnFolderChange(MAPIFolder folder)
 		{
-			// Added in the event that we're getting this event from selecting a CF post in our tree control
+			// A change made while the add-in itself fills this folder is ignored.
 			if (folderMonitor.CurrentSyncFolderEID.Equals(folder.EntryID))
 				return;
 

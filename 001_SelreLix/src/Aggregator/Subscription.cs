@@ -46,7 +46,7 @@ namespace SelreLix.Aggregator
 		private String password_ = "";
 		private String domain_ = "";
 
-		// Extended Properties (added for NGOS):
+		// Extended properties:
 
 		private bool useGuid_; 
 		private int interval_;
@@ -84,7 +84,7 @@ namespace SelreLix.Aggregator
 		private int testDriveDays;
 		private int testDriveWarnings;
 
-		// added because of offline mode
+		// offline mode
 		private bool moveOnline = false;
 	
 		private bool collectAttentionData = ConfigInfo.GlobalSubCollectAttention;
@@ -505,8 +505,6 @@ namespace SelreLix.Aggregator
 			get { return collectAttentionData; }
 		}
 
-		///ORIGINAL PUBLIC METHODS///////////////////////////////////
-
 		public Subscription():this("")
 		{ 
 		}
@@ -607,8 +605,6 @@ namespace SelreLix.Aggregator
 			
 		}
 
-
-		///ORIGINAL PUBLIC METHODS///////////////////////////////////
 
 		public override int GetHashCode()
 		{
@@ -1423,7 +1419,7 @@ namespace SelreLix.Aggregator
 			}
 			RssChannelInfo channel = rssDoc.Channel;
 			
-			// set subscription title in place of the title from the feed load
+			// the subscription takes its title from the feed
 			title_ = channel.Title;
             if (title_ != null)
             {

@@ -47,7 +47,7 @@ namespace SelreLix.Aggregator
 		#endregion VARIABLES
 
 		#region TABLE_DECLARATIONS
-		// Adding hashtable for xmlUrl searches...
+		// Maps a feed URL hash to its subscription.
 		System.Collections.Hashtable htXmlUrlTable = new System.Collections.Hashtable();
 		/// <summary>
 		/// Maps a local folder EID to an ArrayList of the subscriptions shown in that folder.
@@ -1174,7 +1174,7 @@ namespace SelreLix.Aggregator
 					}
 					else
 					{
-						// Check the URL length...
+						// Private or not is judged from the URL's host.
 						s.IsPrivate = Subscription.SubscriptionIsPrivate(s.url); 
 					}
 				}
@@ -1769,7 +1769,6 @@ namespace SelreLix.Aggregator
 
 				foreach(Subscription s in tempSubs)
 				{
-					// extra stuff that we didnt have before.
 					if ( !removePrivateSubscriptions || !s.IsPrivate )
 					{
 						Logger.Log(Logger.Level.DEBUG, "OPMLWriter - Subscription not listed under a folder: {0}", s.title);
@@ -2448,8 +2447,8 @@ namespace SelreLix.Aggregator
 							// A non-integer folder ID throws here and is caught by the outer
 							// handler, which only logs it.
 							subFolderID = System.Int32.Parse(folder_ID);
-							// Pushing folder rename to online
-							if (!subFound && !subFolderID.Equals("")) // bugfix due to sendSync ran before webservice folder creation
+							// Pushing folder move to online
+							if (!subFound && !subFolderID.Equals(""))
 							{
 								try
 								{

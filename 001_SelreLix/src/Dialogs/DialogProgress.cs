@@ -69,7 +69,7 @@ namespace SelreLix.Dialogs
             GlobalizeControl(colFeedName, "colFeedName");
             GlobalizeControl(colUpdateStatus, "colUpdateStatus");
 
-        }//end Progress_Load()
+        }//end DialogProgress_Load()
 
         #region >- SizeForm -
         /// <summary>
@@ -232,7 +232,7 @@ namespace SelreLix.Dialogs
                 if (ConfigInfo.DebugMode) { MessageBox.Show("Exception in btnCancelAll_Click - " + ex.Message + "\r\n" + ex.StackTrace); }
             }
 
-        }//end btnCancelAll_Click()
+        }//end btnCancel_Click()
 
 
         private void lstStatus_DoubleClick(object sender, System.EventArgs e)

@@ -9,8 +9,8 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 namespace SelreLix.WizardWelcome
 {
     /// <summary>
-    /// Sync options page for a returning user, after signing in. Next applies the choices (the
-    /// chosen base folders, then the manual sync) and leads to wpWelcomeFinish.
+    /// Sync options page for a returning user, after signing in. The base folders are set as
+    /// they are picked; Next runs the manual sync in the chosen mode and leads to wpWelcomeFinish.
     /// </summary>
     public class wpWelcomeExistingUserConfigure : ExtWizardPage
     {
