@@ -314,8 +314,8 @@ namespace SelreLix.Dialogs
                 SelreLix.Util.Logger.Error("Error saving Progress dialog sizes: ", ex);
             }
 
-            // Unless AllowClose is set, a close is cancelled and turned into a hide, so the form and its list survive
-            // for the next update.
+            // Unless AllowClose is set, a close is cancelled and turned into a hide, so the form
+            // and its list survive for the next update.
             if (!this.AllowClose)
             {
                 e.Cancel = true;
