@@ -197,8 +197,9 @@ namespace SelreLix
         }
         /// <summary>
         /// Lets the user pick a new news or clip root. Events on the old root are detached before
-        /// the picker opens and attached again only when an exception leaves the method, which
-        /// includes the deliberate throw for a folder from the opposite tree.
+        /// the picker opens and attached again when the root stays: on cancel, on a folder of
+        /// the wrong item type, and when an exception leaves the method, which includes the
+        /// deliberate throw for a folder from the opposite tree.
         /// </summary>
         public void UserChangeFolder( FolderInfo.FolderType folderType )
         {
@@ -264,6 +265,8 @@ namespace SelreLix
                             default:
                                 NGUtils.ReleaseComObject(pickedFolder);
                                 MsgBox(MessageBoxIcon.Warning, "MailOrPost");
+                                if (currentFolderInfo != null)
+                                    currentFolderInfo.AddFolderEvents();
                                 return;
                         }
 
@@ -302,6 +305,10 @@ namespace SelreLix
                             folderMonitor.InitClipFolder(pickedFolder);
                         }
                     }
+                }
+                else if (currentFolderInfo != null)
+                {
+                    currentFolderInfo.AddFolderEvents();
                 }
             }
             catch
@@ -1029,7 +1036,8 @@ namespace SelreLix
 
                 destPost.Save();
                 string destPostEID = destPost.EntryID;
-                NGUtils.ReleaseComObject(post);
+                NGUtils.ReleaseComObject(destPost);
+                destPost = null;
 
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
@@ -1628,10 +1636,10 @@ namespace SelreLix
             folderMonitor.OnFolderInfoChanged();                       
             folderSyncData.LockFolderSyncData();
 
-            GetCurrentOnlineFolders(false);
-
             try
             {
+                GetCurrentOnlineFolders(false);
+
                 ArrayList syncedFolderIDs = new ArrayList();
 
                 if (ConfigInfo.NGOSSyncSubscriptions)
@@ -2081,8 +2089,8 @@ namespace SelreLix
         }
 
         /// <summary>
-        /// The stored EID is cleared first. A folder with the old name is then looked for, or
-        /// created, and its EID is stored again for this id.
+        /// The stored EID is cleared first. A folder with the old name is then looked for in the
+        /// Deleted Items folder, or created there, and its EID is stored again for this id.
         /// </summary>
         private MAPIFolder CreateDeletedParentFolder(string ngFolderID, FolderInfo.FolderType ftype)
         {
@@ -2105,7 +2113,7 @@ namespace SelreLix
                 oldParentName = folderSyncData.GetClipFolderNameFromId(ngFolderID);
             }
 
-            string deletedItemsEID = "";
+            string deletedItemsEID = folderMonitor.delItemsFolder.EntryID;
 
             currentFolder = GetFolderFromEID(deletedItemsEID, false, ftype);
 
@@ -2721,7 +2729,7 @@ namespace SelreLix
                 if (post != null && toFolder != null)
                 {
                     int state = (post.UnRead == false) ? 1 : 0;
-                    post.Move(toFolder);
+                    post = (PostItem)post.Move(toFolder);
 
                     clipSyncData.UpdatePost(postID, post.EntryID, folderID, toFolder.EntryID, DateTime.Now, state);
 

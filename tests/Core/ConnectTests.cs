@@ -229,6 +229,93 @@ namespace SelreLix.Tests.Core
 			});
 		}
 
+		/// <summary>
+		/// Folder Properties on a clippings folder the folder table lost: no feed links and OK closes. Unsharing the
+		/// clippings root, confirmed: the account stops sharing it and the dialog answers OK.
+		/// </summary>
+		[Fact]
+		public void FolderProperties_FolderWithoutSyncInfoHasNoLinks_UnsharingClosesWithOk()
+		{
+			WithThreePosts("Sharing", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				Services.OnlineServiceTests.WithService(url =>
+				{
+					FolderSyncData folders = connect.postManager.SyncData.folderSyncData;
+					Outlook.MAPIFolder lost = connect.postManager.ClipFolder.Folders.Add("Lost", Outlook.OlItemType.olPostItem);
+					folders.RemoveFolderByEid(lost.EntryID, 5);
+					using (SelreLix.Dialogs.DialogFolderProperties dlg = new SelreLix.Dialogs.DialogFolderProperties(SelreLix.Dialogs.DialogFolderProperties.FOLDER_TYPE.CLIP_FOLDER, new System.Collections.ArrayList { new TreeNode { Tag = lost } }, connect))
+					{
+						dlg.Show();
+						Assert.False(((LinkLabel)dlg.Controls.Find("lnkView", true)[0]).Enabled);
+						((CheckBox)dlg.Controls.Find("chkPublic", true)[0]).Checked = true;
+						((Button)dlg.Controls.Find("btnOk", true)[0]).PerformClick();
+						Assert.Equal(DialogResult.OK, dlg.DialogResult);
+					}
+					lost.Delete();
+
+					folders.UpdateClipFolderById("0", "", "0", WebServiceManager.SetClippingFolderPublic(true, "0"), true);
+					using (SelreLix.Dialogs.DialogFolderProperties dlg = new SelreLix.Dialogs.DialogFolderProperties(SelreLix.Dialogs.DialogFolderProperties.FOLDER_TYPE.CLIP_FOLDER, new System.Collections.ArrayList { new TreeNode { Tag = connect.postManager.ClipFolder } }, connect))
+					using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
+					{
+						// Public is unchecked and OK pressed as the dialog opens; the confirmation is answered Yes.
+						timer.Tick += delegate
+						{
+							foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+								if (f.GetType().Name == "MessageBoxForm")
+									f.Controls.OfType<Button>().Single(b => b.Text == "Yes").PerformClick();
+								else if (f == dlg && ((CheckBox)dlg.Controls.Find("chkPublic", true)[0]).Checked)
+								{
+									((CheckBox)dlg.Controls.Find("chkPublic", true)[0]).Checked = false;
+									// Clicked after this tick, so the timer ticks on while the confirmation is shown.
+									dlg.BeginInvoke(new MethodInvoker(((Button)dlg.Controls.Find("btnOk", true)[0]).PerformClick));
+								}
+						};
+						timer.Start();
+						Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+					}
+					Assert.False(folders.GetClipFolderById("0").ClippingsPublic);
+				});
+			});
+		}
+
+		/// <summary>The Select Folder dialog of the base folder's Browse is cancelled: folders made later in the news folder are still recorded.</summary>
+		[Fact]
+		public void ChangeFolder_CancelledPickerKeepsWatchingTheNewsFolder()
+		{
+			WithThreePosts("Watched", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
+				{
+					timer.Tick += delegate
+					{
+						foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+							if (f.Text == "Select Folder")
+								f.DialogResult = DialogResult.Cancel;
+					};
+					timer.Start();
+					connect.postManager.UserChangeFolder(FolderInfo.FolderType.NewsFolder);
+				}
+				Outlook.MAPIFolder made = connect.postManager.NewsFolder.Folders.Add("Made after", Outlook.OlItemType.olPostItem);
+				Assert.Equal(0, connect.postManager.SyncData.folderSyncData.GetFolderTypeFromEid(made.EntryID));
+				made.Delete();
+			});
+		}
+
+		/// <summary>A folder sync that cannot reach the account fails, and leaves the folder table free for the next one.</summary>
+		[Fact]
+		public void SyncFolders_UnreachableServiceLeavesTheFolderTableUnlocked()
+		{
+			WithThreePosts("Unreached", delegate(Connect connect, Outlook.MAPIFolder folder)
+			{
+				Services.OnlineServiceTests.WithService(url =>
+				{
+					ConfigInfo.NGOSBaseURL = "http://127.0.0.1:1/";
+					Assert.ThrowsAny<System.Net.WebException>(() => connect.postManager.SyncFolders());
+					Assert.False(connect.postManager.SyncData.folderSyncData.Locked);
+				});
+			});
+		}
+
 		[Fact]
 		public void ClipPost_CopiesThePostIntoThePickedFolder()
 		{

@@ -455,6 +455,11 @@ namespace SelreLix.Dialogs
                                 this.DisableClippingLinks();
                             }
                         }
+                        else
+                        {
+                            // Nor has a folder whose sync info is not found.
+                            this.DisableClippingLinks();
+                        }
                         break;
                 }
             }
@@ -526,8 +531,8 @@ namespace SelreLix.Dialogs
                                 }
 
                                 // Only folders whose sharing state actually changes are queued, so
-                                // unchanged folders cause no web call.
-                                if (this.chkPublic.Checked != this.inboxFolderInfo.ClippingsPublic)
+                                // unchanged folders, and those with no sync info, cause no web call.
+                                if (this.inboxFolderInfo != null && this.chkPublic.Checked != this.inboxFolderInfo.ClippingsPublic)
                                 {
                                     this.alUpdateClipFolders.Add(this.inboxFolderInfo);
                                 }
@@ -605,6 +610,10 @@ namespace SelreLix.Dialogs
                 // unset.
                 this.newClippingsRssUrl = this.inboxFolderInfo.ClippingsRssUrl;
                 this.newClippingsRssName = this.txtFolderName.Text;
+            }
+            else
+            {
+                this.DialogResult = DialogResult.OK;
             }
 
             this.Close();
