@@ -234,10 +234,8 @@ namespace SelreLix
 				{
 					string currentName = folder.Name;
 					string entryID = folder.EntryID;
-					// Keeps a handle on the current folder so its Parent can still be read after
-					// the monitor is asked to release it.
+					// The current folder is released in finally, after its Parent is read.
 					currentFolder = folder;
-					folderMonitor.ReleaseComFolder(folder);
 					folder = (MAPIFolder)currentFolder.Parent;
 					if ((folder != null) && (!(folderMonitor.newsFolder.EntryID.Equals(entryID))))
 					{
@@ -258,7 +256,6 @@ namespace SelreLix
 				finally
 				{
 					folderMonitor.ReleaseComFolder(currentFolder);
-					folderMonitor.ReleaseComFolder(folder);
 				}
 			}
 			return folderPath;
@@ -414,8 +411,8 @@ namespace SelreLix
 					if (parentID == "")
 						parentID = EntryId;
 
-					// A folder created directly under either root gets "0" as its parent here,
-					// whereas the move branch below gives the clippings root "1".
+					// A folder created directly under either root gets "0" as its parent, the id
+					// of both roots' rows.
 					if (parentID.Equals(ConfigInfo.NewsFolderEntryID))
 						parentID = "0";
 					else if (parentID.Equals(ConfigInfo.ClippingsFolderEntryID))
@@ -437,12 +434,12 @@ namespace SelreLix
 			else
 			{
 				// A clip folder (type 5) dropped under news, or any non-clip folder dropped under
-				// clippings, is moved back to the matching base parent and not recorded as moved.
+				// clippings, is moved back to the base of its own tree and not recorded as moved.
 				if (this.Foldertype == FolderInfo.FolderType.NewsFolder
 				    && dbFolderType == EFolderType.ClippedFolderType)
 				{
 					MsgBox(MessageBoxButtons.OK, MessageBoxIcon.Stop, "ClipFolderCannotBeUnderBaseNews" );
-					MoveFolderBack(folder, folderMonitor.BaseNewsParentEID, FolderInfo.FolderType.NewsFolder);
+					MoveFolderBack(folder, folderMonitor.BaseClipParentEID, FolderInfo.FolderType.ClipFolder);
 					return;
 				}
 				else if (this.Foldertype == FolderInfo.FolderType.ClipFolder ||
@@ -451,7 +448,7 @@ namespace SelreLix
 					if (dbFolderType != EFolderType.ClippedFolderType)
 					{
 						MsgBox(MessageBoxButtons.OK, MessageBoxIcon.Stop, "NewsFolderCannotBeUnderClippings" );
-						MoveFolderBack(folder, folderMonitor.BaseClipParentEID, FolderInfo.FolderType.ClipFolder);
+						MoveFolderBack(folder, folderMonitor.BaseNewsParentEID, FolderInfo.FolderType.NewsFolder);
 						return;
 					}
 				}
@@ -495,7 +492,7 @@ namespace SelreLix
 						if (parentID.Equals(ConfigInfo.NewsFolderEntryID))
 							parentID = "0";
 						else if (parentID.Equals(ConfigInfo.ClippingsFolderEntryID))
-							parentID = "1";
+							parentID = "0";
 
 
 						if (folderMonitor._folderSyncData.GetFolderTypeFromEid(addedFolderInfo.EntryId) == -1)

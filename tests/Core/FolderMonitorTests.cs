@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Windows.Forms;
 using SelreLix.Aggregator;
 using Xunit;
 using Outlook = Microsoft.Office.Interop.Outlook;
@@ -40,6 +42,35 @@ namespace SelreLix.Tests.Core
 			monitor.InitClipFolder(clippings);
 			Outlook.MAPIFolder keepsakes = clippings.Folders.Add("Keepsakes", Outlook.OlItemType.olPostItem);
 			Assert.Equal(5, syncData.folderSyncData.GetFolderTypeFromEid(keepsakes.EntryID));
+		}
+
+		/// <summary>
+		/// The user drops a clippings folder into the news folder (the news folder's FolderAdd, before the clippings
+		/// folder's FolderRemove): told it cannot stand there, it goes back under clippings.
+		/// </summary>
+		[Fact]
+		public void ClippingsFolderDroppedUnderNewsGoesBackUnderClippings()
+		{
+			SyncData syncData;
+			FolderMonitor monitor = Monitor(out syncData);
+			Outlook.MAPIFolder inbox = new Outlook.Application().Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox);
+			Outlook.MAPIFolder news = inbox.Folders.Add("News " + DateTime.Now.Ticks, Outlook.OlItemType.olPostItem);
+			Outlook.MAPIFolder clippings = inbox.Folders.Add("Clippings " + DateTime.Now.Ticks, Outlook.OlItemType.olPostItem);
+			monitor.InitNewsFolder(news);
+			monitor.InitClipFolder(clippings);
+			Outlook.MAPIFolder keepsakes = clippings.Folders.Add("Keepsakes", Outlook.OlItemType.olPostItem);
+			using (Timer timer = new Timer { Interval = 50 })
+			{
+				timer.Tick += delegate
+				{
+					foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+						if (f.GetType().Name == "MessageBoxForm")
+							f.Close();
+				};
+				timer.Start();
+				monitor.FindFolderInfo(news.StoreID, news.EntryID).OnFolderAdd(keepsakes);
+			}
+			Assert.Equal(clippings.EntryID, ((Outlook.MAPIFolder)keepsakes.Parent).EntryID);
 		}
 
 		/// <summary>The user deletes one of a news folder's posts: it goes to Deleted Items, and up to the account as deleted.</summary>
