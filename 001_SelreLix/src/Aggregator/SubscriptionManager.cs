@@ -721,6 +721,7 @@ namespace SelreLix.Aggregator
         
 		public void RemoveBulk(ArrayList subs)
 		{
+			ArrayList removed = new ArrayList();
 			foreach(Subscription s in subs)
 			{
 				lock(siteList_)
@@ -732,16 +733,17 @@ namespace SelreLix.Aggregator
 						else
 							continue;
 					}
-					// The subscription may already be gone from the list. Remove(s, true) below
-					// also clears its cache, drops its post records and notifies the service.
+					// The subscription may already be gone from the list. Its post records go too;
+					// the service is told once, in bulk, below.
 					HttpCacheManager.Current.Delete(s.url); 
 					siteList_.Remove(s);
-					Remove(s, true);
+					syncData.postSyncData.RemovePostByXmlUrl(s.url);
+					removed.Add(s);
 				}
 			}
 
-			// The service also receives one bulk delete call for the whole list passed in.
-			WebServiceManager.DeleteSubscriptions(subs);
+			// The service receives one bulk delete call for the subscriptions removed.
+			WebServiceManager.DeleteSubscriptions(removed);
 		}
 
 		public void Remove(Subscription s, bool flushCache)
@@ -1238,7 +1240,7 @@ namespace SelreLix.Aggregator
 			bool retval = true;
 			XmlNodeReader reader = null;
 			//SHOULD make a local order so that we can save
-			localSubs = siteList_;
+			localSubs = (ArrayList)siteList_.Clone();
 
 			lock(siteList_)
 			{
@@ -1250,7 +1252,7 @@ namespace SelreLix.Aggregator
 
 					// Note that we don't want to set SyncToken or LastUpdate to "" 
 					// or null here. 
-					siteList_ = new System.Collections.ArrayList(); 
+					siteList_.Clear(); 
 					// Both lookup tables are rebuilt from scratch. Entries for subscriptions that
 					// are not re-read disappear from them.
 					htXmlUrlTable = new System.Collections.Hashtable();
@@ -1266,7 +1268,8 @@ namespace SelreLix.Aggregator
 					SelreLix.Util.Logger.Log(Util.Logger.Level.ERROR, "Exception reading subscription outline", e);
 					// Only the list is restored; the two lookup tables keep whatever the failed
 					// read built.
-					siteList_ = localSubs;
+					siteList_.Clear();
+					siteList_.AddRange(localSubs);
 				}
 				finally
 				{
@@ -1951,6 +1954,8 @@ namespace SelreLix.Aggregator
 			// no effect.
 			cancelDownloads = false;
 
+			WebResponse response = null;
+			System.IO.FileStream fileStream = null;
 			try
 			{
 				ICredentials credentials = null;
@@ -1965,10 +1970,10 @@ namespace SelreLix.Aggregator
 
 				WebRequest request = AggregatorRequest.CreateRequest(url, credentials, false);
 				
-				WebResponse response = request.GetResponse();
+				response = request.GetResponse();
 				System.IO.Stream responseStream = response.GetResponseStream();
 				
-				System.IO.FileStream fileStream = new System.IO.FileStream(filepath, System.IO.FileMode.Create);
+				fileStream = new System.IO.FileStream(filepath, System.IO.FileMode.Create);
 
 				int n = 0;
 				int buffersize = 8192 ; 
@@ -2014,6 +2019,13 @@ namespace SelreLix.Aggregator
 			catch(Exception)
 			{
 				return false;
+			}
+			finally
+			{
+				if (fileStream != null)
+					fileStream.Close();
+				if (response != null)
+					response.Close();
 			}
 		}
 
@@ -2906,7 +2918,7 @@ namespace SelreLix.Aggregator
 
 					if (folder_ID != "")
 					{
-						sub.LocalFolderEID = folder_ID;
+						sub.LocalFolderEID = syncData.folderSyncData.GetSubFolderById(folder_ID).FolderEID;
 					}
 				}
 			}
