@@ -324,6 +324,7 @@ namespace SelreLix
 				RssItemAttachment attachment = new RssItemAttachment();
 				attachment.Filename = att.FileName;
 				attachment.DataBase64 = Convert.ToBase64String(att.Content.Data);
+				item.AddAttachment(attachment);
 			}
 		}
 	}

@@ -114,6 +114,11 @@ namespace GarbeBex.Syndication
 			get { return (RssItemAttachment[])attachments_.ToArray(typeof(RssItemAttachment)); }
 		}
 
+		public void AddAttachment(RssItemAttachment attachment)
+		{
+			attachments_.Add(attachment);
+		}
+
 		/// <summary>
 		/// The date in RFC 1123 form (UTC) when it could be read, else as the feed gave it.
 		/// </summary>
