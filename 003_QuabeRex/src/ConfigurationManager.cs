@@ -1003,15 +1003,18 @@ namespace QuabeRex
 				blogConfigs.Clear();
 				blogConfigs.Load(dlgOpenFile.FileName);
 
+				lvConfigs.Items.Clear();
 				if (blogConfigs.AllBlogConfigs.Count > 0)
 				{
-					lvConfigs.Items.Clear();
 					foreach (BlogConfigInfo blogConfig in blogConfigs.AllBlogConfigs)
 					{
 						AddConfiguration(blogConfig);
 						AddCategories(blogConfig.Categories, blogConfig.CategoryPrefix);
 					}
 				}
+				// Nothing is selected now, and Clear need not raise SelectedIndexChanged: the
+				// details of the blog shown before are emptied here.
+				lvConfigs_SelectedIndexChanged(null, null);
 			}
 		}
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using BlogServer;
@@ -70,6 +71,60 @@ namespace SelreLix.Tests.Blog
 			{
 				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig);
 				server.Stop();
+				Directory.Delete(dir, true);
+			}
+		}
+
+		static object Private(Type type, string name, object of)
+		{
+			return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(of);
+		}
+
+		/// <summary>Blog Manager's Import of a saved file that holds no blogs: the blogs listed before, and the details of the one selected, go.</summary>
+		[Fact]
+		public void BlogManager_ImportOfAFileWithNoBlogsEmptiesTheList()
+		{
+			string oldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+			string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+			try
+			{
+				BlogConfigurations configs = new BlogConfigurations();
+				configs.AddConfiguration(Config("Alpha", "1", BlogTypeEnum.MetaWeblogAPI, "http://127.0.0.1:1/xmlrpc"));
+				configs.Save();
+				string none = Path.Combine(dir, "none.xml");
+				new BlogConfigurations().Save(none);
+				using (ConfigurationManager manager = new ConfigurationManager(new ZenveViaBlogExt()))
+				using (Timer timer = new Timer { Interval = 50 })
+				{
+					manager.Show();
+					ListView list = (ListView)manager.Controls.Find("lvConfigs", true)[0];
+					TextBox alias = (TextBox)manager.Controls.Find("txtBlogAlias", true)[0];
+					list.Items[0].Selected = true;
+					Assert.Equal("Alpha", alias.Text);
+					// The replace question is answered Yes; the file dialog is given the file and opens it.
+					OpenFileDialog open = (OpenFileDialog)Private(typeof(ConfigurationManager), "dlgOpenFile", manager);
+					timer.Tick += delegate
+					{
+						foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+							if (f.GetType().Name == "MessageBoxForm")
+								f.DialogResult = DialogResult.Yes;
+							else if (f.Visible && f.GetType().Name == "DialogForm")
+							{
+								((ComboBox)Private(typeof(FileDialog), "fileNameComboBox", open)).Text = none;
+								((Button)Private(typeof(FileDialog), "openSaveButton", open)).PerformClick();
+							}
+					};
+					timer.Start();
+					((MenuItem)Private(typeof(ConfigurationManager), "miImport", manager)).PerformClick();
+					Assert.Equal(0, list.Items.Count);
+					Assert.Equal("", alias.Text);
+					Assert.False(alias.Enabled);
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig);
 				Directory.Delete(dir, true);
 			}
 		}
