@@ -31,25 +31,13 @@ namespace SelreLix.Tests.Core
 			monitor.OnItemAdded(post, FolderInfo.FolderType.NewsFolder, folder.EntryID);
 		}
 
-		/// <summary>The user makes a folder under the clippings folder: it is recorded as a clippings folder, not a news folder.</summary>
-		[Fact]
-		public void FolderAddedUnderClippingsIsRecordedAsClippingsFolder()
-		{
-			SyncData syncData;
-			FolderMonitor monitor = Monitor(out syncData);
-			Outlook.MAPIFolder inbox = new Outlook.Application().Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox);
-			Outlook.MAPIFolder clippings = inbox.Folders.Add("Clippings " + DateTime.Now.Ticks, Outlook.OlItemType.olPostItem);
-			monitor.InitClipFolder(clippings);
-			Outlook.MAPIFolder keepsakes = clippings.Folders.Add("Keepsakes", Outlook.OlItemType.olPostItem);
-			Assert.Equal(5, syncData.folderSyncData.GetFolderTypeFromEid(keepsakes.EntryID));
-		}
-
 		/// <summary>
-		/// The user drops a clippings folder into the news folder (the news folder's FolderAdd, before the clippings
-		/// folder's FolderRemove): told it cannot stand there, it goes back under clippings.
+		/// The user makes a folder under the clippings folder: it is recorded as a clippings folder, not a news folder.
+		/// Dropped into the news folder (the news folder's FolderAdd, before the clippings folder's FolderRemove), it is
+		/// told it cannot stand there and goes back under clippings.
 		/// </summary>
 		[Fact]
-		public void ClippingsFolderDroppedUnderNewsGoesBackUnderClippings()
+		public void FolderAddedUnderClippingsIsRecordedAsClippingsFolder_DroppedUnderNewsGoesBack()
 		{
 			SyncData syncData;
 			FolderMonitor monitor = Monitor(out syncData);
@@ -59,6 +47,8 @@ namespace SelreLix.Tests.Core
 			monitor.InitNewsFolder(news);
 			monitor.InitClipFolder(clippings);
 			Outlook.MAPIFolder keepsakes = clippings.Folders.Add("Keepsakes", Outlook.OlItemType.olPostItem);
+			Assert.Equal(5, syncData.folderSyncData.GetFolderTypeFromEid(keepsakes.EntryID));
+
 			using (Timer timer = new Timer { Interval = 50 })
 			{
 				timer.Tick += delegate
